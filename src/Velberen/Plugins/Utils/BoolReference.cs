@@ -1,0 +1,10 @@
+#pragma warning disable 1591
+
+using System;
+using UnityEngine;
+
+namespace Velberen.Plugins.Utils
+{
+    [Serializable]
+    public class BoolReference : GenericReference<BoolVariable, bool> { public BoolReference() { } }
+}

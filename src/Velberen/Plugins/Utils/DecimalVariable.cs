@@ -1,0 +1,9 @@
+#pragma warning disable 1591
+
+using UnityEngine;
+
+namespace Velberen.Plugins.Utils
+{
+    [CreateAssetMenu(menuName = "Variables/Other Variables/Decimal")]
+    public class DecimalVariable : GenericVariable<decimal> { }
+}

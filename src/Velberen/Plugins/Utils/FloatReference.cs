@@ -1,0 +1,12 @@
+#pragma warning disable 1591
+
+using System;
+using UnityEngine;
+
+namespace Velberen.Plugins.Utils
+{
+    [Serializable]
+    public class FloatReference : GenericReference<FloatVariable, float> {
+        public FloatReference() { }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+namespace Velberen.Plugins.Utils
+{
+    [Serializable]
+    public abstract class GenericVariable<T> : ScriptableObject
+    {
+        [SerializeField] public T Value;
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using Velberen.ZPIW.Utils;
+using PelvaNix.Multiton;
+
+namespace Velberen.ZPIW.Data
+{
+    /// <summary>
+    /// Cutscene step that fades the music out over m_tiempoInterpolacion.
+    /// </summary>
+    public class ApagarMusica : CutSceneTrack
+    {
+        public float m_tiempoInterpolacion;
+
+        public override void SetData(CutSceneTrackRawData data)
+        {
+            base.SetData(data);
+            // An empty or unparseable value leaves the fade time at 0.
+            float.TryParse(data.m_tiempoInterpolacion, out m_tiempoInterpolacion);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Velberen.Plugins.Data;
+using Velberen.Plugins.Utils;
+using Velberen.ZPIW.Utils;
+using UnityEngine;
+using PelvaNix.Multiton;
+
+namespace Velberen.ZPIW.Data
+{
+    /// <summary>
+    /// Cutscene step that switches the music file, optionally looping, with a crossfade time.
+    /// </summary>
+    public class CambiarMusicaCutSceneTrack : CutSceneTrack
+    {
+        public string m_fichero;
+        public bool m_loop = false;
+        public float m_tiempoInterpolacion;
+
+        public override void SetData(CutSceneTrackRawData data)
+        {
+            base.SetData(data);
+            m_fichero = data.m_fichero;
+            // Only "true" or "1" turn looping on; any other text keeps the existing value.
+            if (data.m_loop == "true" || data.m_loop == "1")
+                m_loop = true;
+            float.TryParse(data.m_tiempoInterpolacion, out m_tiempoInterpolacion);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Velberen.ZPIW.Utils;
+using System;
+using PelvaNix.Multiton;
+
+namespace Velberen.ZPIW.Data
+{
+    /// <summary>
+    /// Whole cutscene: music, loop flag, screen offset and ordered list of steps.
+    /// </summary>
+    public class CutScene : ScriptableObject
+    {
+        public string m_musica;
+        public bool m_loop;
+        public Vector2 m_offset;
+        public List<CutSceneTrack> m_tracks;
+
+        #region Public Methods
+
+        public void SetData(CutSceneRawData data)
+        {
+            // Replaces any earlier list, so calling SetData again drops steps added before.
+            m_tracks = new List<CutSceneTrack>();
+
+            m_musica = data.m_musica;
+            // m_loop is only ever set true here, so a false value in new data does not reset an
+            // earlier true.
+            if (data.m_loop == "true" || data.m_loop == "1")
+                m_loop = true;
+            m_offset = new Vector2();
+            // The offset is read as "x y" split on single spaces; a single value makes index 1
+            // throw.
+            if (data.m_offset != null)
+            {
+                Single.TryParse(data.m_offset.Split(' ')[0], out m_offset.x);
+                Single.TryParse(data.m_offset.Split(' ')[1], out m_offset.y);
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using Velberen.ZPIW.Utils;
+
+namespace Velberen.ZPIW.Data
+{
+    /// <summary>
+    /// Cutscene step that scales the named object with speed, acceleration and duration.
+    /// </summary>
+    public class Escalar : CutSceneTrack
+    {
+        public string m_nombre;
+        public float m_aceleracion;
+        public float m_velocidad;
+        public float m_duracion;
+
+        public override void SetData(CutSceneTrackRawData data)
+        {
+            base.SetData(data);
+            m_nombre = data.m_nombre;
+            float.TryParse(data.m_aceleracion, out m_aceleracion);
+            float.TryParse(data.m_velocidad, out m_velocidad);
+            float.TryParse(data.m_duracion, out m_duracion);
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.Xml.Serialization;
+using Sirenix.OdinInspector;
+
+namespace Velberen.ZPIW.Utils
+{
+    public class CorrectorStartEndFramesXMLSerializer
+    {
+        /// <summary>
+        /// The path must point at the folder holding one subdirectory per entity, each with its
+        /// animations and a "startEndFrames.xml" file, as the inspector note describes.
+        /// </summary>
+        [InfoBox("1. Meter el XML que contiene la información de corrección en el mismo directorio en el que están las animaciones. Dejarlo con el nombre \"startEndFrames.xml\"" +
+            "\n2. Indicar el directorio donde se guardan los subdirectorios que contienen las animaciones de cada entidad" +
+            "\n3. Apretar el botón")]
+        [FilePath()]
+        [Required()]
+        public string m_enemiesAnimationsPath = "Assets/_ZombiePanicInWonderland/Animations/Enemies/CommonEnemies";
+
+        /// <summary>
+        /// Maps an XML document whose root is "Lista" and whose "Animation" elements are read
+        /// straight into the corrections array.
+        /// </summary>
+        [System.Serializable]
+        [XmlRoot("Lista")]
+        public class StartEndFramesData
+        {
+            [XmlElement("Animation")]
+            public AnimationCorrection[] m_corrections;
+        }
+
+        public class AnimationCorrection
+        {
+            /// <summary>
+            /// Frame values stay as strings here, so any numeric parsing and its failure cases
+            /// belong to whoever reads these records.
+            /// </summary>
+            [XmlAttribute("name")]
+            public string m_name;
+            [XmlAttribute("startFrame")]
+            public string m_startFrame;
+            [XmlAttribute("endFrame")]
+            public string m_endFrame;
+        }
+
+        [Button("Importar correcciones de animaciones")]
+        private void ImportCorrections()
+        {
+            
+        }
+    }
+}
