@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using PelvaNix.XMLSerialization.Events;
 
 /// <summary>
 /// Typed fields are converted as they are read. A bad value makes deserialization throw instead of

@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using PelvaNix.XMLSerialization.Events;
 
 /// <summary>
 /// Every field except nombre is read as xs:boolean, so only true, false, 1 or 0 are accepted.

@@ -8,7 +8,6 @@ using Velberen.ZPIW.Data;
 using Velberen.ZPIW.UI;
 using PelvaNix.Scripts;
 using UnityEngine;
-using UnityEngine.Video;
 using Sirenix.OdinInspector;
 
 public class MainMenuManager : UIMainController

@@ -1,6 +1,5 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
-using UnityEditor;
 
 public class MeshRendererHider : MonoBehaviour
 {

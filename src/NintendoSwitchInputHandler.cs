@@ -1,6 +1,5 @@
 using PelvaNix.Scripts;
 using Rewired;
-using Rewired.Integration.UnityUI;
 using UnityEngine;
 #if UNITY_SWITCH
 using nn.hid;

@@ -128,7 +128,7 @@ public partial class PrincipeEnfadado : Enemy
     /// <summary>
     /// Central state switch. It records the previous state, cancels whatever the old state was
     /// running, and starts the routine for the new state. ST_UNDEFINED and ST_STOPPED get no
-    /// routine except the one listed below.
+    /// routine.
     /// </summary>
     private void SetState(StatePrincipeEnfadado newState)
     {
@@ -150,7 +150,6 @@ public partial class PrincipeEnfadado : Enemy
                 StartCoroutine(UpdateIdle());
                 break;
             case StatePrincipeEnfadado.ST_STOPPED:
-                StartCoroutine(UpdateStopped());
                 break;
             case StatePrincipeEnfadado.ST_KISSING:
                 StartCoroutine(UpdateKissing());

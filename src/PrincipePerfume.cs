@@ -561,8 +561,8 @@ public class PrincipePerfume : Enemy
     IEnumerator DieState()
     {
         m_animator.SetTrigger("Morir");
-        ScoreManager.Instance.AddScoreWithoutMultiplier(20000, UpdateScoreType.HITCOMBO_NONE);
-        ScoreManager.Instance.AddScoreWithoutMultiplier(20000, UpdateScoreType.DONT_HITCOMBO);
+        ScoreManager.Instance.AddScoreWithoutMultiplier(20000, 0);
+        ScoreManager.Instance.AddScoreWithoutMultiplier(20000, 1);
         yield return WaitForSecondsWithPause(2.5f);
         EventManager.Instance.EndLevel();
     }

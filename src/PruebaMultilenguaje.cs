@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEditor;
 using PelvaNix.Multilanguage;
 using Sirenix.OdinInspector;
 using Velberen.Plugins.Data;

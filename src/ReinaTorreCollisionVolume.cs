@@ -7,6 +7,7 @@ using PelvaNix;
 using Velberen.ZPIW.Entities.Enemies;
 using Velberen.ZPIW.UI;
 using Velberen.Plugins.Data;
+using DG.Tweening;
 
 /// <summary>
 /// Hit volume for one tower; a dead tower is reported to its queen by m_towerId, which must match

@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using PelvaNix.XMLSerialization.Events;
 
 // ReSharper disable once CheckNamespace
 public class ReproducirRaw : EventActionRaw {

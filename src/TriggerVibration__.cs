@@ -1,7 +1,6 @@
 using UnityEngine;
 using PelvaNix.InputSystem.Scripts;
-using ZPIW;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 
 /// <summary>
 /// Sends one vibration of m_vibrationType to m_players when SendVibration is called.

@@ -1,4 +1,5 @@
 using Sirenix.OdinInspector;
+using PelvaNix.XMLSerialization.Events;
 
 /// <summary>
 /// Typed counterpart of EventDataRaw. The flags here must be valid xs:boolean, and actions are read

@@ -35,6 +35,7 @@ namespace PelvaNix
             {
                 UnityEngine.Debug.Log("<color=#8270FF>No se encuentra el directorio de datos binarios; Se creará en </color>" + path);
                 Directory.CreateDirectory(path);
+                path = Path.Combine(path, fileName + extension);
             }
             else
             {

@@ -27,7 +27,7 @@ namespace PelvaNix
         /// <param name="outputStart">Mínimo del nuevo valor</param>
         /// <param name="outputEnd">Máximo del nuevo valor</param>
         /// <returns>Valor según el nuevo rango.</returns>
-        public static float Map(float value, float inputStart, float inputEnd, float outputStart, float outputEnd)
+        public static float Map(this float value, float inputStart, float inputEnd, float outputStart, float outputEnd)
         {
             float inputRange = inputEnd - inputStart;
             float outputRange = outputEnd - outputStart;
@@ -50,7 +50,7 @@ namespace PelvaNix
         /// <param name="a">Cantidad a</param>
         /// <param name="b">Cantidad b</param>
         /// <returns>true</returns>
-        public static bool AreSame(float a, float b)
+        public static bool AreSame(this float a, float b)
         {
             return Mathf.Abs(a - b) < Epsilon;
         }
@@ -78,7 +78,7 @@ namespace PelvaNix
             return int.Parse(text);
         }
 
-        public static Vector3 ParseTextVector3(string text)
+        public static Vector3 ParseTextVector3(this string text)
         {
             string[] data = text?.Split(' ');
             if (string.IsNullOrEmpty(text) || data.Length != 3)

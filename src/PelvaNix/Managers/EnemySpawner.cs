@@ -59,7 +59,7 @@ namespace PelvaNix.Managers
         /// <summary>
         /// Datos de los enemigos que se van a instanciar en esta escena
         /// </summary>
-        public ZPIW.Data.EnemyGenerator m_spawnerData;
+        public Velberen.ZPIW.Data.EnemyGenerator m_spawnerData;
         /// <summary>
         /// En que grupo de spawners empezamos, útil para hacer pruebas en ciertos niveles puntuales
         /// </summary>
@@ -374,7 +374,7 @@ namespace PelvaNix.Managers
             // The override applies in every mode other than Story, and only when the spawner asks
             // for it. The same test is repeated for position and event below, so prefab, position
             // and event always come from the same mode.
-            if (m_levelManager.m_globalGameStats.m_currentGameMode != ZPIW.GameMode.Story && spawner.m_overridesInArcadeMode)
+            if (m_levelManager.m_globalGameStats.m_currentGameMode != GlobalGameStats.GameMode.Historia && spawner.m_overridesInArcadeMode)
             {
                 selectedEnemyPrefab = spawner.m_overrideEnemyPrefab;
             }
@@ -390,7 +390,7 @@ namespace PelvaNix.Managers
                 return;
             }
 
-            if (m_levelManager.m_globalGameStats.m_currentGameMode != ZPIW.GameMode.Story && spawner.m_overridesInArcadeMode)
+            if (m_levelManager.m_globalGameStats.m_currentGameMode != GlobalGameStats.GameMode.Historia && spawner.m_overridesInArcadeMode)
             {
                 m_enemyPosition = spawner.m_arcadePosition;
             }
@@ -452,7 +452,7 @@ namespace PelvaNix.Managers
                 m_enemyTemp.m_itemToSpawn = spawner.m_itemObject;
             }
 
-            if (m_levelManager.m_globalGameStats.m_currentGameMode != ZPIW.GameMode.Story && spawner.m_overridesInArcadeMode)
+            if (m_levelManager.m_globalGameStats.m_currentGameMode != GlobalGameStats.GameMode.Historia && spawner.m_overridesInArcadeMode)
             {
                 if (!string.IsNullOrEmpty(spawner.m_eventoAlActivarArcade))
                 {

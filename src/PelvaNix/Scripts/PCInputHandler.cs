@@ -1,10 +1,7 @@
 using Rewired;
-using Rewired.Integration.UnityUI;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using XInputDotNetPure;
 
 
 namespace PelvaNix.Scripts {

@@ -1,12 +1,11 @@
 using System;
 using PelvaNix.Scripts;
 using UnityEngine;
-using VibrationDanangConstRevived;
 #if UNITY_SWITCH
 using VibrationDanangConstRevived.NintendoSwitch;
 #endif 
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using Rewired;
 using PelvaNix.InputSystem;
 using PelvaNix.InputSystem.Scripts;

@@ -1,6 +1,6 @@
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using Rewired;
 #if UNITY_SWITCH
 using nn.hidaudio;

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.IO;
 using System.Xml;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using PelvaNix;
 
 namespace PelvaNix.XMLSerialization.DestructibleElements

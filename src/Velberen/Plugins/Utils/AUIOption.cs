@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Velberen.Plugins.Data;
 using PelvaNix.Scripts;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using PelvaNix.VibrationManager;
 using DG.Tweening;
 using Rewired;

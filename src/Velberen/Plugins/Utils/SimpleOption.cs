@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using PelvaNix.Scripts;
-using Velberen.ZPIW.Data.Enumerators;
 using PelvaNix.VibrationManager;
 using Rewired;
 using Sirenix.OdinInspector;

@@ -1,5 +1,5 @@
 using PelvaNix.Scripts;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using PelvaNix.VibrationManager;
 using Rewired;
 using UnityEngine;

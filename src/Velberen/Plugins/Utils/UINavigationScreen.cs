@@ -5,7 +5,7 @@ using Sirenix.OdinInspector;
 using Velberen.Plugins.Data;
 using PelvaNix.Scripts;
 using PelvaNix.VibrationManager;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 
 namespace Velberen.Plugins.Utils
 {

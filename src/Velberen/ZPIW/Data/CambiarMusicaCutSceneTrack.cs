@@ -2,7 +2,6 @@ using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Utils;
 using UnityEngine;
-using PelvaNix.Multiton;
 
 namespace Velberen.ZPIW.Data
 {

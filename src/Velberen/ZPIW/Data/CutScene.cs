@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 using System;
-using PelvaNix.Multiton;
 
 namespace Velberen.ZPIW.Data
 {

@@ -3,9 +3,7 @@ using UnityEngine;
 using Sirenix.OdinInspector;
 
 using Velberen.Plugins.Data;
-using Velberen.ZPIW.Presenters;
 using Velberen.ZPIW.Utils;
-using Velberen.ZPIW.Views;
 
 namespace Velberen.ZPIW.Data
 {

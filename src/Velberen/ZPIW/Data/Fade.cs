@@ -1,6 +1,5 @@
 using UnityEngine;
 using Velberen.ZPIW.Utils;
-using PelvaNix.Multiton;
 
 namespace Velberen.ZPIW.Data
 {

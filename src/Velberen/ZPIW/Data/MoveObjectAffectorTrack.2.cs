@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Timeline;
 using UnityEngine.Playables;
-using TimeControl = Velberen.ZPIW.Core.TimeControl;
 using DG.Tweening;
 
 namespace Velberen.ZPIW.Data

@@ -3,8 +3,6 @@ using Velberen.ZPIW.Entities;
 using PelvaNix.XMLSerialization.Events;
 using PelvaNix;
 using Velberen.ZPIW.Utils;
-using Velberen.Plugins.TinyAudio.Data;
-using Velberen.Plugins.TinyAudio.Utils;
 using Velberen.Plugins.Utils;
 using Velberen.Plugins.Data;
 

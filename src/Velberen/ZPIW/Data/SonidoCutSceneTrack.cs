@@ -1,6 +1,5 @@
 using UnityEngine;
 using Velberen.ZPIW.Utils;
-using PelvaNix.Multiton;
 using Velberen.Plugins.Data;
 
 namespace Velberen.ZPIW.Data

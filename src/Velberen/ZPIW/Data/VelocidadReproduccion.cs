@@ -3,7 +3,6 @@ using Velberen.ZPIW.Entities;
 using PelvaNix.XMLSerialization.Events;
 using PelvaNix;
 using Velberen.ZPIW.Managers;
-using Velberen.Plugins.TinyAudio.Data;
 using Velberen.ZPIW.Utils;
 using Velberen.Plugins.Utils;
 

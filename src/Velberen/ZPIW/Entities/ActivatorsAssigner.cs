@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using PelvaNix.Managers;
-using PelvaNix.Debugging;
 using Sirenix.OdinInspector;
 using Velberen.ZPIW.Data;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using Velberen.Plugins.Utils;
-using Velberen.Plugins.Entities;
 
 namespace Velberen.ZPIW.Entities
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Velberen.Plugins.Utils;
-using Velberen.Plugins.Variables;
 using PelvaNix;
 using DG.Tweening;
 using UnityEngine;

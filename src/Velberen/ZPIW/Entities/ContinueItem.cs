@@ -1,5 +1,4 @@
 using Velberen.Plugins.Data;
-using Velberen.Plugins.Events;
 using Velberen.Plugins.Utils;
 using PelvaNix;
 using Velberen.ZPIW.Data;
@@ -31,7 +30,7 @@ namespace Velberen.ZPIW.Entities {
 				StopCoroutine(m_lifetimeCoroutine);
 			}
 
-			if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Story) {
+			if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Historia) {
                 m_currentStoryContinues.Value++;
             } else if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Arcade) {
 				m_currentArcadeContinues.Value++;

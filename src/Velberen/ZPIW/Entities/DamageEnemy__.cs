@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using Velberen.Plugins.Utils;
 using PelvaNix;
-using Velberen.Controllers;
 
 namespace Velberen.ZPIW.Entities
 {

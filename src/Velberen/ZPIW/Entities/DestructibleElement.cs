@@ -6,7 +6,7 @@ using PelvaNix.VibrationManager;
 using Velberen.Plugins.Utils;
 using Velberen.Plugins.Data;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
 using Velberen.ZPIW.Utils;
@@ -402,12 +402,12 @@ namespace Velberen.ZPIW.Entities
                     // the enemy dies facing the blast.
                     if (forwardDot >= 0)
                     {
-                        enemyDependent.BeginDie("DieExplosionFront", m_lastAttackerId, hitFx: true);
+                        enemyDependent.BeginDie("DieExplosionFront", m_lastAttackerId, onDestructibleDeath: true);
                         posToCarry = destructibleElementPos;
                     }
                     else
                     {
-                        enemyDependent.BeginDie("DieExplosionRear", m_lastAttackerId, hitFx: true);
+                        enemyDependent.BeginDie("DieExplosionRear", m_lastAttackerId, onDestructibleDeath: true);
                         // This mirrors the element's position through the enemy. With the enemy at
                         // (0,0,0) and the element at (2,0,0), the result is (-2,0,0), so the enemy
                         // looks away from the blast.

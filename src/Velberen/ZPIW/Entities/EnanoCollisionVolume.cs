@@ -124,7 +124,7 @@ namespace Velberen.ZPIW.Entities
                 }
 
                 // Para que no se vuelva a prender si es que esta apagandose
-                if (type == DamageType.Flame && !m_enemy.m_isBurning)
+                if (type == DamageType.Fire && !m_enemy.m_isBurning)
                 {
                     m_enemy.TryStartBurning(attackerId);
                 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using PelvaNix;
 using PelvaNix.Managers;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.Utils;
 using PelvaNix.VibrationManager;

@@ -4,7 +4,6 @@ using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Managers;
 using Sirenix.OdinInspector;
-using Velberen.ZPIW.FlyWeight;
 
 namespace Velberen.ZPIW.Entities
 {

@@ -14,7 +14,7 @@ namespace Velberen.ZPIW.Entities
         /// <param name="radius"> radius of the explosion </param>
         /// <param name="position"> position of the explosion </param>
         /// <param name="layermask"> layermask of damageables </param>
-        public static void MakeExplosion(float radius, Vector3 position, LayerMask layermask, DamageType type, int damage, float pushForce = 0f, int attackerId =0)
+        public static void MakeExplosion(float radius, Vector3 position, LayerMask layermask, DamageType type, int damage = 1, float pushForce = 0f, int attackerId =0)
         {
             // A compound enemy can contribute several colliders, and each one is damaged
             // separately.

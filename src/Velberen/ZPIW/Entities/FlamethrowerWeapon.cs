@@ -2,11 +2,10 @@ using UnityEngine;
 using Velberen.Plugins.Utils;
 using PelvaNix.InputSystem.Scripts;
 using PelvaNix.VibrationManager;
-using PelvaNix.Components;
 using PelvaNix.Scripts;
 using PelvaNix;
 using Velberen.ZPIW.Managers;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 
 namespace Velberen.ZPIW.Entities
 {

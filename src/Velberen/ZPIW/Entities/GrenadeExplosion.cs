@@ -2,7 +2,7 @@ using Velberen.Plugins.Utils;
 using Velberen.Plugins.Data;
 using PelvaNix.VibrationManager;
 using UnityEngine;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 
 namespace Velberen.ZPIW.Entities
 {

@@ -4,7 +4,6 @@ using Velberen.Plugins.Utils;
 using Sirenix.OdinInspector;
 
 using Velberen.ZPIW.Managers;
-using Velberen.ZPIW.Helpers.PlayAudioSourceHelper;
 
 namespace Velberen.ZPIW.Entities
 {

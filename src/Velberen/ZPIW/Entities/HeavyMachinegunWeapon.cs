@@ -5,7 +5,7 @@ using Velberen.Plugins.Utils;
 using PelvaNix.InputSystem.Scripts;
 using PelvaNix.VibrationManager;
 using PelvaNix;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 
 namespace Velberen.ZPIW.Entities
 {

@@ -8,7 +8,6 @@ using Sirenix.OdinInspector;
 using Velberen.Plugins.Utils;
 using Velberen.Plugins.Data;
 using PelvaNix;
-using Velberen.Plugins.UI;
 
 namespace Velberen.ZPIW.Entities
 {

@@ -1,5 +1,4 @@
 using Velberen.Plugins.Data;
-using Velberen.Plugins.Events;
 using Velberen.Plugins.Utils;
 using PelvaNix;
 using Velberen.ZPIW.Managers;

@@ -1,15 +1,12 @@
 using DG.Tweening;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
-using Velberen.ZPIW.Entities.DataStructures;
-using Velberen.ZPIW.Entities.Players;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Sirenix.OdinInspector;
 using Rewired;
 using Velberen.ZPIW.Utils;
-using Velberen.ZPIW.Utils.Data_Structures;
 using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
 

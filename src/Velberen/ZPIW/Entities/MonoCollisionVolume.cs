@@ -2,7 +2,6 @@ using DG.Tweening;
 using Velberen.ZPIW.Utils;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
-using Velberen.ZPIW.Entities.Players;
 using UnityEngine;
 using Rewired;
 using UnityEngine.SceneManagement;

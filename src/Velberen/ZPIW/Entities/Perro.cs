@@ -1,17 +1,12 @@
 using DG.Tweening;
-using MoreMountains.NiceVibrations;
-using MoreMountains.Tools;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
-using Velberen.ZPIW.Entities.DataStructures;
-using Velberen.ZPIW.Entities.Players;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using Sirenix.OdinInspector;
 using Rewired;
-using Velberen.ZPIW.Utils.Data_Structures;
 using Velberen.ZPIW.Utils;
 using Velberen.Plugins.Data;
 using PelvaNix;

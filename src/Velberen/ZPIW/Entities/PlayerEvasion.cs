@@ -8,7 +8,6 @@ using UnityEngine;
 using Sirenix.OdinInspector;
 using PelvaNix.Scripts;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
 
 namespace Velberen.ZPIW.Entities
 {

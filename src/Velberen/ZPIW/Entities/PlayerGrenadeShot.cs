@@ -8,8 +8,7 @@ using UnityEngine;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using Velberen.ZPIW.Data;
-using Rewired.ControllerExtensions;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using PelvaNix.Scripts;
 
 namespace Velberen.ZPIW.Entities
@@ -170,7 +169,7 @@ namespace Velberen.ZPIW.Entities
                 impactPoint[2] = transform.position.z;
             }
 
-            projectile.InitializeProjectile(impactPoint, true, true);
+            projectile.InitializeProjectile(impactPoint, true, true, false);
             projectile.m_attackerId = m_playerNumber.Value;
             projectile.m_canHit = true;
 

@@ -6,7 +6,7 @@ using PelvaNix.VibrationManager;
 using System.Collections;
 using UnityEngine;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using Velberen.ZPIW.Managers;
 using Sirenix.OdinInspector;
 using UnityEngine.Events;

@@ -2,7 +2,7 @@ using Velberen.Plugins.Utils;
 using PelvaNix.Scripts;
 using PelvaNix.VibrationManager;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using Rewired;
 using UnityEngine;
 using GameEvent = PelvaNix.GameEvent;

@@ -170,9 +170,9 @@ namespace Velberen.ZPIW.Entities
             yield return null;
         }
         
-        public void ChangePlayerStateByEvent(EventData.Accion accion, float demora)
+        public void ChangePlayerStateByEvent(EventData.Accion accion, float demora = 0f)
         {
-            if (accion == EventData.Accion.Iniciar)
+            if (accion == EventData.Accion.activar)
             {
                 Debug.Log("Activar el jugador por evento");
                 
@@ -193,7 +193,7 @@ namespace Velberen.ZPIW.Entities
         {
             yield return WaitForSecondsWithPause(demora);
 
-            if (accion == EventData.Accion.Iniciar)
+            if (accion == EventData.Accion.activar)
             {
                 SetPlayableState();
             }

@@ -5,9 +5,6 @@ using UnityEngine;
 using _ZombiePanicInWonderland.Scripts.Entities;
 using _ZombiePanicInWonderland.Scripts.Entities.Enemies;
 using PelvaNix;
-using Velberen.Animators;
-using Velberen.Entities;
-using Velberen.Managers;
 using Velberen.Plugins.Utils;
 
 namespace Velberen.ZPIW.Entities

@@ -4,6 +4,7 @@ using Velberen.ZPIW.Managers;
 using PelvaNix;
 using Velberen.ZPIW.Entities.Enemies;
 using Velberen.ZPIW.UI;
+using DG.Tweening;
 
 namespace Velberen.ZPIW.Entities
 {
@@ -68,7 +69,7 @@ namespace Velberen.ZPIW.Entities
 
                 // Burning starts only on fire damage that doesn't kill, and only if the enemy is
                 // not already burning.
-                if (type == DamageType.FIRE && !this.m_enemy.m_isBurning)
+                if (type == DamageType.Fire && !this.m_enemy.m_isBurning)
                 {
                     this.m_enemy.TryStartBurning(attackerId);
                 }

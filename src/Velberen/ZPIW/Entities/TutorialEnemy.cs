@@ -1,6 +1,5 @@
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
 using Velberen.ZPIW.Managers;
 using UnityEngine;
 

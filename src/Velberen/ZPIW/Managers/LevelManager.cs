@@ -247,7 +247,7 @@ namespace Velberen.ZPIW.Managers
 
             #region Fade De Pantalla
             m_cinematicAlphaCanvas.SetActive(true);
-            m_cinematicAlphaCanvas.GetComponent<CinematicAlpha>().FadeScreen(false, m_levelData.m_tiempoFadeAlComenzar);
+            m_cinematicAlphaCanvas.GetComponent<CinematicAlpha>().FadeScreen(false, m_levelData.m_tiempoFadeAlComenzar, 0f);
             #endregion Fade Inicio de Nivel
 
             //COMIENZO DE TEMPORIZADOR

@@ -13,7 +13,7 @@ using PelvaNix.VibrationManager;
 using PelvaNix.Scripts;
 using Velberen.ZPIW.Utils;
 using Velberen.ZPIW.Entities;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using Velberen.ZPIW.Data.Data;
 
 namespace Velberen.ZPIW.Managers
@@ -224,7 +224,7 @@ namespace Velberen.ZPIW.Managers
         /// </summary>
         public void CheckMultiplayerPermission ()
         {
-            if (!this.m_multiplayerEnabled.Value && this.m_levelManager.m_globalGameStats.m_currentGameMode != GameMode.ARCADE)
+            if (!this.m_multiplayerEnabled.Value && this.m_levelManager.m_globalGameStats.m_currentGameMode != Data.GlobalGameStats.GameMode.Arcade)
             {
                 this.m_multiplayerAllowed.Value = (ReInput.players.playerCount > 1);
 
@@ -245,7 +245,7 @@ namespace Velberen.ZPIW.Managers
         /// </summary>
         public void SetMultiplayerPermissionByInputChange (bool state)
         {
-            if (!this.m_multiplayerEnabled.Value && this.m_levelManager.m_globalGameStats.m_currentGameMode != GameMode.ARCADE)
+            if (!this.m_multiplayerEnabled.Value && this.m_levelManager.m_globalGameStats.m_currentGameMode != Data.GlobalGameStats.GameMode.Arcade)
             {
                 if (state != this.m_multiplayerAllowed.Value)
                 {

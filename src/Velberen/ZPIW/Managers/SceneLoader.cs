@@ -48,7 +48,7 @@ namespace Velberen.ZPIW.Managers
 				// Obtenemos el nombre del nivel a cargar
 				m_levelInfo = m_gameStats.m_currentLevelOrderLine.GetNextLevelToLoad();
 				// Si es Historia y tiene esecenas, las marcamos como que hay que enseñarlas
-				if (m_gameStats.m_currentGameMode == GameMode.Historia && m_levelInfo.m_cutScenePrefabs.Length > 0)
+				if (m_gameStats.m_currentGameMode == GlobalGameStats.GameMode.Historia && m_levelInfo.m_cutScenePrefabs.Length > 0)
 					m_mustShowCutScene = true;
 
 				// Cutscenes are loaded from a platform bundle; every platform other than Xbox One

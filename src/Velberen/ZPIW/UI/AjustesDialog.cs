@@ -2,7 +2,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Velberen.Plugins.Data;
-using Velberen.Plugins.Extensions;
 using Velberen.Plugins.Utils;
 using Rewired;
 using Sirenix.OdinInspector;

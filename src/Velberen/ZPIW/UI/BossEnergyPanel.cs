@@ -1,4 +1,5 @@
 using Velberen.ZPIW.Managers;
+using Velberen.Plugins.Utils;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,7 +23,7 @@ namespace Velberen.ZPIW.UI
         }
         #endregion
         #region Public Methods
-        public void SetEnergyParameters(string name, int maxEnergy, bool isAlternative)
+        public void SetEnergyParameters(string name, int maxEnergy, bool isAlternative = false)
         {
             if (isAlternative)
             {

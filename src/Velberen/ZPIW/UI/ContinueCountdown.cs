@@ -95,7 +95,7 @@ namespace Velberen.ZPIW.UI
 
         private void TrySaveData()
         {
-            if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameModes.MatchGame)
+            if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Historia)
             {
                 // Nothing stops credits from going below zero here.
                 m_saveData.m_credits--;

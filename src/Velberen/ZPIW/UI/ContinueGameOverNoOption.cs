@@ -3,7 +3,7 @@ using PelvaNix.Scripts;
 using PelvaNix.VibrationManager;
 using Rewired;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using Velberen.ZPIW.Managers;
 using UnityEngine;
 
@@ -72,7 +72,7 @@ namespace Velberen.ZPIW.UI
 
         private void TrySaveData()
         {
-            if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameModes.MatchGame)
+            if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Historia)
             {
                 // Declining resets the match to fixed starting values and a zero score, but still
                 // marks a halfway match as existing.

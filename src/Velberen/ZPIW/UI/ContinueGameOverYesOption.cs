@@ -4,7 +4,7 @@ using Velberen.Plugins.Data;
 using DG.Tweening;
 using PelvaNix.Scripts;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using PelvaNix.VibrationManager;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;

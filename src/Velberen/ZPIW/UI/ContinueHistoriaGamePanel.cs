@@ -3,7 +3,7 @@ using PelvaNix.VibrationManager;
 using Velberen.Plugins.Utils;
 using PelvaNix.Scripts;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using DG.Tweening;
 using Rewired;
 using Sirenix.OdinInspector;

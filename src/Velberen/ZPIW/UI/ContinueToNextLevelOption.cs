@@ -119,7 +119,7 @@ namespace Velberen.ZPIW.UI
 
         private void TrySaveGame()
         {
-            if (LevelManager.Instance.m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Story)
+            if (LevelManager.Instance.m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Historia)
             {
                 int actualLevel = LevelManager.Instance.m_globalGameStats.m_currentLevelOrderLine.NextLevelToLoad;
 
@@ -165,7 +165,7 @@ namespace Velberen.ZPIW.UI
                 // In ArcadeByLevel, 0 is stored as the next level before the Loading scene.
                 m_globalGameStats.m_currentLevelOrderLine.NextLevelToLoad = 0;
             }
-            else if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Story)
+            else if (m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Historia)
             {
                 // Achievements are set before saving, and CheckLogros also calls StoreStats on
                 // Steam.

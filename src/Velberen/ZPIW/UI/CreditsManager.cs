@@ -62,7 +62,7 @@ namespace Velberen.ZPIW.UI
                     }
                 }
             }
-            else if(m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Story)
+            else if(m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Historia)
             {
                 // Finishing the story clears the halfway save, so Continue no longer resumes it.
                 m_matchGameSaveData.m_existsHalfwayMatchGame = false;

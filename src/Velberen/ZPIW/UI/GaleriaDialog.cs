@@ -4,7 +4,7 @@ using Velberen.Plugins.Utils;
 using PelvaNix.Scripts;
 using Velberen.ZPIW;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using DG.Tweening;
 using Rewired;
 using Sirenix.OdinInspector;
@@ -271,7 +271,7 @@ namespace Velberen.ZPIW.UI
 			if (num == this.CurrentCharacterIndex && !forced)
 			{
 				// Any player id other than 0 maps to the second controller.
-				PlayerVibration player = data.playerId == 0 ? PlayerVibration.Player1Vibration : PlayerVibration.Player2Vibration;
+				PlayerVibration player = data.playerId == 0 ? PlayerVibration.Player1 : PlayerVibration.Player2;
 				PelvaNix.Scripts.Singleton<PelvaNix.VibrationManager.VibrationManager>.Instance.SetVibration(VibrationType.ErrorMunicion, player);
 				return;
 			}

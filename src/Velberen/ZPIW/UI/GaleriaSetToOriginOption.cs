@@ -2,7 +2,6 @@ using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.UI;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Data.Enumerators;
 using DG.Tweening;
 using System;
 using UnityEngine;

@@ -174,7 +174,7 @@ namespace Velberen.ZPIW.UI
         {
             // Only saves a real match, never a control test or another game mode, and marks it as
             // unfinished so it can be resumed.
-            if(LevelManager.Instance.m_levelData.m_pruebaControl == false && LevelManager.Instance.m_globalGameStats.m_currentGameMode == EndGameDialog.GameMode.Match)
+            if(LevelManager.Instance.m_levelData.m_pruebaControl == false && LevelManager.Instance.m_globalGameStats.m_currentGameMode == GlobalGameStats.GameMode.Historia)
             {
                 m_saveData.m_existsHalfwayMatchGame = true;
                 PersistentDataManager.Instance.SaveData();

@@ -1,5 +1,6 @@
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Entities;
+using Velberen.ZPIW.Data;
 using Rewired;
 using Sirenix.OdinInspector;
 using UnityEngine;

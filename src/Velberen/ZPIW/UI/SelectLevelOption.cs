@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Velberen.ZPIW.Data;
 using Sirenix.OdinInspector;
 using Velberen.Plugins.Data;
+using Rewired;
 
 namespace Velberen.ZPIW.UI
 {

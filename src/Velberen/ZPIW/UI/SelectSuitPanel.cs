@@ -5,7 +5,6 @@ using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
 using Rewired;
 using UnityEngine;
-using UnityEngine.Networking.PlayerConnection;
 using UnityEngine.UI;
 
 namespace Velberen.ZPIW.UI

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Velberen.Plugins.Utils;
 using Rewired;
 using Sirenix.OdinInspector;
-using Velberen.ZPIW.Data.Enumerators;
+using static Velberen.ZPIW.Data.Enumerators;
 using PelvaNix.VibrationManager;
 
 namespace Velberen.ZPIW.UI

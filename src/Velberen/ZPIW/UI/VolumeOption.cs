@@ -4,7 +4,6 @@ using UnityEngine.Audio;
 using Velberen.Plugins.Utils;
 using PelvaNix;
 using Rewired;
-using Velberen.ZPIW.Data.Enumerators;
 using PelvaNix.VibrationManager;
 
 namespace Velberen.ZPIW.UI

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using UnityEngine.Events;
-using Velberen.ZPIW.Visuals;
 using UnityEngine.Timeline;
 using UnityEngine;
 using Sirenix.OdinInspector;

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System;
 using PelvaNix;
 using Object = UnityEngine.Object;
-using Velberen.ZPIW.Visuals;
 using Random = UnityEngine.Random;
 using Sirenix.OdinInspector;
 

@@ -344,7 +344,7 @@ namespace Velberen.ZPIW.Utils
             //Ejecutar todas las acciones del evento
             for (int i = 0; i < eventActions.Length; i++)
             {
-                // Other actions run at once without waiting. A Reproducir action of the dialogo
+                // Other actions run at once without waiting. A Reproducir action of the acciones
                 // kind first waits for the longest duration seen since the last wait. For example,
                 // actions of 2.5 s and 4 s give a 4 s wait, then the count resets. A Reproducir
                 // action of the tiempo kind waits for the value DoAction returns.
@@ -352,7 +352,7 @@ namespace Velberen.ZPIW.Utils
                 {
                     Reproducir accionReproducir = (Reproducir)eventActions[i];
                     
-                    if(accionReproducir.m_tipoDuracion == EventData.TipoDuracion.dialogo)
+                    if(accionReproducir.m_tipoDuracion == EventData.TipoDuracion.acciones)
                     {
                         float espera = duracionAccion;
                         // Waits of 0.01 s or less are skipped.

@@ -1,9 +1,6 @@
 using UnityEngine;
 
 using Velberen.ZPIW.Entities;
-using Velberen.ZPIW.XML;
-using Velberen.Managers.MSystems;
-using Velberen.Plugins.Interfaces;
 using Velberen.Plugins.Data;
 
 namespace Velberen.ZPIW.Utils
@@ -13,12 +10,12 @@ namespace Velberen.ZPIW.Utils
 	/// </summary>
 	public static class FindObject
 	{
-		public static GameObject FindGameObject(string gameObjectName)
+		public static GameObject FindGameObject(this string gameObjectName)
 		{
             return null;
         }
 
-        public static AudioData FindAudioData(string AudioName)
+        public static AudioData FindAudioData(this string AudioName)
         {
             return null;
         }
@@ -28,7 +25,7 @@ namespace Velberen.ZPIW.Utils
             return null;
         }
 
-        public static AnimationClip FindAnimationClipFromFBX (string animationName)
+        public static AnimationClip FindAnimationClipFromFBX (this string animationName)
 		{
             return null;
         }

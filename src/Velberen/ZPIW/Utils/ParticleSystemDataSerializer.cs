@@ -1,5 +1,3 @@
-using Velberen.Managers.MSystems;
-using Velberen.Plugins.Render.ParticleSystems;
 using System.Xml.Serialization;
 using System;
 using UnityEngine;

@@ -219,8 +219,8 @@ namespace Velberen.ZPIW.Entities.Enemies
             m_isMutated = true;
 
             // Aumentar puntuación por "matar" al faisán.
-            ScoreManager.Instance.AddScoreWithoutMultiplier(5000, 0, isSaintSeiya: false);
-            ScoreManager.Instance.AddScoreWithoutMultiplier(5000, 1, isSaintSeiya: false);
+            ScoreManager.Instance.AddScoreWithoutMultiplier(5000, 0, bombDeath: false);
+            ScoreManager.Instance.AddScoreWithoutMultiplier(5000, 1, bombDeath: false);
 
             GameObject gameObject = GameObject.Instantiate(m_bossPerro, transform.position, Quaternion.identity);
 
@@ -434,7 +434,7 @@ namespace Velberen.ZPIW.Entities.Enemies
             bola.transform.SetParent(m_originBolaFuego);
             yield return WaitForSecondsWithPause(0.85f);
             bola.transform.SetParent(null);
-            bola.GetComponent<LinearEnemyProjectile>().StartParabolicLaunch(0f, 15f, GetTargetPlayerPosition(true) - Vector3.up, 20f, "x", isVisible: false, manager: m_projectilesManager);
+            bola.GetComponent<LinearEnemyProjectile>().StartParabolicLaunch(0f, 15f, GetTargetPlayerPosition(true) - Vector3.up, 20f, "x", alignDirection: false, projectilesManager: m_projectilesManager);
             yield return WaitForSecondsWithPause(0.78f);
         }
 

@@ -4,11 +4,8 @@ using DG.Tweening;
 using Velberen.ZPIW.UI;
 using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
-using Velberen.ZPIW.Entities.Player;
 using Velberen.ZPIW.Managers;
-using Velberen.ZPIW.Level;
 using Velberen.ZPIW.Utils;
-using Velberen.ZPIW.Entities.UI;
 
 namespace Velberen.ZPIW.Entities.Enemies
 {
@@ -777,7 +774,7 @@ namespace Velberen.ZPIW.Entities.Enemies
             yield return WaitForSecondsWithPause(19f/60f);
             var hacha = Instantiate(m_hacha, m_hacha.transform.position, m_hacha.transform.rotation);
             hacha.GetComponent<LinearEnemyProjectile>().StartParabolicLaunch(0f, 30f, GetTargetPlayerPosition(), 600f, "x",
-                isRepeatable:false, projectilesManager: m_projectilesManager);
+                alignDirection:false, projectilesManager: m_projectilesManager);
 
             Debug.Log("DESACTIVO EL HACHA");
             // The held axe stays hidden after the throw: m_isHachaActive is cleared, so
@@ -850,7 +847,7 @@ namespace Velberen.ZPIW.Entities.Enemies
             m_arbolRodando.m_gameIsPaused = m_isPause.Variable;
 
             // The target is shifted 5 units along +z from the player.
-            m_arbolRodando.StartParabolicLaunch(35, 1.7f, GetTargetPlayerPosition()+ Vector3.forward*5f, 60, "-x",isRepeatable:false,projectilesManager:m_projectilesManager);
+            m_arbolRodando.StartParabolicLaunch(35, 1.7f, GetTargetPlayerPosition()+ Vector3.forward*5f, 60, "-x",alignDirection:false,projectilesManager:m_projectilesManager);
 
             //WAIT ANIMATION TIME
             yield return WaitForSecondsWithPause(1.733f);
@@ -1013,7 +1010,7 @@ namespace Velberen.ZPIW.Entities.Enemies
             }
 
             m_currentEnergy -= amount;
-            m_lenadorEnergyPanel.OnDamageReceived("lenador", m_currentEnergy,amount);
+            m_lenadorEnergyPanel.OnDamageReceived("lenador", m_currentEnergy,amount, true);
             OnShotReceived();
 
             // Energy can go below zero. Die is reached on every hit at or under zero that passes

@@ -1,10 +1,7 @@
 using DG.Tweening;
-using MoreMountains.NiceVibrations;
-using MoreMountains.Tools;
 using Velberen.ZPIW.Utils;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
-using Velberen.ZPIW.Entities.Players;
 using UnityEngine;
 using Rewired;
 using UnityEngine.SceneManagement;

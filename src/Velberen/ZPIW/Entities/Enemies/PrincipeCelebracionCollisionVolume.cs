@@ -1,7 +1,5 @@
-using Velberen.Plugins.SingletonLoader;
 using UnityEngine;
 using Velberen.Plugins.Utils;
-using Velberen.ZPIW.Entities.Enemies.ZPIW.Entities.Enemies;
 using Velberen.ZPIW.UI;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
@@ -69,7 +67,7 @@ namespace Velberen.ZPIW.Entities.Enemies
                 }
             
                 // Fire only starts burning once; hits while already burning skip it.
-                if (type == DamageType.FIRE && !m_enemy.m_isBurning)
+                if (type == DamageType.Fire && !m_enemy.m_isBurning)
                 {
                     m_enemy.TryStartBurning(attackerId);
                 }            

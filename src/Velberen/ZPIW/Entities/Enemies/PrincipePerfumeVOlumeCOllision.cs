@@ -56,7 +56,7 @@ public class PrincipePerfumeVOlumeCOllision : EnemyCollisionVolume
 
             if (m_enemy.m_data.m_sounds.m_sonidosDeImpacto.Length > 0) AudioManager.Instance.PlayOneShot(this, m_enemy.m_data.m_sounds.m_sonidosDeImpacto[Random.Range(0, m_enemy.m_data.m_sounds.m_sonidosDeImpacto.Length)]);
 
-            if (type == DamageType.DAMAGETYPE_FIRE && !m_enemy.m_isBurning) m_enemy.TryStartBurning(attackerId);
+            if (type == DamageType.Fire && !m_enemy.m_isBurning) m_enemy.TryStartBurning(attackerId);
         }
     }
 

@@ -48,7 +48,7 @@ public class ReinaBreakCollisionVolume : EnemyCollisionVolume
             if (m_enemy.m_data.m_sounds.m_sonidosDeImpacto.Length > 0) AudioManager.Instance.PlayOneShot(this, m_enemy.m_data.m_sounds.m_sonidosDeImpacto[Random.Range(0, m_enemy.m_data.m_sounds.m_sonidosDeImpacto.Length)]);
 
            // Fire sets the boss burning only when it is not already burning.
-           if (type == DamageType.DAMAGETYPE_FIRE && !m_enemy.m_isBurning) m_enemy.TryStartBurning(attackerId);
+           if (type == DamageType.Fire && !m_enemy.m_isBurning) m_enemy.TryStartBurning(attackerId);
         }
     }
 

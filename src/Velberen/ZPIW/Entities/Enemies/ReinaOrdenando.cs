@@ -7,7 +7,6 @@ using PelvaNix;
 using PelvaNix.Managers;
 using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Managers;
-using Velberen.ZPIW.Player;
 using Velberen.ZPIW.UI;
 using Velberen.ZPIW.Utils;
 using UnityEngine;

@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.Canvas and CanvasGroup (engine, UI, plain): keep what they are given,
+// draw nothing.
+namespace UnityEngine
+{
+    /// <summary>The root of a UI; keeps its camera.</summary>
+    [RequireComponent(typeof(RectTransform))]
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera { get; set; }
+    }
+
+    /// <summary>Alpha and input flags for a UI subtree; kept, not applied.</summary>
+    public class CanvasGroup : Behaviour
+    {
+        private float m_alpha = 1f;
+
+        public float alpha
+        {
+            get { return m_alpha; }
+            set { m_alpha = Mathf.Clamp01(value); }
+        }
+
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+}
