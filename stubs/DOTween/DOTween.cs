@@ -26,6 +26,10 @@ namespace DG.Tweening
         public static int Kill(object targetOrId, bool complete = false)
         {
             int killed = 0;
+            if (targetOrId == null)
+            {
+                return killed;
+            }
             foreach (Tween t in s_tweens.ToArray())
             {
                 if (t.m_active && t.m_parent == null && (Equals(t.m_target, targetOrId) || Equals(t.m_id, targetOrId)))
@@ -89,6 +93,10 @@ namespace DG.Tweening
 
         private static void Clear()
         {
+            foreach (Tween t in s_tweens.ToArray())
+            {
+                t.Die(false);
+            }
             s_tweens.Clear();
             s_hooked = false;
             EngineLoop.AfterUpdate -= Update;

@@ -79,8 +79,9 @@ namespace DG.Tweening
                 return;
             }
             float full = FullTime;
+            bool before = t < 0f;
+            bool back = t < m_time || (before && m_complete);
             t = Math.Clamp(t, 0f, full);
-            bool back = t < m_time;
             fire &= !back;
             m_time = t;
             if (back)
@@ -90,7 +91,7 @@ namespace DG.Tweening
             float pos = t - m_delay;
             if (!m_started)
             {
-                if (pos < 0f || !fire)
+                if (before || pos < 0f || !fire)
                 {
                     return;
                 }
@@ -101,13 +102,7 @@ namespace DG.Tweening
             float len = Length;
             int done, loop;
             float frac;
-            if (t >= full)
-            {
-                done = m_loops;
-                loop = done - 1;
-                frac = 1f;
-            }
-            else if (pos < 0f)
+            if (before || pos < 0f)
             {
                 if (!back)
                 {
@@ -115,6 +110,12 @@ namespace DG.Tweening
                 }
                 done = loop = 0;
                 frac = 0f;
+            }
+            else if (t >= full)
+            {
+                done = m_loops;
+                loop = done - 1;
+                frac = 1f;
             }
             else if (len <= 0f)
             {
@@ -132,10 +133,7 @@ namespace DG.Tweening
                 m_doneLoops = done;
                 return;
             }
-            if (pos >= 0f)
-            {
-                Call(onUpdate);
-            }
+            Call(onUpdate);
             while (m_doneLoops < done && m_active)
             {
                 m_doneLoops++;
@@ -148,10 +146,18 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Moves a free-standing tween forward; ends its play at the end, auto-killing it if set.</summary>
+        /// <summary>Moves a free-standing tween forward; at the end it stops, auto-killed if set. Errors kill it.</summary>
         internal void Advance(float t)
         {
-            SetTime(t, true);
+            try
+            {
+                SetTime(t, true);
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogException(e);
+                Die(false);
+            }
             if (m_complete && m_active)
             {
                 m_playing = false;

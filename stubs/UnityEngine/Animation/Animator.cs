@@ -82,11 +82,6 @@ namespace UnityEngine
             m_floats[name] = value;
         }
 
-        public void SetFloat(string name, float value, float dampTime, float deltaTime)
-        {
-            m_floats[name] = value;
-        }
-
         public float GetFloat(string name)
         {
             float value;
@@ -146,11 +141,6 @@ namespace UnityEngine
             return m_behaviours.Select(p => p.Value).OfType<T>().FirstOrDefault();
         }
 
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            return m_behaviours.Select(p => p.Value).OfType<T>().ToArray();
-        }
-
         /// <summary>Back to the default state on every layer; parameters are kept.</summary>
         public void Rebind()
         {
@@ -170,13 +160,13 @@ namespace UnityEngine
 
         private float LengthOf(string stateName)
         {
-            AnimationClip clip = m_controller != null ? m_controller.StandInClipFor(stateName) : null;
+            AnimationClip clip = m_controller != null && stateName != null ? m_controller.StandInClipFor(stateName) : null;
             return clip != null ? clip.length : DefaultLength;
         }
 
         private AnimatorStateInfo Info(LayerState state)
         {
-            return new AnimatorStateInfo(state.Name, state.Time, LengthOf(state.Name), speed);
+            return new AnimatorStateInfo(state.Name, state.Time, LengthOf(state.Name));
         }
 
         private LayerState Layer(int layer, bool create)

@@ -32,14 +32,12 @@ namespace UnityEngine
         private readonly string m_name;
         private readonly float m_time;
         private readonly float m_length;
-        private readonly float m_speed;
 
-        internal AnimatorStateInfo(string name, float time, float length, float speed)
+        internal AnimatorStateInfo(string name, float time, float length)
         {
             m_name = name ?? "";
             m_time = time;
             m_length = length;
-            m_speed = speed;
         }
 
         public float length
@@ -51,11 +49,6 @@ namespace UnityEngine
         public float normalizedTime
         {
             get { return m_length > 0f ? m_time / m_length : 0f; }
-        }
-
-        public float speed
-        {
-            get { return m_speed; }
         }
 
         public int shortNameHash

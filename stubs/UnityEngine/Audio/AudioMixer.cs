@@ -23,11 +23,6 @@ namespace UnityEngine.Audio
             return m_values.TryGetValue(name, out value);
         }
 
-        public bool ClearFloat(string name)
-        {
-            return m_values.Remove(name);
-        }
-
         /// <summary>Groups whose path ("Master/FX") contains subPath, ignoring case.</summary>
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
         {

@@ -117,12 +117,6 @@ namespace UnityEngine
             m_curves[type] = curve;
         }
 
-        public AnimationCurve GetCustomCurve(AudioSourceCurveType type)
-        {
-            AnimationCurve curve;
-            return m_curves.TryGetValue(type, out curve) ? curve : null;
-        }
-
         private bool CanPlay()
         {
             return enabled && gameObject.activeInHierarchy;

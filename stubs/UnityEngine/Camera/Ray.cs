@@ -29,10 +29,5 @@ namespace UnityEngine
         {
             return m_origin + m_direction * distance;
         }
-
-        public override string ToString()
-        {
-            return "Origin: " + m_origin + ", Dir: " + m_direction;
-        }
     }
 }

@@ -25,8 +25,8 @@ namespace UnityEngine
     /// <summary>An image asset: its size only.</summary>
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
     }
 
     /// <summary>A 2D image asset.</summary>

@@ -104,11 +104,6 @@ namespace UnityEngine
             get { return m_playing && !m_paused; }
         }
 
-        public bool isPaused
-        {
-            get { return m_paused; }
-        }
-
         public void Play(bool withChildren = true)
         {
             foreach (ParticleSystem ps in Systems(withChildren))
