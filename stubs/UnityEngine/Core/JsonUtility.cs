@@ -46,7 +46,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             }
-            object obj = Activator.CreateInstance(type, true);
+            object obj = New(type);
             using (JsonDocument doc = JsonDocument.Parse(json))
             {
                 ReadInto(doc.RootElement, ref obj);
@@ -64,6 +64,14 @@ namespace UnityEngine
             {
                 ReadInto(doc.RootElement, ref objectToOverwrite);
             }
+        }
+
+        /// <summary>Like the engine, makes a serialized object without a constructor when it has no parameterless one.</summary>
+        private static object New(Type type)
+        {
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
         }
 
         private static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -199,7 +207,7 @@ namespace UnityEngine
             }
             else
             {
-                WriteObject(sb, value ?? Activator.CreateInstance(type, true), pretty, depth);
+                WriteObject(sb, value ?? New(type), pretty, depth);
             }
         }
 
@@ -263,7 +271,7 @@ namespace UnityEngine
                 }
                 return list;
             }
-            object target = existing ?? Activator.CreateInstance(type, true);
+            object target = existing ?? New(type);
             ReadInto(e, ref target);
             return target;
         }
