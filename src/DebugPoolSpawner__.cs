@@ -14,8 +14,16 @@ public class DebugPoolSpawner__ : MonoBehaviour
     private double m_deltaInstanceTime;
     private double m_lastTime;
 
+    /// <summary>
+    /// Takes a batch from the pool every m_spawnRate seconds.
+    /// </summary>
     void Update()
     {
+        if (Time.time - m_lastTime >= m_spawnRate.Value)
+        {
+            m_lastTime = Time.time;
+            InstantiateObjects();
+        }
     }
 
     /// <summary>

@@ -5,11 +5,13 @@ namespace PelvaNix
 	public class ScriptableObjectUtility
 	{
 		/// <summary>
-		/// The path and name parameters are not used; the instance is created in memory only.
+		/// The asset is created in memory under the given name; the path is where the editor saved
+		/// it.
 		/// </summary>
 		public static T CreateAsset<T> (string path, string name) where T : ScriptableObject
 		{
 			T asset = ScriptableObject.CreateInstance<T>();
+			asset.name = name;
 
 			return asset;
 		}

@@ -19,8 +19,22 @@ namespace Velberen.ZPIW.Data
 
         public void SetData(CutSceneRawData data)
         {
-            // Replaces any earlier list, so calling SetData again drops steps added before.
+            // Replaces any earlier list, so calling SetData again drops steps read before.
             m_tracks = new List<CutSceneTrack>();
+            if (data.m_tracksRawData != null)
+            {
+                foreach (CutSceneTrackRawData trackData in data.m_tracksRawData)
+                {
+                    CutSceneTrack track = CreateTrack(trackData.m_tipoAccion);
+                    if (track == null)
+                    {
+                        Debug.LogWarning("Cinematica '" + name + "': tipo de accion desconocido '" + trackData.m_tipoAccion + "'");
+                        continue;
+                    }
+                    track.SetData(trackData);
+                    m_tracks.Add(track);
+                }
+            }
 
             m_musica = data.m_musica;
             // m_loop is only ever set true here, so a false value in new data does not reset an
@@ -37,5 +51,26 @@ namespace Velberen.ZPIW.Data
             }
         }
         #endregion
+
+        /// <summary>
+        /// The step class the action type names (e.g. "Mover"); "Sonido" and "CambiarMusica" name
+        /// the *CutSceneTrack classes, since level event actions bear those names.
+        /// </summary>
+        private static CutSceneTrack CreateTrack(string tipoAccion)
+        {
+            string typeName = typeof(CutSceneTrack).Namespace + "." + tipoAccion;
+            Type type = Type.GetType(typeName);
+            if (type == null || !type.IsSubclassOf(typeof(CutSceneTrack)))
+            {
+                type = Type.GetType(typeName + "CutSceneTrack");
+            }
+            if (type == null || !type.IsSubclassOf(typeof(CutSceneTrack)))
+            {
+                return null;
+            }
+            CutSceneTrack track = (CutSceneTrack)CreateInstance(type);
+            track.name = tipoAccion;
+            return track;
+        }
     }
 }

@@ -40,21 +40,39 @@ namespace Velberen.ZPIW.Data
 
         private void ConstructNewTrack(CutSceneTrack trackData, TimelineAsset timeline, float currentTime)
         {
-            // Only CambiarTexto steps produce anything here; every other step type only adds its
-            // delta to the running time.
-            if(trackData is CambiarTexto)
+            // Each step type builds its clip on a track of its own group; a fade goes on the single
+            // root "Fade" track. Steps with no clip (MostrarTodo, CargaUI, LimpiarTracks,
+            // PararModoSkip, music steps) only add their delta to the running time.
+            if (trackData is Fade) ConstructFade(trackData, timeline, currentTime);
+            else if (trackData is CambiarTexto) ConstructInGroup(ConstructSetText, "SetTextGroup", trackData, timeline, currentTime);
+            else if (trackData is Mostrar) ConstructInGroup(ConstructShow, "ShowGroup", trackData, timeline, currentTime);
+            else if (trackData is Ocultar) ConstructInGroup(ConstructHide, "HideGroup", trackData, timeline, currentTime);
+            else if (trackData is OcultarTodo) ConstructInGroup(ConstructHideAll, "HideAllGroup", trackData, timeline, currentTime);
+            else if (trackData is SonidoCutSceneTrack) ConstructInGroup(ConstructPlaySound, "PlaySoundGroup", trackData, timeline, currentTime);
+            else if (trackData is Voltear) ConstructInGroup(ConstructFlip, "FlipGroup", trackData, timeline, currentTime);
+            else if (trackData is MoverZ) ConstructInGroup(ConstructSetDepth, "SetDepthGroup", trackData, timeline, currentTime);
+            else if (trackData is Onda) ConstructInGroup(ConstructWaveMove, "WaveMoveGroup", trackData, timeline, currentTime);
+            else if (trackData is Mover) ConstructInGroup(ConstructMove, "MoveGroup", trackData, timeline, currentTime);
+            else if (trackData is Rotar) ConstructInGroup(ConstructRotate, "RotateGroup", trackData, timeline, currentTime);
+            else if (trackData is Parpadear) ConstructInGroup(ConstructFlicker, "FlickerGroup", trackData, timeline, currentTime);
+            else if (trackData is MovimientoRuido) ConstructInGroup(ConstructNoiseMove, "NoiseMoveGroup", trackData, timeline, currentTime);
+            else if (trackData is Fundir) ConstructInGroup(ConstructFadeWidget, "FadeWidgetGroup", trackData, timeline, currentTime);
+            else if (trackData is Escalar) ConstructInGroup(ConstructScale, "ScaleGroup", trackData, timeline, currentTime);
+        }
+
+        private void ConstructInGroup(System.Func<CutSceneTrack, TimelineAsset, float, TrackAsset> construct, string groupName,
+            CutSceneTrack trackData, TimelineAsset timeline, float currentTime)
+        {
+            GroupTrack groupTrack = GetGroupTrack(timeline, groupName);
+            // The group is looked up by name among root tracks and created once, so all tracks of
+            // one kind in a timeline share a single group.
+            if (groupTrack == null)
             {
-                GroupTrack setTextGroupTrack = GetGroupTrack(timeline, "SetTextGroup");
-                // The group is looked up by name among root tracks and created once, so all text
-                // tracks of one timeline share a single "SetTextGroup".
-                if (setTextGroupTrack == null)
-                {
-                    setTextGroupTrack = timeline.CreateTrack<GroupTrack>(null, "SetTextGroup");
-                }
-                // The text track is created at root level and moved under the group afterwards,
-                // which is why ConstructSetText searches inside the group.
-                ConstructSetText(trackData, timeline, currentTime).SetGroup(setTextGroupTrack);
+                groupTrack = timeline.CreateTrack<GroupTrack>(null, groupName);
             }
+            // A new track is created at root level and moved under the group afterwards, which is
+            // why the Construct methods search inside the group.
+            construct(trackData, timeline, currentTime).SetGroup(groupTrack);
         }
 
         private TrackAsset ConstructShow(CutSceneTrack trackData, TimelineAsset timeline, float currentTime)

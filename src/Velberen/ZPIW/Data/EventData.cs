@@ -89,12 +89,25 @@ namespace Velberen.ZPIW.Data
         }
 
         /// <summary>
-        /// Every slot of m_eventActions currently receives null from this method.
+        /// Creates the EventAction class of this namespace that the raw type names (e.g.
+        /// "Terremoto"), named after the event, and fills it with its SetData; an unknown type gives
+        /// null. The actions live in memory; m_path is where the editor kept them as assets.
         /// </summary>
         private EventAction CreateEventAction(PelvaNix.XMLSerialization.Events.EventActionRaw data,
             string m_path, string eventName)
         {
-            return null;
+            Type type = Type.GetType(typeof(EventAction).Namespace + "." + data.m_type);
+            if (type == null || !type.IsSubclassOf(typeof(EventAction)))
+            {
+                UnityEngine.Debug.LogWarning("Evento '" + eventName + "': tipo de accion desconocido '" + data.m_type + "'");
+                return null;
+            }
+
+            EventAction action = (EventAction)UnityEngine.ScriptableObject.CreateInstance(type);
+            action.name = eventName + "_" + data.m_type;
+            // ActivarJefe reads nothing, so it has no SetData.
+            type.GetMethod("SetData", new[] { typeof(PelvaNix.XMLSerialization.Events.EventActionRaw) })?.Invoke(action, new object[] { data });
+            return action;
         }
     }
 }

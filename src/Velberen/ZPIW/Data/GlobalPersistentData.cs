@@ -72,19 +72,33 @@ namespace Velberen.ZPIW.Data
             }
         }
 
+        /// <summary>
+        /// Puts every held record back to the values a new player starts with.
+        /// </summary>
         [Button("Prepare data for build", ButtonSizes.Small)]
         void PrepareDataForBuild()
         {
-           
+            m_levelsUnlocked.PrepareForBuild();
+            foreach (LevelStadistics levelStatistics in m_levelStatistics)
+            {
+                levelStatistics.PrepareForBuild();
+            }
+            foreach (CharacterSuitsState suitsState in m_charactersSuitsStates)
+            {
+                suitsState.PrepareForBuild();
+            }
+            m_matchGameSaveData.PrepareForBuild();
         }
 
         //PC
         void SetPcSettings(PcSettings pcSettings)
         {
-            // A missing PC section creates defaults and flags them for initialization.
+            // A loaded PC section is applied to the screen at once; a missing one creates defaults
+            // and flags them for initialization.
             if (pcSettings != null)
             {
                 m_pcSettings = pcSettings;
+                m_pcSettings.ApplySettings();
             }
             else
             {

@@ -1,4 +1,6 @@
+using System.IO;
 using UnityEngine;
+using UnityEditor;
 using System.Xml.Serialization;
 using Sirenix.OdinInspector;
 
@@ -43,10 +45,48 @@ namespace Velberen.ZPIW.Utils
             public string m_endFrame;
         }
 
+        /// <summary>
+        /// Each correction names an animation model file of its entity's folder (one clip per file)
+        /// and sets the first and last frame of that file's clips.
+        /// </summary>
         [Button("Importar correcciones de animaciones")]
         private void ImportCorrections()
         {
-            
+            XmlSerializer serializer = new XmlSerializer(typeof(StartEndFramesData));
+            foreach (string entityPath in Directory.GetDirectories(m_enemiesAnimationsPath))
+            {
+                string xmlPath = entityPath + "/startEndFrames.xml";
+                if (!File.Exists(xmlPath))
+                {
+                    continue;
+                }
+
+                FileStream stream = new FileStream(xmlPath, FileMode.Open);
+                StartEndFramesData data = serializer.Deserialize(stream) as StartEndFramesData;
+                stream.Close();
+
+                foreach (AnimationCorrection correction in data.m_corrections)
+                {
+                    string modelPath = entityPath + "/" + Path.GetFileNameWithoutExtension(correction.m_name) + ".fbx";
+                    ModelImporter importer = AssetImporter.GetAtPath(modelPath) as ModelImporter;
+                    if (importer == null)
+                    {
+                        Debug.LogWarning("No se encuentra la animacion '" + modelPath + "'");
+                        continue;
+                    }
+
+                    // A model never split into clips gives its default clip.
+                    ModelImporterClipAnimation[] clips = importer.clipAnimations.Length > 0 ? importer.clipAnimations : importer.defaultClipAnimations;
+                    foreach (ModelImporterClipAnimation clip in clips)
+                    {
+                        clip.firstFrame = PelvaNix.MathUtils.ParseTextFloat(correction.m_startFrame);
+                        clip.lastFrame = PelvaNix.MathUtils.ParseTextFloat(correction.m_endFrame);
+                    }
+                    importer.clipAnimations = clips;
+                    importer.SaveAndReimport();
+                    Debug.Log("Corregida animacion '" + modelPath + "': " + correction.m_startFrame + " - " + correction.m_endFrame);
+                }
+            }
         }
     }
 }

@@ -1,0 +1,737 @@
+// The level's assets: the variables and events its objects share, each player's set, the player
+// characters, the common enemy, the destructible's item and the data of the first level and of the
+// control-test level. Each set is made on first use and made again once destroyed.
+using System.Collections.Generic;
+using PelvaNix;
+using Velberen.Plugins.Data;
+using Velberen.Plugins.Utils;
+using Velberen.ZPIW;
+using Velberen.ZPIW.Data;
+using Velberen.ZPIW.Data.Data;
+using Velberen.ZPIW.Entities;
+using Velberen.ZPIW.Utils;
+using PelvaNix.XMLSerialization.Events;
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class GameAssets
+    {
+        private static LevelAssets s_level;
+        private static PlayerAssets[] s_players;
+        private static GameObject s_player1Character;
+        private static GameObject s_player2Character;
+        private static GameObject s_commonEnemy;
+        private static GameObject s_ammoItem;
+        private static LevelSetup s_level1;
+        private static LevelSetup s_testControls;
+        private static PlayableCharactersContainer s_player2Characters;
+
+        /// <summary>The variables and events the level's objects share.</summary>
+        public static LevelAssets Level
+        {
+            get { return s_level != null && s_level.IsPaused != null ? s_level : (s_level = new LevelAssets()); }
+        }
+
+        /// <summary>Player 1's and player 2's variables, events, states and animator.</summary>
+        public static PlayerAssets[] Players
+        {
+            get { return s_players != null && s_players[0].CanMove != null ? s_players : (s_players = new[] { new PlayerAssets(0), new PlayerAssets(1) }); }
+        }
+
+        /// <summary>Momotaro for player 1 (what the story option puts in GlobalGameStats.m_player1Character).</summary>
+        public static GameObject Player1Character
+        {
+            get { return s_player1Character != null ? s_player1Character : (s_player1Character = LevelMake.PlayerCharacter("MomotaroPlayer1", Players[0])); }
+        }
+
+        /// <summary>Momotaro for player 2, the one player 2 drops in with.</summary>
+        public static GameObject Player2Character
+        {
+            get { return s_player2Character != null ? s_player2Character : (s_player2Character = LevelMake.PlayerCharacter("MomotaroPlayer2", Players[1])); }
+        }
+
+        /// <summary>The characters player 2 can pick when dropping in (one: Momotaro).</summary>
+        public static PlayableCharactersContainer Player2Characters
+        {
+            get
+            {
+                if (s_player2Characters == null)
+                {
+                    PlayableCharacterList momotaro = LevelMake.Asset<PlayableCharacterList>("MomotaroPlayer2List");
+                    momotaro.m_characters = new[] { Player2Character, Player2Character };
+                    momotaro.m_characterSuitsState = PersistentData.m_charactersSuitsStates[0];
+                    s_player2Characters = LevelMake.Asset<PlayableCharactersContainer>("Player2Characters");
+                    s_player2Characters.m_playableCharacters = new List<PlayableCharacterList> { momotaro };
+                }
+                return s_player2Characters;
+            }
+        }
+
+        /// <summary>The common enemy: walks to the player and grabs; one vital body volume of 3 energy.</summary>
+        public static GameObject CommonEnemy
+        {
+            get { return s_commonEnemy != null ? s_commonEnemy : (s_commonEnemy = LevelMake.CommonEnemy()); }
+        }
+
+        /// <summary>The ammo pick-up the destructible drops (always).</summary>
+        public static GameObject AmmoItem
+        {
+            get { return s_ammoItem != null ? s_ammoItem : (s_ammoItem = LevelMake.AmmoItem()); }
+        }
+
+        /// <summary>The first level: two waves (one enemy, then two), a destructible with an item, the end event.</summary>
+        public static LevelSetup Level1
+        {
+            get { return s_level1 != null && s_level1.Data != null ? s_level1 : (s_level1 = LevelMake.Level1()); }
+        }
+
+        /// <summary>The control-test level: the same stage with infinite ammo and one looping enemy.</summary>
+        public static LevelSetup TestControls
+        {
+            get { return s_testControls != null && s_testControls.Data != null ? s_testControls : (s_testControls = LevelMake.TestControls()); }
+        }
+    }
+
+    /// <summary>What one level scene is built from.</summary>
+    public sealed class LevelSetup
+    {
+        public LevelData Data;
+        public EnemyGenerator Enemies;
+        public LevelEventsContainer Events;
+        public CameraOrientationEventHolder CameraEvents;
+        public LevelStadistics Statistics;
+        public SceneParticleSystemContainer Particles;
+        /// <summary>Infinite ammo while the level is up (the control test).</summary>
+        public bool InfiniteAmmo;
+        /// <summary>The destructible crates (each drops the ammo item): name and position.</summary>
+        public List<KeyValuePair<string, Vector3>> Destructibles = new List<KeyValuePair<string, Vector3>>();
+    }
+
+    /// <summary>The level's shared variables and events.</summary>
+    public sealed class LevelAssets
+    {
+        public BoolVariable IsPaused, PauseAllowed, Player2AllowedToPause, InCinematicMode, LevelEnded, CanCountTime,
+            CanSpawnEnemies, TimeUp, MultiplayerAllowed, GyroAiming;
+        public FloatVariable CurrentTimer, PlayerDepth, MaxDistanceBetweenPlayers, DistanceBetweenPlayers, CleanUpScore,
+            CleanUpPercentage, DestructionScore;
+        public IntVariable MaxDestructibleElements, Credits;
+        public Vector3Variable NextItemTarget;
+        public SpriteVariable Player2Portrait;
+        public GameEvent PlayersDead, Player1Death, Player2Death, NewEnemyGroup, CleanUpUpdated, TimerUpdated, TimeUpEvent,
+            EnemyDeath, EnemyDestroyed, AllowMultiplayer, DisallowMultiplayer, EnableMultiplayer, DisableMultiplayer,
+            MultiplayerSelectionEnabled, MultiplayerSelectionUpdated;
+        public AudioData ShotStart, ShotLoop, ShotEnd, FlameLoop, Damage, Evasion, Caught, Melee, GrenadeShot, GrenadeBlast,
+            AmmoError, Count, Combo, Player2Appears;
+        public EnemyState GrabState;
+
+        public LevelAssets()
+        {
+            ShotStart = GameAssets.Sound("DisparoInicio", 0.2f);
+            ShotLoop = GameAssets.Sound("DisparoCiclo", 0.5f, false, true);
+            ShotEnd = GameAssets.Sound("DisparoFin", 0.3f);
+            FlameLoop = GameAssets.Sound("LanzallamasCiclo", 0.5f, false, true);
+            Damage = GameAssets.Sound("Danyo", 0.5f);
+            Evasion = GameAssets.Sound("Esquiva", 0.4f);
+            Caught = GameAssets.Sound("Atrapado", 0.6f);
+            Melee = GameAssets.Sound("Liberarse", 0.4f);
+            GrenadeShot = GameAssets.Sound("GranadaLanzamiento", 0.4f);
+            GrenadeBlast = GameAssets.Sound("GranadaExplosion", 1f);
+            AmmoError = GameAssets.Sound("SinMunicion", 0.2f);
+            Count = GameAssets.Sound("Recuento", 0.2f, false, true);
+            Combo = GameAssets.Sound("Combo", 0.5f);
+            Player2Appears = GameAssets.Sound("Jugador2Aparece", 1f);
+            LevelMake.Fill(this);
+            PauseAllowed.Value = true;
+            MaxDistanceBetweenPlayers.Value = 6f;
+            PlayerDepth.Value = 2f;
+            Credits.Value = 2;
+            GrabState = LevelMake.Asset<AgarrarEnemyState>("Agarrar");
+        }
+    }
+
+    /// <summary>One player's variables, events, states and animator controller.</summary>
+    public sealed class PlayerAssets
+    {
+        public readonly int Number;
+        public BoolVariable CanMove, IsMoving, IsShooting, ShootPermission, IsShootingGrenade, IsChangingWeapon, CanChangeWeapon,
+            IsDead, IsRecovering, IsCaught, CanReact, CanEvade, CanDoSpecialEvade, SimplifiedControlActive;
+        public IntVariable Lives, Score, Multiplier, MaxMultiplier, DestroyedElements, DestructionPercentage;
+        public FloatVariable DirectionFactor;
+        public SpriteVariable CrosshairSprite;
+        public GameEvent StartedShooting, StoppedShooting, Shot, ForceWeaponChange, WeaponChanged, Damaged, HealthAdded,
+            ShotGrenade, GrenadeUiUpdated, AmmoUiUpdated, ScoreUiUpdated, MultiplierUiUpdated, MultiplierFinished,
+            Reacting, ActionEnded, ReactionEnded, ThrowingGrenade, MeleeAttacking;
+        public Ammo MachinegunAmmo, HeavyMachinegunAmmo, FlamethrowerAmmo, GrenadeAmmo;
+        public CurrentShootImpactHit ShootImpactHit;
+        public CurrentWeapon CurrentWeapon;
+        public CurrentPlayerAnimator CurrentAnimator;
+        public CurrentPlayerState CurrentState;
+        public PlayerState MovementState, SpecialState, ReactionState;
+        public PlayableCharacterStats Stats;
+        public RuntimeAnimatorController Controller;
+
+        public PlayerAssets(int number)
+        {
+            Number = number;
+            LevelMake.Fill(this, "P" + (number + 1));
+            Lives.Value = 2;
+            Multiplier.Value = 1;
+            MachinegunAmmo = LevelMake.Ammo("MachinegunAmmo", 0, true);
+            HeavyMachinegunAmmo = LevelMake.Ammo("HeavyMachinegunAmmo", 100, false);
+            FlamethrowerAmmo = LevelMake.Ammo("FlamethrowerAmmo", 100, false);
+            GrenadeAmmo = LevelMake.Ammo("GrenadeAmmo", 3, false);
+            ShootImpactHit.LayerMask = LayerMask.GetMask("Enemies", "DestructibleEnvironment");
+            CurrentWeapon.m_playerNumber = LevelMake.Int(number);
+            MovementState = LevelMake.State("Movement", this, true);
+            SpecialState = LevelMake.State("Special", this, false);
+            ReactionState = LevelMake.State("Reaction", this, false);
+            Stats = LevelMake.Asset<PlayableCharacterStats>("MomotaroStats");
+            Stats.m_playerIcon = new Sprite();
+            Stats.m_name = "Momotaro";
+            Stats.m_movementSpeed = LevelMake.Float(5f);
+            Stats.m_staticChestAngleOffset = new Vector3Reference();
+            Stats.m_movementLeftChestAngleOffset = new Vector3Reference();
+            Stats.m_movementRightChestAngleOffset = new Vector3Reference();
+            LevelAssets l = GameAssets.Level;
+            Stats.m_damageAudioClip = l.Damage;
+            Stats.m_evasionAudioClip = l.Evasion;
+            Stats.m_caughtAudioClip = l.Caught;
+            Stats.m_meleeAttackAudioClip = l.Melee;
+            Controller = LevelMake.Controller(this);
+        }
+    }
+
+    /// <summary>Makes the level's assets and prefabs.</summary>
+    internal static class LevelMake
+    {
+        internal static T Asset<T>(string name) where T : ScriptableObject
+        {
+            return GameAssets.Asset<T>(name);
+        }
+
+        /// <summary>Gives each variable, event and "Current..." holder field of a set its own asset, named after the field.</summary>
+        internal static void Fill(object set, string prefix = "")
+        {
+            foreach (System.Reflection.FieldInfo f in set.GetType().GetFields())
+            {
+                if (f.FieldType.Namespace == "Velberen.Plugins.Utils" || f.FieldType == typeof(GameEvent) || f.FieldType.Name.StartsWith("Current"))
+                {
+                    ScriptableObject asset = ScriptableObject.CreateInstance(f.FieldType);
+                    asset.name = prefix + f.Name;
+                    f.SetValue(set, asset);
+                }
+            }
+        }
+
+        internal static FloatReference Float(float value)
+        {
+            return new FloatReference { ConstantValue = value };
+        }
+
+        internal static IntReference Int(int value)
+        {
+            return new IntReference { ConstantValue = value };
+        }
+
+        internal static BoolReference Bool(BoolVariable variable)
+        {
+            return new BoolReference { UseConstant = false, Variable = variable };
+        }
+
+        internal static FloatReference Float(FloatVariable variable)
+        {
+            return new FloatReference { UseConstant = false, Variable = variable };
+        }
+
+        internal static IntReference Int(IntVariable variable)
+        {
+            return new IntReference { UseConstant = false, Variable = variable };
+        }
+
+        /// <summary>An ammo asset, its private fields set from JSON as the asset file would set them.</summary>
+        internal static Ammo Ammo(string name, int amount, bool infinite)
+        {
+            Ammo ammo = Asset<Ammo>(name);
+            JsonUtility.FromJsonOverwrite("{\"m_currentAmmo\":" + amount + ",\"m_defaultAmmo\":{\"ConstantValue\":" + amount
+                + ",\"UseConstant\":true},\"m_maxAmmo\":{\"ConstantValue\":999,\"UseConstant\":true},\"m_infinite\":{\"ConstantValue\":"
+                + (infinite ? "true" : "false") + ",\"UseConstant\":true}}", ammo);
+            return ammo;
+        }
+
+        /// <summary>A player state: the movement state gives every permission back, the others take them away.</summary>
+        internal static PlayerState State(string name, PlayerAssets p, bool free)
+        {
+            PlayerState state = Asset<PlayerState>(name);
+            state.m_statePermissions = new List<PlayerState.permissions>
+            {
+                new PlayerState.permissions { m_variable = p.CanMove, m_state = free },
+                new PlayerState.permissions { m_variable = p.ShootPermission, m_state = free },
+                new PlayerState.permissions { m_variable = p.CanReact, m_state = free },
+                new PlayerState.permissions { m_variable = p.CanChangeWeapon, m_state = free },
+                new PlayerState.permissions { m_variable = p.CanEvade, m_state = false },
+            };
+            if (free)
+            {
+                state.m_statePermissions.Add(new PlayerState.permissions { m_variable = p.IsShootingGrenade, m_state = false });
+            }
+            return state;
+        }
+
+        /// <summary>
+        /// The player's animator states. The animator stand-in has no transitions, so each action
+        /// state sets the "Idle" trigger on entry (leaving a frame later) and raises on entry and exit
+        /// the events its clip's animation events and the state graph would give.
+        /// </summary>
+        internal static RuntimeAnimatorController Controller(PlayerAssets p)
+        {
+            RuntimeAnimatorController c = new RuntimeAnimatorController();
+            c.name = "PlayerController";
+            c.StandInAddState("Idle", AnimationClip.StandInCreate("Idle", 1f));
+            c.StandInAddState("Reaccion", AnimationClip.StandInCreate("Esquiva", 0.6f), Leave(), Raise(new[] { p.Reacting }, new[] { p.ActionEnded }));
+            c.StandInAddState("Granada", AnimationClip.StandInCreate("Granada", 0.8f), Leave(), Raise(new[] { p.Reacting, p.ThrowingGrenade }, new[] { p.ActionEnded }));
+            c.StandInAddState("Danyo", AnimationClip.StandInCreate("Danyo", 0.6f), Leave(), Raise(new[] { p.Reacting }, new[] { p.ReactionEnded }));
+            c.StandInAddState("Forcejear", AnimationClip.StandInCreate("Forcejear", 1f), Raise(new[] { p.Reacting }, new GameEvent[0]));
+            c.StandInAddState("Liberarse", AnimationClip.StandInCreate("Liberarse", 0.8f), Leave(), Raise(new[] { p.MeleeAttacking }, new[] { p.ReactionEnded }));
+            c.StandInAddState("LiberarseDirecto", AnimationClip.StandInCreate("LiberarseDirecto", 0.5f), Leave(), Raise(new GameEvent[0], new[] { p.ReactionEnded }));
+            return c;
+        }
+
+        private static StateMachineBehaviour Leave()
+        {
+            AutomaticAnimationParameterSetter setter = Asset<AutomaticAnimationParameterSetter>("Leave");
+            setter.m_setAtStateEnter = true;
+            setter.m_parameterState = true;
+            setter.m_boolParameters = new string[0];
+            setter.m_triggerParameters = new[] { "Idle" };
+            return setter;
+        }
+
+        private static StateMachineBehaviour Raise(GameEvent[] enter, GameEvent[] exit)
+        {
+            AnimatorStateEvent events = Asset<AnimatorStateEvent>("Events");
+            events.m_enterEvents = new List<GameEvent>(enter);
+            events.m_exitEvents = new List<GameEvent>(exit);
+            return events;
+        }
+
+        /// <summary>A new prefab root on the shared prefab shelf, on the given layer.</summary>
+        internal static GameObject Prefab(string name, int layer = 0)
+        {
+            return GameAssets.Prefab(name, go => go.layer = layer);
+        }
+
+        /// <summary>The object's component of that kind, added if a required-component rule has not added it yet.</summary>
+        internal static T Get<T>(GameObject go) where T : Component
+        {
+            T c = go.GetComponent<T>();
+            return c != null ? c : go.AddComponent<T>();
+        }
+
+        internal static GameObject Child(GameObject parent, string name, Vector3 localPosition, int layer = -1)
+        {
+            GameObject go = new GameObject(name);
+            go.layer = layer < 0 ? parent.layer : layer;
+            go.transform.SetParent(parent.transform, false);
+            go.transform.localPosition = localPosition;
+            return go;
+        }
+
+        /// <summary>A blank pooled effect (a particle system with no emitters).</summary>
+        internal static GameObject Effect(string name, int layer = 0)
+        {
+            GameObject go = Prefab(name, layer);
+            AddParticles(go);
+            return go;
+        }
+
+        internal static ParticleSystemInstance AddParticles(GameObject go)
+        {
+            ParticleSystemInstance particles = go.AddComponent<ParticleSystemInstance>();
+            particles.m_isPaused = GameAssets.Level.IsPaused;
+            particles.m_childrenSystemsEmissionRates = new List<float>();
+            return particles;
+        }
+
+        private static WeaponStats Stats(string name, DamageType type, int damage, Ammo p1, Ammo p2, GameObject projectile, GameObject particles)
+        {
+            LevelAssets l = GameAssets.Level;
+            WeaponStats stats = Asset<WeaponStats>(name);
+            stats.m_clipFirstShot = l.ShotStart;
+            stats.m_clipCyclicShot = type == DamageType.Fire ? l.FlameLoop : l.ShotLoop;
+            stats.m_clipLastShot = l.ShotEnd;
+            stats.m_damageType = type;
+            stats.m_damagePerImpact = damage;
+            stats.m_shotsPerSecond = 10;
+            stats.m_radius = 0.3f;
+            stats.m_ammoPlayer1 = p1;
+            stats.m_ammoPlayer2 = p2;
+            stats.m_loopAudioClipDelay = Float(0.1f);
+            stats.m_distanceToShowShotFx = Float(1f);
+            stats.m_maxShotDistance = Float(100f);
+            stats.m_crosshairSprite = new Sprite();
+            stats.m_projectile = projectile;
+            stats.m_shootingParticles = particles;
+            return stats;
+        }
+
+        private static T Weapon<T>(GameObject player, string name, PlayerAssets p, WeaponStats stats) where T : Weapon
+        {
+            GameObject go = Child(player, name, new Vector3(0.3f, 1.2f, 0.4f));
+            T weapon = go.AddComponent<T>();
+            weapon.m_stats = stats;
+            GameAssets.Set(weapon, "m_currentWeapon", p.CurrentWeapon);
+            GameAssets.Set(weapon, "m_shootImpactHit", p.ShootImpactHit);
+            GameAssets.Set(weapon, "m_currentCrosshairSprite", p.CrosshairSprite);
+            weapon.m_shootOrigin = Child(go, "ShootOrigin", new Vector3(0f, 0f, 0.5f)).transform;
+            weapon.m_playerShootEvent = p.Shot;
+            weapon.m_forcePlayerWeaponChange = p.ForceWeaponChange;
+            return weapon;
+        }
+
+        /// <summary>A player character with movement, shooting, two weapons, health, evasion, grenade and break-free.</summary>
+        internal static GameObject PlayerCharacter(string name, PlayerAssets p)
+        {
+            LevelAssets l = GameAssets.Level;
+            GameObject go = Prefab(name, 9);
+            go.tag = "Player";
+            go.AddComponent<Animator>();
+            go.AddComponent<SimpleAnimation>();
+            go.AddComponent<AudioSource>();
+            go.AddComponent<Rigidbody>();
+            BoxCollider body = go.AddComponent<BoxCollider>();
+            body.center = new Vector3(0f, 1f, 0f);
+            body.size = new Vector3(0.6f, 2f, 0.6f);
+            Transform chest = Child(go, "Chest", new Vector3(0f, 1.3f, 0f)).transform;
+
+            PlayerStateManager state = Get<PlayerStateManager>(go);
+            state.m_playerNumber = Int(p.Number);
+            state.m_playerIsCaught = p.IsCaught;
+            state.m_inCinematicMode = l.InCinematicMode;
+            state.m_isPaused = l.IsPaused;
+            state.m_playableCharacterStats = p.Stats;
+            state.m_currentPlayerState = p.CurrentState;
+            state.m_movementState = p.MovementState;
+            state.m_specialState = p.SpecialState;
+            state.m_timeToSpecialAnimation = Float(10f);
+
+            PlayerAnimationManager animation = Get<PlayerAnimationManager>(go);
+            animation.m_currentPlayerAnimator = p.CurrentAnimator;
+            animation.m_playerAnimator = p.Controller;
+            animation.m_playerWindAnimator = p.Controller;
+            animation.m_inCinematicMode = l.InCinematicMode;
+            animation.m_isPaused = l.IsPaused;
+
+            PlayerHealthManager health = Get<PlayerHealthManager>(go);
+            health.m_initialHealth = Int(p.Lives);
+            health.m_shakeDuration = Float(0f);
+            health.m_shakeAmount = Float(0f);
+            health.m_blinkingDuration = Float(1f);
+            health.m_numberOfBlinks = Int(5);
+            health.m_timeToDestroy = Float(0f);
+            health.m_playerIsDead = p.IsDead;
+            health.m_playerIsRecovering = p.IsRecovering;
+            health.m_playerIsCaught = p.IsCaught;
+            health.m_canReact = p.CanReact;
+            health.m_playerCurrentHealth = Int(p.Lives);
+            health.m_playerNumber = Int(p.Number);
+            health.m_timeToRecover = Float(1.5f);
+            health.m_playerDamagedEvent = p.Damaged;
+            health.m_playerAddHealthEvent = p.HealthAdded;
+
+            PlayerMovement movement = Get<PlayerMovement>(go);
+            movement.m_isPaused = l.IsPaused;
+            movement.m_simplifiedControlActive = p.SimplifiedControlActive;
+            movement.m_playerCanMove = p.CanMove;
+            movement.m_playerIsMoving = p.IsMoving;
+            movement.m_playerIsShooting = p.IsShooting;
+            movement.m_multiplayerEnabled = GameAssets.GameStats.m_inMultiplayerMode;
+            movement.m_profundidadDelJugador = l.PlayerDepth;
+            movement.m_distanceBetweenPlayers = l.DistanceBetweenPlayers;
+            movement.m_maxDistanceBetweenPlayers = l.MaxDistanceBetweenPlayers;
+
+            PlayerShooting shooting = Get<PlayerShooting>(go);
+            shooting.m_playerShootPermission = p.ShootPermission;
+            shooting.m_playerIsShooting = p.IsShooting;
+            shooting.m_playerIsShootingGrenade = p.IsShootingGrenade;
+            shooting.m_playerIsChangingWeapon = p.IsChangingWeapon;
+            shooting.m_shootImpactHit = p.ShootImpactHit;
+            shooting.m_currentWeapon = p.CurrentWeapon;
+            shooting.m_playerStartedShooting = p.StartedShooting;
+            shooting.m_playerStopedShooting = p.StoppedShooting;
+
+            PlayerRotation rotation = Get<PlayerRotation>(go);
+            rotation.m_playerChest = chest;
+            rotation.m_minTurningAngle = Float(10f);
+            rotation.m_maxTurningAngle = Float(60f);
+            rotation.m_isPaused = l.IsPaused;
+
+            PlayerEvasion evasion = Get<PlayerEvasion>(go);
+            evasion.m_rightEvasionEffect = Effect("EvasionRight");
+            evasion.m_leftEvasionEffect = Effect("EvasionLeft");
+            evasion.m_specialLeftEvasionEffect = evasion.m_leftEvasionEffect;
+            evasion.m_specialRightEvasionEffect = evasion.m_rightEvasionEffect;
+            evasion.m_canReact = p.CanReact;
+            evasion.m_canEvade = p.CanEvade;
+            evasion.m_canDoSpecialEvade = p.CanDoSpecialEvade;
+            evasion.m_isPaused = l.IsPaused;
+
+            PlayerCaught caught = Get<PlayerCaught>(go);
+            caught.m_playerIsCaught = p.IsCaught;
+            caught.m_inCinematicMode = l.InCinematicMode;
+            caught.m_rotationDuration = Float(0.2f);
+            caught.m_isPaused = l.IsPaused;
+
+            PlayerGrenadeShot grenade = Get<PlayerGrenadeShot>(go);
+            grenade.m_grenadeAmmo = p.GrenadeAmmo;
+            grenade.m_initialGrenades = Int(3);
+            grenade.m_canReact = p.CanReact;
+            grenade.m_canShoot = p.ShootPermission;
+            grenade.m_grenadeProjectile = Grenade();
+            grenade.m_grenadeShotEffect = Effect("GrenadeShot");
+            grenade.m_grenadeShotAudioClip = l.GrenadeShot;
+            grenade.m_playerShotGrenadeEvent = p.ShotGrenade;
+            grenade.m_updateGrenadeUI = p.GrenadeUiUpdated;
+
+            GameObject bullet = Bullet();
+            MachinegunWeapon machinegun = Weapon<MachinegunWeapon>(go, "Machinegun", p,
+                Stats("Machinegun", DamageType.Normal, 1, GameAssets.Players[0].MachinegunAmmo, GameAssets.Players[1].MachinegunAmmo, bullet, Prefab("MuzzleFlash")));
+            GameObject flame = Effect("Flame");
+            flame.AddComponent<FlamethrowerTrail>();
+            FlamethrowerWeapon flamethrower = Weapon<FlamethrowerWeapon>(go, "Flamethrower", p,
+                Stats("Flamethrower", DamageType.Fire, 1, GameAssets.Players[0].FlamethrowerAmmo, GameAssets.Players[1].FlamethrowerAmmo, bullet, flame));
+            flamethrower.gameObject.SetActive(false);
+
+            PlayerWeaponChange weapons = Get<PlayerWeaponChange>(go);
+            weapons.m_playerCanChangeWeapon = p.CanChangeWeapon;
+            weapons.m_playerWeaponChange = p.WeaponChanged;
+            weapons.m_weapons = new Weapon[] { machinegun, flamethrower };
+            weapons.m_ammoErrorSound = l.AmmoError;
+            return go;
+        }
+
+        private static GameObject Bullet()
+        {
+            GameObject go = Prefab("Bullet", 2);
+            go.AddComponent<PooledObject>();
+            CommonProjectile bullet = go.AddComponent<CommonProjectile>();
+            bullet.m_speed = Float(60f);
+            bullet.m_nonImpactLifetime = Float(0.5f);
+            bullet.m_scenarioImpactEffect = Effect("ScenarioImpact", 2);
+            bullet.m_enemyImpactEffect = Effect("EnemyImpact", 2);
+            bullet.m_trailDuration = Float(0.05f);
+            bullet.m_maxTrailScale = Float(1f);
+            bullet.m_projectileTrail = Child(go, "Trail", Vector3.zero).transform;
+            return go;
+        }
+
+        private static GameObject Grenade()
+        {
+            GameObject explosion = Effect("GrenadeExplosion", 2);
+            GrenadeExplosion blast = explosion.AddComponent<GrenadeExplosion>();
+            blast.m_damage = Int(3);
+            blast.m_explosionRadius = Float(2.5f);
+            blast.m_layerMask = LayerMask.GetMask("Enemies", "DestructibleEnvironment");
+            blast.m_explosionAudioData = GameAssets.Level.GrenadeBlast;
+
+            GameObject trail = Effect("GrenadeTrail", 2);
+            GrenadeTrail follow = trail.AddComponent<GrenadeTrail>();
+            follow.m_currentParticles = trail.GetComponent<ParticleSystemInstance>();
+
+            GameObject go = Prefab("Grenade", 2);
+            go.AddComponent<PooledObject>();
+            GrenadeProjectile grenade = go.AddComponent<GrenadeProjectile>();
+            grenade.m_speed = Float(15f);
+            grenade.m_nonImpactLifetime = Float(3f);
+            grenade.m_layerMask = LayerMask.GetMask("Default", "Enemies", "DestructibleEnvironment");
+            grenade.m_grenadeExplosion = explosion;
+            grenade.m_grenadeTrail = follow;
+            return go;
+        }
+
+        /// <summary>The common enemy's data, filled through the game's own XML data types.</summary>
+        private static EnemyData EnemyData()
+        {
+            EnemyData data = Asset<EnemyData>("ZombieComun");
+            data.SetData(new ZombieRawData
+            {
+                m_nombre = "ZombieComun",
+                m_escala = "1",
+                m_puntuacionAlMorir = "100",
+                m_mallas = new MallaZombieData[0],
+                m_zonasDeImpacto = new[] { new ZonaDeImpactoEnemyData { m_malla = "cuerpo", m_energia = "3", m_volumenDeColision = "cuerpo", m_isVital = "true" } },
+                m_armas = new[] { new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] } },
+                m_ia = new ZombiIAData
+                {
+                    m_velocidad = "1",
+                    m_velocidadAlCorrer = "2",
+                    m_detenerseAlRecibirDanyo = "false",
+                    m_agarrarBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_mirarAlJugador = "true", m_frameParaAgarrar = "30", m_distanciaParaAgarrar = "1.2", m_distanciaAgarrando = "0.8" },
+                },
+                m_animaciones = new AnimationsZombie(),
+                m_sonidos = new SonidosZombieRaw(),
+                m_sonidosDeImpacto = new SonidosZombieData[0],
+            });
+            data.m_ia.m_iniciarIaInmediatamente = true;
+            data.m_burningTime = 2f;
+            return data;
+        }
+
+        internal static GameObject CommonEnemy()
+        {
+            LevelAssets l = GameAssets.Level;
+            EnemyData data = EnemyData();
+            GameObject go = Prefab("ZombieComun", 11);
+            go.AddComponent<Animator>();
+            go.AddComponent<AudioSource>();
+            Enemy enemy = go.AddComponent<Enemy>();
+            enemy.m_debug = true;
+            enemy.m_data = data;
+            enemy.m_currentIaData = data.m_ia;
+            enemy.m_currentBehaviour = data.m_ia.m_behaviours[0];
+            enemy.m_currentState = l.GrabState;
+            enemy.m_enemyDeathEvent = l.EnemyDeath;
+            enemy.m_enemyDestroyedEvent = l.EnemyDestroyed;
+            enemy.m_inCinematicMode = Bool(l.InCinematicMode);
+            enemy.m_isPause = Bool(l.IsPaused);
+            enemy.m_additionalPartsToFade = new Renderer[0];
+            enemy.m_props = new GameObject[0];
+
+            GameObject body = Child(go, "cuerpo", Vector3.zero);
+            BoxCollider box = body.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 1.25f, 0f);
+            box.size = new Vector3(1f, 1.5f, 0.6f);
+            EnemyCollisionVolume volume = body.AddComponent<EnemyCollisionVolume>();
+            volume.m_enemy = enemy;
+            volume.m_zone = new ImpactZoneZombie(new ZonaDeImpactoEnemyData { m_malla = "cuerpo", m_energia = "3", m_volumenDeColision = "cuerpo", m_isVital = "true" });
+            volume.m_mesh = Child(body, "Mesh", Vector3.zero);
+            volume.m_mesh.AddComponent<MeshRenderer>();
+            enemy.m_colliders = new Collider[] { box };
+            return go;
+        }
+
+        internal static GameObject AmmoItem()
+        {
+            LevelAssets l = GameAssets.Level;
+            GameObject go = Prefab("AmmoItem");
+            SphereCollider sphere = go.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 0.5f;
+            AmmoItem item = go.AddComponent<AmmoItem>();
+            item.m_score = Int(50);
+            item.m_probabilidadAparicion = Float(100f);
+            item.m_distanceToPlayer = Float(1.5f);
+            item.m_lifetime = Float(10f);
+            item.m_maxJump = Float(1f);
+            item.m_jumpDuration = Float(0.5f);
+            item.m_player1DirectionFactor = GameAssets.Players[0].DirectionFactor;
+            item.m_player2DirectionFactor = GameAssets.Players[1].DirectionFactor;
+            item.m_nextItemTargetPosition = l.NextItemTarget;
+            item.m_itemMesh = Child(go, "Mesh", Vector3.zero);
+            item.m_isPaused = Bool(l.IsPaused);
+            item.m_player1Ammo = GameAssets.Players[0].FlamethrowerAmmo;
+            item.m_player2Ammo = GameAssets.Players[1].FlamethrowerAmmo;
+            item.m_player1AmmoUiUpdateEvent = GameAssets.Players[0].AmmoUiUpdated;
+            item.m_player2AmmoUiUpdateEvent = GameAssets.Players[1].AmmoUiUpdated;
+            item.m_amount = Int(20);
+            return go;
+        }
+
+        private static CameraOrientationEvent View(string name, Vector3 position, Vector3 target)
+        {
+            CameraOrientationEvent view = Asset<CameraOrientationEvent>(name);
+            view.m_name = name;
+            view.m_position = new Vector3Reference { ConstantValue = position };
+            view.m_target = new Vector3Reference { ConstantValue = target };
+            view.m_tiempoTransicion = Float(1f);
+            view.m_tiempoEspera = Float(0f);
+            return view;
+        }
+
+        private static Generador Spawner(string name, float second, float x)
+        {
+            return new Generador
+            {
+                m_nombre = name,
+                m_minuto = "0",
+                m_segundo = "0",
+                m_posicion = x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0 14",
+                m_tiempoParaVolverAEmpezar = "0",
+                m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = second.ToString(System.Globalization.CultureInfo.InvariantCulture), m_enemigo = "Enemigos/ZombieComun.xml" },
+            };
+        }
+
+        /// <summary>Waves through the game's XML data types; every spawner gets the common enemy.</summary>
+        private static EnemyGenerator Waves(string name, params Grupo[] groups)
+        {
+            EnemyGenerator generator = Asset<EnemyGenerator>(name);
+            generator.SetData(new GeneradoresData { m_segundoInicial = "0", m_grupos = groups });
+            foreach (EnemyGroup group in generator.m_groups)
+            {
+                foreach (SpawnerInstance spawner in group.m_spawners)
+                {
+                    spawner.m_enemyPrefab = GameAssets.CommonEnemy;
+                    spawner.m_activadores = spawner.m_activadores ?? new string[0];
+                    spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
+                }
+            }
+            return generator;
+        }
+
+        private static LevelSetup Stage(string name, int id, float cleanUpTarget, EnemyGenerator waves)
+        {
+            LevelAssets l = GameAssets.Level;
+            CameraOrientationEvent view = View("Normal", new Vector3(0f, 1.5f, -8.5f), new Vector3(0f, 1.5f, 10f));
+            LevelSetup setup = new LevelSetup();
+            setup.Data = Asset<LevelData>(name);
+            setup.Data.m_nombre = name;
+            setup.Data.m_levelId = id;
+            setup.Data.m_profundidadDelJugador = l.PlayerDepth.Value;
+            setup.Data.m_sceneXMin = -10f;
+            setup.Data.m_sceneXMax = 10f;
+            setup.Data.m_cameraXMin = -5f;
+            setup.Data.m_cameraXMax = 5f;
+            setup.Data.m_CameraFov = 40f;
+            setup.Data.m_tiempo = 300f;
+            setup.Data.m_objetivoDePuntuacionDeDestruccion = cleanUpTarget;
+            setup.Data.m_tiempoFadeAlComenzar = 1f;
+            setup.Data.m_normalCameraOrientation = view;
+            setup.Data.m_maxDistanceBetweenPlayers = l.MaxDistanceBetweenPlayers;
+            setup.Enemies = waves;
+            setup.CameraEvents = Asset<CameraOrientationEventHolder>(name + "Views");
+            setup.CameraEvents.m_cameraOrientationevents = new[] { view };
+            setup.Particles = Asset<SceneParticleSystemContainer>(name + "Particles");
+            setup.Particles.m_sceneParticleSystems = new SceneParticleSystem[0];
+            setup.Events = Asset<LevelEventsContainer>(name + "Events");
+            // The events the level's end runs: a cinematic one that takes the players' controls,
+            // then the one before the count, which puts up the results.
+            EventData lastDeath = new EventData(new EventDataRaw { m_nombre = "FinalNivelMuerteUltimoEnemigo", m_esCinematico = "true", m_eventActions = new EventActionRaw[0] }, "");
+            EventData results = new EventData(new EventDataRaw { m_nombre = "FinalNivelAntesDeRecuento", m_eventActions = new EventActionRaw[0] }, "");
+            setup.Events.m_eventDatas = new[] { lastDeath, results };
+            List<LevelStadistics> statistics = GameAssets.PersistentData.m_levelStatistics;
+            setup.Statistics = statistics[Mathf.Min(id, statistics.Count) - 1];
+            setup.Destructibles.Add(new KeyValuePair<string, Vector3>("Caja", new Vector3(3f, 1.5f, 8f)));
+            return setup;
+        }
+
+        internal static LevelSetup Level1()
+        {
+            LevelSetup setup = Stage("Level1", 1, 3f, Waves("Level1Waves",
+                new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Zombi1", 1f, 0f) } },
+                new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi2", 0.5f, 0f), Spawner("Zombi3", 3f, 0f) } }));
+            setup.Data.m_unlocksNewCharacter = true;
+            setup.Data.m_characterSuitsState = GameAssets.PersistentData.m_charactersSuitsStates[1];
+            return setup;
+        }
+
+        internal static LevelSetup TestControls()
+        {
+            Generador looping = Spawner("ZombiPrueba", 1f, 0f);
+            looping.m_tiempoParaVolverAEmpezar = "2";
+            LevelSetup setup = Stage("PruebaControl", 1, -1f, Waves("PruebaControlWaves", new Grupo { m_nombre = "Prueba", m_generadores = new[] { looping } }));
+            setup.Data.m_pruebaControl = true;
+            setup.InfiniteAmmo = true;
+            return setup;
+        }
+    }
+}

@@ -1,0 +1,72 @@
+// J16 enemy waves: the first level's spawner, the common enemy's grab state, its attack and death,
+// and the damage path through its collision volume.
+using System;
+using System.Linq;
+using Example;
+using Rewired;
+using UnityEngine;
+using Velberen.ZPIW;
+using Velberen.ZPIW.Entities;
+using Velberen.ZPIW.Managers;
+using PelvaNix.Managers;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class EnemyTests
+    {
+        public EnemyTests()
+        {
+            EngineLoop.Reset();
+        }
+
+        private static Enemy[] Enemies()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Enemy>();
+        }
+
+        [Fact]
+        public void WavesSpawnOnTimeAndTheEnemyWalksUpGrabsAndDies()
+        {
+            LevelTests.StartLevel();
+            EnemySpawner spawner = LevelManager.Instance.GetComponent<EnemySpawner>();
+            Assert.Empty(Enemies());
+            Assert.True(EngineLoop.RunUntil(() => Enemies().Length == 1, 1.5f));
+            Enemy enemy = Enemies()[0];
+            Assert.Equal(new Vector3(0f, 0f, 14f), enemy.m_initialPosition);
+            EngineLoop.Run(1f);
+            Assert.True(enemy.m_isPursuingPlayer);
+            Assert.InRange(enemy.transform.position.z, 12f, 13.5f);
+
+            Assert.True(EngineLoop.RunUntil(() => enemy.m_isAgarrando, 15f));
+            Assert.True(GameAssets.Players[0].IsCaught.Value);
+
+            // Shoot while held frees the player, whose melee blow kills the captor.
+            ReInput.StandInPress(0, "Shoot");
+            EngineLoop.Run(0.5f);
+            ReInput.StandInRelease(0, "Shoot");
+            Assert.True(enemy.m_haveBeginDie);
+            Assert.Equal(1f, GameAssets.Level.CleanUpScore.Value);
+            Assert.True(EngineLoop.RunUntil(() => enemy == null, 3f));
+            Assert.DoesNotContain(enemy, spawner.m_currentEnemies);
+            Assert.True(EngineLoop.RunUntil(() => Enemies().Length == 1, 1.5f));
+        }
+
+        [Fact]
+        public void FireDamageOnTheCollisionVolumeLowersTheEnemysHealthAndBurnsIt()
+        {
+            LevelTests.StartLevel();
+            Assert.True(EngineLoop.RunUntil(() => Enemies().Length == 1 && !Enemies()[0].m_isInmune, 2f));
+            Enemy enemy = Enemies()[0];
+            EnemyCollisionVolume volume = enemy.m_colliders[0].GetComponent<EnemyCollisionVolume>();
+
+            ((IDamageable)volume).TakeDamage(DamageType.Fire, 1);
+
+            Assert.Equal(2, volume.m_zone.m_energy);
+            Assert.True(enemy.m_isBurning);
+            Assert.True(EngineLoop.RunUntil(() => volume.m_zone.m_energy == 1, 1.5f));
+            Assert.False(enemy.m_haveBeginDie);
+        }
+    }
+}

@@ -1,0 +1,256 @@
+// The XML importers (J31) run on the files in Data/ as their inspector buttons run them, the level
+// events they feed (J18), the object lookups by file name, and the PC settings a save applies (J9/J26).
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Serialization;
+using PelvaNix.XMLSerialization.DestructibleElements;
+using PelvaNix.XMLSerialization.Events;
+using UnityEditor;
+using UnityEngine;
+using UnityEngine.Timeline;
+using Object = UnityEngine.Object;
+using Velberen.Plugins.Data;
+using Velberen.ZPIW.Data;
+using Velberen.ZPIW.Entities;
+using Velberen.ZPIW.Managers;
+using Velberen.ZPIW.Utils;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class ImportTests
+    {
+        public ImportTests()
+        {
+            EngineLoop.Reset();
+            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("save").FullName);
+        }
+
+        /// <summary>A file of Data/ as the test output holds it.</summary>
+        internal static string DataFile(string name)
+        {
+            return Path.Combine(AppContext.BaseDirectory, "Data", name);
+        }
+
+        internal static T ReadXml<T>(string path)
+        {
+            using (FileStream stream = File.OpenRead(path))
+            {
+                return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
+            }
+        }
+
+        /// <summary>Presses an inspector button: the tool's private method, as the editor calls it.</summary>
+        internal static void Press(object tool, string button)
+        {
+            tool.GetType().GetMethod(button, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(tool, null);
+        }
+
+        internal static LevelEventsContainer ImportLevelEvents()
+        {
+            LevelEventsContainer events = ScriptableObject.CreateInstance<LevelEventsContainer>();
+            events.SetData(ReadXml<LevelEventsRaw>(DataFile("LevelEvents.xml")), "Assets/Eventos/");
+            return events;
+        }
+
+        [Fact]
+        public void LevelEventsXml_GivesEachActionItsClassAndValues()
+        {
+            AudioData sound = ScriptableObject.CreateInstance<AudioData>();
+            sound.name = "derrumbe";
+
+            EventData[] events = ImportLevelEvents().m_eventDatas;
+
+            EventData data = events[0];
+            Assert.Equal(("Oleada1", 0.5f, "Oleada2"), (data.m_nombre, data.m_tiempoEsperaAntesDeEjecutarse, data.m_desactivadores));
+            EventAction[] actions = data.m_eventActions;
+            Terremoto shake = Assert.IsType<Terremoto>(actions[0]);
+            Assert.Equal((2f, 0.5f, 1.5f, true), (shake.m_primeraSacudidaFuerza, shake.m_primeraSacudidaDuracion, shake.m_segundaSacudidaDuracion, shake.m_utilizarEnReproducirDuracionAcciones));
+            Sonido play = Assert.IsType<Sonido>(actions[1]);
+            Assert.Same(sound, play.m_sonido);
+            Assert.Equal(new Vector3(1f, 2f, 3f), play.m_posicionDesdeElemento);
+            Reproducir wait = Assert.IsType<Reproducir>(actions[2]);
+            Assert.Equal((EventData.TipoDuracion.tiempo, 1f), (wait.m_tipoDuracion, wait.DoAction()));
+            Assert.Equal("Caja", Assert.IsType<DestruirObjeto>(actions[3]).m_nombre);
+            Assert.IsType<ActivarJefe>(actions[4]);
+            // An action type no class bears leaves its slot empty.
+            Assert.Null(Assert.Single(events[1].m_eventActions));
+        }
+
+        [Fact]
+        public void ImportedLevelEvent_RunsItsActionsWhenItsWaveStarts()
+        {
+            Example.Program.Start(Example.GameAssets.LevelSceneName);
+            EngineLoop.Frame();
+            Object.FindObjectOfType<EventManager>().m_levelEventsContainer = ImportLevelEvents();
+            GameObject box = GameObject.Find("Caja");
+
+            // The first wave starts the event of its name: 0.5 s before it runs, 1 s of Reproducir,
+            // then the box is destroyed.
+            EngineLoop.Run(1.3f);
+            Assert.True(box != null);
+            EngineLoop.Run(0.5f);
+            Assert.True(box == null);
+        }
+
+        [Fact]
+        public void DestructiblesXml_BecomesTheLevelsDataAsset()
+        {
+            DestructibleElementsXMLImporter importer = new DestructibleElementsXMLImporter { m_levelName = "Nivel1", m_XmlPath = DataFile("Destructibles.xml") };
+
+            importer.CreateDestructibleObjectsFromXML();
+
+            DestructibleElementData data = Resources.FindObjectsOfTypeAll<DestructibleElementData>().Single(d => d.name == "Nivel1");
+            var barrel = Assert.Single(data.m_objetosDestructibles);
+            Assert.Equal(("Barril", 30, true, 25, 2.5f), (barrel.m_nombre, barrel.m_energia, barrel.m_explotaComoEsfera, barrel.m_danyoAlExplotar, barrel.m_radioDeDanyoAlExplotar));
+            Assert.Equal(new Vector3(1f, 2f, 1f), barrel.m_escalaColision);
+            Assert.Equal(new[] { "sonidos/impacto1.wav", "sonidos/impacto2.wav" }, barrel.m_ficherosImpactoBala);
+            Assert.Equal(("Tapa", 5), (barrel.m_objetosHijos[0].m_nombre, barrel.m_objetosHijos[0].m_energia));
+        }
+
+        [Fact]
+        public void ItemsXml_GivesTheNamedDestructiblesTheirItem()
+        {
+            string folder = Directory.CreateTempSubdirectory("items").FullName;
+            File.Copy(DataFile("Items.xml"), Path.Combine(folder, "Items.xml"));
+            File.WriteAllText(Path.Combine(folder, "notas.txt"), "not read");
+            GameObject lifePrefab = new GameObject("Vida");
+            lifePrefab.SetActive(false);
+            LifeItem life = lifePrefab.AddComponent<LifeItem>();
+            DestructibleElement barrel = Destructible("Barril");
+            DestructibleElement box = Destructible("Caja");
+            GameObject tool = new GameObject("Assigner");
+            DestructibleItemAssigner assigner = tool.AddComponent<DestructibleItemAssigner>();
+            assigner.m_itemXmlPath = folder;
+            assigner.m_elements = new[] { barrel, box };
+
+            Press(assigner, "Assing");
+
+            Assert.Same(life, barrel.m_parameters.m_item);
+            Assert.Null(box.m_parameters.m_item);
+        }
+
+        [Fact]
+        public void SceneLayerXml_PlacesTheMeshesUnderTheParent()
+        {
+            SceneLayer layer = ScriptableObject.CreateInstance<SceneLayer>();
+            layer.m_entities = ReadXml<SceneLayerData>(DataFile("SceneLayer.xml")).m_entities;
+            MeshContainer meshes = ScriptableObject.CreateInstance<MeshContainer>();
+            GameObject tree = new GameObject("arbol");
+            tree.SetActive(false);
+            meshes.m_prefabs = new[] { tree };
+            GameObject parent = new GameObject("Escenario");
+            GameObject tool = new GameObject("Importer");
+            tool.SetActive(false);
+            SceneEnvironmentImporter importer = tool.AddComponent<SceneEnvironmentImporter>();
+            importer.m_layers = new[] { layer };
+            importer.m_meshContainer = meshes;
+            importer.m_parent = parent.transform;
+
+            tool.SetActive(true);
+            EngineLoop.Frame();
+
+            // The entity whose mesh no prefab holds is left out; the mirror of the parent puts X back.
+            Transform placed = Assert.Single(parent.transform.Cast<Transform>());
+            Assert.Equal("Arbol01", placed.name);
+            Assert.Equal(new Vector3(-1f, 2f, 3f), placed.position);
+            Assert.Equal(new Vector3(-1f, 3f, 2f), placed.localScale);
+        }
+
+        [Fact]
+        public void CutSceneXml_BuildsATimelineOfItsSteps()
+        {
+            CutScene cutScene = ScriptableObject.CreateInstance<CutScene>();
+            cutScene.name = "Intro";
+            cutScene.SetData(ReadXml<CutSceneRawData>(DataFile("CutScene.xml")));
+            CutSceneConstructor constructor = new CutSceneConstructor { m_cutScenesData = new[] { cutScene } };
+
+            Assert.Equal(("musica/intro.ogg", true, new Vector2(0.5f, -1f)), (cutScene.m_musica, cutScene.m_loop, cutScene.m_offset));
+            Assert.Equal(new[] { typeof(Mostrar), typeof(Mover), typeof(SonidoCutSceneTrack), typeof(CambiarTexto), typeof(Mostrar), typeof(Fade) }, cutScene.m_tracks.Select(t => t.GetType()));
+
+            Press(constructor, "Construir");
+
+            TimelineAsset timeline = Resources.FindObjectsOfTypeAll<TimelineAsset>().Single(t => t.name == "Intro");
+            Assert.Equal(new[] { "ShowGroup", "MoveGroup", "PlaySoundGroup", "SetTextGroup", "Fade" }, timeline.GetRootTracks().Select(t => t.name));
+            // Both steps on "Alicia" share one track; each clip starts at the sum of the deltas so far.
+            TrackAsset show = Assert.Single(timeline.GetRootTracks().First().GetChildTracks());
+            Assert.Equal(new[] { 0.5, 3.0 }, show.GetClips().Select(c => c.start));
+            TimelineClip fade = Assert.Single(timeline.GetRootTracks().Last().GetClips());
+            Assert.Equal((3.0, 0.5, Fade.TipoDeFadeCutScene.blanco), (fade.start, fade.duration, ((FadeClip)fade.asset).m_template.m_type));
+        }
+
+        [Fact]
+        public void XmlRewrite_TurnsActionTagsIntoActionEvents()
+        {
+            string output = Path.Combine(Directory.CreateTempSubdirectory("rewrite").FullName, "Eventos.xml");
+            XMLReplacing rewrite = new XMLReplacing { m_filePath = DataFile("Rewrite.xml"), m_outputPathWithName = output, m_replacesData = new[] { "Terremoto", "ActivarJefe" } };
+
+            Press(rewrite, "Replace");
+
+            EventActionRaw[] actions = ReadXml<LevelEventsRaw>(output).m_events[0].m_eventActions;
+            Assert.Equal(new[] { "Terremoto", "ActivarJefe" }, actions.Select(a => a.m_type));
+            Assert.Equal("2", actions[0].m_primeraSacudidaFuerza);
+        }
+
+        [Fact]
+        public void StartEndFrames_CorrectTheClipsOfTheNamedModels()
+        {
+            string enemies = Directory.CreateTempSubdirectory("animations").FullName;
+            string zombie = Directory.CreateDirectory(Path.Combine(enemies, "Zombie")).FullName;
+            File.Copy(DataFile("startEndFrames.xml"), Path.Combine(zombie, "startEndFrames.xml"));
+            File.WriteAllText(Path.Combine(zombie, "zombie_andar.fbx"), "");
+            File.WriteAllText(Path.Combine(zombie, "zombie_correr.fbx"), "");
+            Directory.CreateDirectory(Path.Combine(enemies, "SinCorrecciones"));
+            CorrectorStartEndFramesXMLSerializer corrector = new CorrectorStartEndFramesXMLSerializer { m_enemiesAnimationsPath = enemies };
+
+            Press(corrector, "ImportCorrections");
+
+            ModelImporterClipAnimation walk = Assert.Single(((ModelImporter)AssetImporter.GetAtPath(Path.Combine(zombie, "zombie_andar.fbx"))).clipAnimations);
+            Assert.Equal(("zombie_andar", 5f, 40f), (walk.name, walk.firstFrame, walk.lastFrame));
+            Assert.Empty(((ModelImporter)AssetImporter.GetAtPath(Path.Combine(zombie, "zombie_correr.fbx"))).clipAnimations);
+        }
+
+        [Fact]
+        public void SavedResolution_IsAppliedWhenTheBootLoadsTheSave()
+        {
+            Example.Program.Start("Logos");
+            EngineLoop.RunUntil(() => PersistentDataManager.Instance != null, 1f);
+            PcSettings settings = Example.GameAssets.PersistentData.m_pcSettings;
+            (settings.m_currentResolutionWidth, settings.m_currentResolutionHeight, settings.m_currentResolutionRefreshRate) = (1280, 720, 50);
+            settings.m_currentFullScreenMode = (int)FullScreenMode.Windowed;
+            PersistentDataManager.Instance.SaveData();
+            EngineLoop.Reset();
+
+            Example.Program.Start("Logos");
+            EngineLoop.Run(0.5f);
+
+            Assert.Equal((1280, 720, 50, FullScreenMode.Windowed), (Screen.width, Screen.height, Screen.currentResolution.refreshRate, Screen.fullScreenMode));
+        }
+
+        [Fact]
+        public void FindObject_FindsTheLoadedSceneObjectsAndAssetsByFileName()
+        {
+            Example.Program.Start(Example.GameAssets.LevelSceneName);
+            EngineLoop.Frame();
+            AnimationClip walk = AnimationClip.StandInCreate("zombie_andar", 1f);
+
+            Assert.Same(GameObject.Find("Caja"), "Caja".FindGameObject());
+            Assert.Same(Object.FindObjectOfType<LevelManager>().m_player2InstantiationParticles, "particulas/Player2Appears.ps".FindGameObject());
+            Assert.Same(walk, "animaciones/zombie_andar.fbx".FindAnimationClipFromFBX());
+            Assert.Null("NoExiste".FindGameObject());
+            Assert.Null(((string)null).FindAudioData());
+        }
+
+        private static DestructibleElement Destructible(string name)
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            DestructibleElement element = go.AddComponent<DestructibleElement>();
+            element.m_parameters = new DestructibleElementParameters();
+            return element;
+        }
+    }
+}
