@@ -52,12 +52,18 @@ namespace Example
             return go;
         }
 
-        private static void BuildLogos()
+        /// <summary>
+        /// When a scene is started directly (as the editor can), makes the object the Logos scene
+        /// would have left alive and returns its save data's manager; null when that object is there.
+        /// </summary>
+        public static PersistentDataManager PersistentServices()
         {
-            // The placeholder bundle file in StreamingAssets stands for this bundle.
-            AssetBundle.Register(GameAssets.CutSceneBundleName, GameAssets.CutScenes);
+            return Object.FindObjectOfType<PersistentDataManager>() != null ? null : PersistentObject();
+        }
 
-            // PersistentData keeps its object (and the managers under it) through every scene.
+        /// <summary>PersistentData keeps its object (and the managers under it) through every scene.</summary>
+        private static PersistentDataManager PersistentObject()
+        {
             GameObject persistent = new GameObject("PersistentData");
             persistent.SetActive(false);
             persistent.AddComponent<PersistentData>().m_data = new ScriptableObject[] { GameAssets.PersistentData, GameAssets.GameStats, GameAssets.LevelsOrder };
@@ -73,6 +79,15 @@ namespace Example
             Child(persistent, "VibrationManager").AddComponent<VibrationManager>();
             Child(persistent, "SteamAchievmentsManager").AddComponent<SteamAchievmentsManager>();
             persistent.SetActive(true);
+            return data;
+        }
+
+        private static void BuildLogos()
+        {
+            // The placeholder bundle file in StreamingAssets stands for this bundle.
+            AssetBundle.Register(GameAssets.CutSceneBundleName, GameAssets.CutScenes);
+
+            PersistentObject();
 
             AudioManagerObject(GameAssets.LogoSound);
 

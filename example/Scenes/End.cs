@@ -3,10 +3,6 @@
 // roll, the end texts and the option that goes back to the menu); and world 1's boss level
 // (GameAssets.PerroLevelName: a level scene with the bosses' energy panels).
 using System;
-using PelvaNix.InputSystem;
-using PelvaNix.Multilanguage;
-using PelvaNix.Scripts;
-using PelvaNix.VibrationManager;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -170,25 +166,12 @@ namespace Example
         /// </summary>
         private static void EditorStart()
         {
-            if (UnityEngine.Object.FindObjectOfType<PersistentDataManager>() != null)
+            PersistentDataManager data = Scenes.PersistentServices();
+            if (data == null)
             {
                 return;
             }
-            GameObject persistent = Inactive("PersistentData");
-            persistent.AddComponent<PersistentData>().m_data = new ScriptableObject[] { GameAssets.PersistentData, GameAssets.GameStats, GameAssets.LevelsOrder };
-            PersistentDataManager data = persistent.AddComponent<PersistentDataManager>();
-            data.m_persistentData = GameAssets.PersistentData;
-            data.m_otherData = new ScriptableObject[] { GameAssets.LoadedBundles };
-            data.m_cutScenesTexts = GameAssets.CutSceneStrings;
-            data.m_localizationFontContainer = GameAssets.Fonts;
-            data.m_zpiwAudioMixer = GameAssets.Mixer;
             PersistentDataManager.Instance = data;
-            Child(persistent, "PlatformManager").AddComponent<PlatformManager>();
-            Child(persistent, "PCInputHandler").AddComponent<PCInputHandler>();
-            Child(persistent, "LanguageDetector").AddComponent<LanguageDetector>().m_currentLanguage = GameAssets.CurrentLanguage;
-            Child(persistent, "VibrationManager").AddComponent<VibrationManager>();
-            Child(persistent, "SteamAchievmentsManager").AddComponent<SteamAchievmentsManager>();
-            persistent.SetActive(true);
             AssetBundle.Register(GameAssets.CutSceneBundleName, GameAssets.CutScenes);
             GameAssets.LoadedBundles.AddBundle(GameAssets.CutSceneBundleName, AssetBundle.LoadFromMemory(System.Text.Encoding.UTF8.GetBytes(GameAssets.CutSceneBundleName)));
             if (GameAssets.GameStats.m_player1Character == null)

@@ -14,10 +14,7 @@ using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
 using Velberen.ZPIW.Utils;
-using PelvaNix.InputSystem;
 using PelvaNix.Managers;
-using PelvaNix.VibrationManager;
-using Object = UnityEngine.Object;
 
 namespace Example
 {
@@ -37,7 +34,7 @@ namespace Example
 
         public static void Build(LevelSetup setup)
         {
-            PersistentObjects();
+            Scenes.PersistentServices();
             LevelAssets l = GameAssets.Level;
             PlayerAssets[] players = GameAssets.Players;
             GlobalGameStats stats = GameAssets.GameStats;
@@ -277,25 +274,6 @@ namespace Example
                 });
             }
             level.SetActive(true);
-        }
-
-        /// <summary>
-        /// The managers the Logos scene leaves alive, made here when a run starts at the level (as the
-        /// engine's editor can): the save data's manager, the platform, rumble and achievements.
-        /// </summary>
-        private static void PersistentObjects()
-        {
-            if (Object.FindObjectOfType<PersistentDataManager>() != null)
-            {
-                return;
-            }
-            GameObject persistent = Inactive("PersistentData");
-            persistent.AddComponent<PersistentData>().m_data = new ScriptableObject[] { GameAssets.PersistentData, GameAssets.GameStats, GameAssets.LevelsOrder };
-            persistent.AddComponent<PersistentDataManager>().m_persistentData = GameAssets.PersistentData;
-            Child(persistent, "PlatformManager").AddComponent<PlatformManager>();
-            Child(persistent, "VibrationManager").AddComponent<VibrationManager>();
-            Child(persistent, "SteamAchievmentsManager").AddComponent<SteamAchievmentsManager>();
-            persistent.SetActive(true);
         }
 
         /// <summary>A component of the spawned player 1 (0) or 2 (1), or null.</summary>

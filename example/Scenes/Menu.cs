@@ -3,8 +3,6 @@
 // ("CinematicViewer", the name LogosBehaviour loads when its viewer flag is on) and the scene that
 // plays the chosen cut-scenes ("CinematicViewerLoading", with DebugCinematicLoader).
 using System.Collections.Generic;
-using PelvaNix.InputSystem;
-using PelvaNix.VibrationManager;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -51,7 +49,7 @@ namespace Example
 
         public static void BuildMainMenu()
         {
-            Services();
+            Scenes.PersistentServices();
             Scenes.AudioManagerObject(GameAssets.MenuSelect, GameAssets.MenuMove, GameAssets.MenuBack);
             GlobalGameStats stats = GameAssets.GameStats;
 
@@ -465,7 +463,7 @@ namespace Example
         /// <summary>The viewer's menu: one entry per level order entry with cut-scenes (level 1).</summary>
         public static void BuildViewerMenu()
         {
-            Services();
+            Scenes.PersistentServices();
             Scenes.AudioManagerObject(GameAssets.MenuSelect, GameAssets.MenuMove);
             GameObject canvas = Canvas("Canvas");
             CinematicViewerManager manager = canvas.AddComponent<CinematicViewerManager>();
@@ -507,29 +505,6 @@ namespace Example
         }
 
         // ---- helpers ----
-
-        /// <summary>
-        /// When a menu scene is started on its own (as the editor can), the objects the first scene
-        /// keeps through the run are made here.
-        /// </summary>
-        private static void Services()
-        {
-            if (Object.FindObjectOfType<PersistentDataManager>() != null)
-            {
-                return;
-            }
-            GameObject persistent = new GameObject("PersistentData");
-            persistent.SetActive(false);
-            persistent.AddComponent<PersistentData>().m_data = new ScriptableObject[] { GameAssets.PersistentData, GameAssets.GameStats, GameAssets.LevelsOrder };
-            persistent.AddComponent<PersistentDataManager>().m_persistentData = GameAssets.PersistentData;
-            foreach (System.Type service in new[] { typeof(PlatformManager), typeof(VibrationManager) })
-            {
-                GameObject go = new GameObject(service.Name);
-                go.transform.SetParent(persistent.transform, false);
-                go.AddComponent(service);
-            }
-            persistent.SetActive(true);
-        }
 
         private static GameObject Canvas(string name)
         {

@@ -1,4 +1,4 @@
-// J4-J9, J11, J12 and the menu framework (UIMainController, UIDialogLayerController, UINavigationScreen,
+// J4-J12 and the menu framework (UIMainController, UIDialogLayerController, UINavigationScreen,
 // AUIOption): through the example's menu scenes and scripted input, as the program runs them.
 using System;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
+using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
 using Xunit;
@@ -247,6 +248,22 @@ namespace Game.Tests
             Assert.Equal((int)FullScreenMode.Windowed, saved.m_pcSettings.m_currentFullScreenMode);
             Assert.Equal(FullScreenMode.Windowed, UnityEngine.Screen.fullScreenMode);
             Assert.Equal(-5f, GetMixer("Ambient"), 3);
+        }
+
+        [Fact]
+        public void ControlTestOptionLoadsTheControlTestLevelThroughLoading()
+        {
+            ToMainDialog();
+            Press("Down", "Down", "Down", "Confirm");
+            Press("Down", "Down", "Down", "Down", "Down", "Down", "Confirm");
+            Assert.True(EngineLoop.RunUntil(() => IsScene("Loading"), 2f));
+            Assert.True(EngineLoop.RunUntil(() => IsScene("PruebaControl"), 4f));
+
+            Assert.Same(GameAssets.Player1Character, GameAssets.GameStats.m_player1Character);
+            Assert.True(GameAssets.Players[0].HeavyMachinegunAmmo.Infinite);
+            // The level's one spawner loops: its enemy comes back each time it is defeated.
+            Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<Enemy>() != null, 3f));
+            Assert.True(UnityEngine.Object.FindObjectOfType<Enemy>().m_loopingSpawner);
         }
 
         private static float GetMixer(string parameter)

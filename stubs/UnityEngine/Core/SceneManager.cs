@@ -162,7 +162,7 @@ namespace UnityEngine.SceneManagement
             }
             s_activeHandle = s_nextHandle++;
             s_names[s_activeHandle] = sceneName;
-            Debug.Log("[scene] " + sceneName);
+            Debug.Log("[scene] " + sceneName + " t=" + Time.realtimeSinceStartup.ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
             Time.StandInLevelLoaded();
             s_builders[sceneName]();
             sceneLoaded?.Invoke(new Scene(s_activeHandle), LoadSceneMode.Single);
