@@ -2,6 +2,7 @@ using Velberen.Plugins.Utils;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Rewired;
 
 namespace Velberen.ZPIW.UI
 {
@@ -17,6 +18,8 @@ namespace Velberen.ZPIW.UI
 
         private void Change()
         {
+            if (m_changesToLeft) m_galeriaDialog.ChangeCharacterLeft(new InputActionEventData());
+            else m_galeriaDialog.ChangeCharacterRight(new InputActionEventData());
         }
 
         public override void OnPointerUp(PointerEventData eventData)

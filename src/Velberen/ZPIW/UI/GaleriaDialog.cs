@@ -240,7 +240,7 @@ namespace Velberen.ZPIW.UI
 			}
 		}
 
-		private void ChangeCharacterLeft(InputActionEventData data)
+		public void ChangeCharacterLeft(InputActionEventData data)
 		{
 			if (!this.IsFocused)
 			{
@@ -249,7 +249,7 @@ namespace Velberen.ZPIW.UI
 			this.ChangeCharacter(-1, false, data);
 		}
 
-		private void ChangeCharacterRight(InputActionEventData data)
+		public void ChangeCharacterRight(InputActionEventData data)
 		{
 			if (!this.IsFocused)
 			{
