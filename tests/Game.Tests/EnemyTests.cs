@@ -54,6 +54,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MeleeEnemyStartsRunningWithItsRunningDust()
+        {
+            LevelTests.StartLevel();
+            Assert.True(EngineLoop.RunUntil(() => Enemies().Length == 1 && Enemies()[0].m_isPursuingPlayer, 2f));
+            Enemy enemy = Enemies()[0];
+            enemy.m_currentBehaviour.m_particlesWhileRunning = new GameObject("RunningDust");
+            enemy.m_currentBehaviour.m_distanciaParaEmpezarACorrer = 100f;
+            enemy.m_currentBehaviour.m_distanciaParaAtacar = 0.5f;
+            enemy.m_currentState = ScriptableObject.CreateInstance<CuerpoACuerpoEnemyState>();
+            enemy.m_currentState.InitializeState(enemy);
+
+            Assert.True(EngineLoop.RunUntil(() => enemy.m_currentRunningParticles != null, 0.5f));
+        }
+
+        [Fact]
         public void FireDamageOnTheCollisionVolumeLowersTheEnemysHealthAndBurnsIt()
         {
             LevelTests.StartLevel();

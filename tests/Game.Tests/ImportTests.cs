@@ -94,6 +94,15 @@ namespace Game.Tests
             Assert.True(box != null);
             EngineLoop.Run(0.5f);
             Assert.True(box == null);
+
+            // A new event cutting a plain (not cinematic) one leaves the player as it is.
+            PlayerHealthManager health = LevelManager.Instance.m_player1.GetComponent<PlayerHealthManager>();
+            EventManager.Instance.SearchForEvent("Oleada1");
+            EngineLoop.Run(0.3f);
+            health.m_vulnerable = false;
+            EventManager.Instance.SearchForEvent("Oleada1");
+            EngineLoop.Run(0.2f);
+            Assert.False(health.m_vulnerable);
         }
 
         [Fact]

@@ -272,8 +272,7 @@ namespace Velberen.ZPIW.Entities
                 enemy.m_currentRunningParticles = null;
             }
 
-            // The check reads m_particlesMoving, but the pool spawns m_particlesWhileRunning.
-            if (activateParticles && enemy.m_currentBehaviour.m_particlesMoving != null)
+            if (activateParticles && enemy.m_currentBehaviour.m_particlesWhileRunning != null)
             {
                 enemy.m_currentRunningParticles = ObjectPoolingManager.Instance.GetObject(enemy.m_currentBehaviour.m_particlesWhileRunning, true);
                 // The parent is cleared before setting scale and position, so the effect starts at

@@ -203,7 +203,7 @@ namespace Velberen.ZPIW.Utils
             {
                 Debug.Log("¡Se estaba reproduciendo un evento y se corta en seco!");
                 StopCoroutine(m_currentEventExecution);
-                if (m_inCinematicMode)
+                if (m_inCinematicMode.Value)
                 {
                     StopCinematicEventMode();
                 }
@@ -401,7 +401,7 @@ namespace Velberen.ZPIW.Utils
             {
                 // Only restores the game if nothing else has already left cinematic mode, for
                 // example TryToStopEvent.
-                if (m_inCinematicMode)
+                if (m_inCinematicMode.Value)
                 {
                     StopCinematicEventMode();
                 }
