@@ -103,6 +103,13 @@ namespace Game.Tests
             EventManager.Instance.SearchForEvent("Oleada1");
             EngineLoop.Run(0.2f);
             Assert.False(health.m_vulnerable);
+
+            // A camera animation holds its event for the entry transition, the clip and the exit transition.
+            AnimacionCamara camera = ScriptableObject.CreateInstance<AnimacionCamara>();
+            camera.m_animacion = AnimationClip.StandInCreate("Camara", 3f);
+            camera.m_utilizarEnReproducirDuracionAcciones = true;
+            camera.m_tiempoTransicionEntrada = 0.5f;
+            Assert.Equal(3.7f, camera.DoAction(), 3);
         }
 
         [Fact]

@@ -41,9 +41,8 @@ namespace Velberen.ZPIW.Data
 
             if (m_utilizarEnReproducirDuracionAcciones && this.m_animacion != null)
             {
-                // Duration reported to the event sequence. It adds the exit time twice, so for
-                // exit 0.2 and a 3 second clip it returns 3.4.
-                return m_tiempoTransicionSalida + m_animacion.length + m_tiempoTransicionSalida;
+                // Duration reported to the event sequence: entry transition, clip and exit transition.
+                return m_tiempoTransicionEntrada + m_animacion.length + m_tiempoTransicionSalida;
             }
             // Returns 0 when the flag is off or the clip is missing, so the sequence does not
             // wait.
