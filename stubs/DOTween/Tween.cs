@@ -254,24 +254,10 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence AppendInterval(float interval)
-        {
-            m_end += interval;
-            return this;
-        }
-
         public Sequence PrependInterval(float interval)
         {
             Shift(interval);
             return this;
-        }
-
-        public Sequence AppendCallback(TweenCallback callback) => InsertCallback(m_end, callback);
-
-        public Sequence InsertCallback(float at, TweenCallback callback)
-        {
-            Tweener t = DOTween.Add(new Tweener { m_render = p => { }, onComplete = callback });
-            return Insert(at, t);
         }
 
         private bool Adopt(Tween t)

@@ -54,12 +54,6 @@ namespace Rewired
             s_queue.Add(new QueuedInput { m_playerId = playerId, m_action = action, m_value = value, m_source = source });
         }
 
-        /// <summary>Stand-in only: moves the mouse to a screen position.</summary>
-        public static void StandInSetMousePosition(float x, float y)
-        {
-            controllers.Mouse.screenPosition = new Vector2(x, y);
-        }
-
         /// <summary>Stand-in only: connects a joystick, gives it to the first player without one and fires ControllerConnectedEvent.</summary>
         public static Joystick StandInConnectJoystick(string name)
         {

@@ -51,19 +51,6 @@ namespace UnityEngine
             }
         }
 
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                uint hash = 2166136261;
-                foreach (char c in name ?? "")
-                {
-                    hash = (hash ^ c) * 16777619;
-                }
-                return (int)hash;
-            }
-        }
-
         // ---- Parameters ----
 
         public void SetBool(string name, bool value)
@@ -91,12 +78,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             m_ints[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return m_ints.TryGetValue(name, out value) ? value : 0;
         }
 
         /// <summary>Kept until the next animator update, which consumes the triggers set and makes the state named by the last one current on layer 0.</summary>

@@ -51,20 +51,5 @@ namespace UnityEngine
             get { return m_length > 0f ? m_time / m_length : 0f; }
         }
 
-        public int shortNameHash
-        {
-            get { return Animator.StringToHash(m_name); }
-        }
-
-        public int fullPathHash
-        {
-            get { return Animator.StringToHash("Base Layer." + m_name); }
-        }
-
-        /// <summary>Matches the state's name or a "Layer.State" path ending in it.</summary>
-        public bool IsName(string name)
-        {
-            return name == m_name || (name != null && name.EndsWith("." + m_name));
-        }
     }
 }

@@ -71,32 +71,9 @@ namespace UnityEngine
             return m_assets.FirstOrDefault(a => a != null && type.IsInstanceOfType(a) && string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase));
         }
 
-        public Object[] LoadAllAssets()
-        {
-            return m_assets.Where(a => a != null).ToArray();
-        }
-
-        public string[] GetAllAssetNames()
-        {
-            return m_assets.Where(a => a != null).Select(a => a.name.ToLowerInvariant()).ToArray();
-        }
-
         public bool Contains(string name)
         {
             return m_assets.Any(a => a != null && string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase));
-        }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects)
-            {
-                foreach (Object asset in m_assets.Where(a => a != null))
-                {
-                    DestroyImmediate(asset);
-                }
-            }
-            m_assets = new Object[0];
-            DestroyImmediate(this);
         }
 
         private static void Hook()

@@ -12,12 +12,10 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; }
 
         /// <summary>The first enabled camera tagged "MainCamera", or null.</summary>
@@ -50,11 +48,6 @@ namespace UnityEngine
         {
             get { return m_aspect > 0f ? m_aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
             set { m_aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            m_aspect = -1f;
         }
 
         /// <summary>x, y in 0..1 over the view; z is the distance in front of the camera.</summary>

@@ -48,11 +48,6 @@ namespace UnityEngine
             get { return s_height; }
         }
 
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
         public static Resolution currentResolution
         {
             get { return new Resolution { width = s_width, height = s_height, refreshRate = s_refreshRate }; }
@@ -77,12 +72,6 @@ namespace UnityEngine
         {
             get { return s_mode; }
             set { s_mode = value; }
-        }
-
-        public static bool fullScreen
-        {
-            get { return s_mode != FullScreenMode.Windowed; }
-            set { s_mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)

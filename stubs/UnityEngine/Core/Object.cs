@@ -17,7 +17,6 @@ namespace UnityEngine
         internal bool m_destroyed;
 
         public virtual string name { get; set; }
-        public HideFlags hideFlags { get; set; }
 
         public Object()
         {
@@ -390,20 +389,5 @@ namespace UnityEngine
             copy.RegisterCopy(name);
             return copy;
         }
-    }
-
-    /// <summary>Flags on objects; kept, no effect.</summary>
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -22,31 +22,11 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.StandInName(m_handle); }
         }
 
-        public int buildIndex
-        {
-            get { return SceneManager.StandInBuildIndex(name); }
-        }
-
         public int handle
         {
             get { return m_handle; }
         }
 
-        public bool isLoaded
-        {
-            get { return m_handle != 0 && SceneManager.GetActiveScene().m_handle == m_handle; }
-        }
-
-        public bool IsValid()
-        {
-            return m_handle != 0;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = m_handle;
-            return GameObject.Roots().Where(g => g.m_sceneHandle == h && !g.m_dontDestroy).ToArray();
-        }
     }
 
     /// <summary>How a scene is loaded.</summary>
@@ -81,11 +61,6 @@ namespace UnityEngine.SceneManagement
                 s_buildOrder.Add(sceneName);
             }
             s_builders[sceneName] = builder;
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return s_buildOrder.Count; }
         }
 
         public static Scene GetActiveScene()
@@ -171,11 +146,6 @@ namespace UnityEngine.SceneManagement
         internal static string StandInName(int handle)
         {
             return s_names.TryGetValue(handle, out string n) ? n : "";
-        }
-
-        internal static int StandInBuildIndex(string sceneName)
-        {
-            return s_buildOrder.IndexOf(sceneName);
         }
 
         internal static void StandInReset()

@@ -39,11 +39,6 @@ namespace UnityEngine
             return string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(s_names, layerName);
         }
 
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
-        }
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

@@ -14,7 +14,6 @@ namespace UnityEngine.Playables
     {
         private static readonly StandInTickList<PlayableDirector> s_ticking = new StandInTickList<PlayableDirector>(d => d.Tick());
 
-        private Dictionary<Object, Object> m_bindings = new Dictionary<Object, Object>();
         private Run m_run;
         private bool m_woken;
         private bool m_awakePlayPending;
@@ -36,16 +35,6 @@ namespace UnityEngine.Playables
         public event Action<PlayableDirector> played;
         public event Action<PlayableDirector> paused;
         public event Action<PlayableDirector> stopped;
-
-        public void SetGenericBinding(Object key, Object value)
-        {
-            m_bindings[key] = value;
-        }
-
-        public Object GetGenericBinding(Object key)
-        {
-            return key != null && m_bindings.TryGetValue(key, out Object value) ? value : null;
-        }
 
         public void Play(PlayableAsset asset)
         {
@@ -160,7 +149,6 @@ namespace UnityEngine.Playables
 
         internal override void StandInCloned()
         {
-            m_bindings = new Dictionary<Object, Object>(m_bindings);
             m_run = null;
             m_woken = false;
             m_awakePlayPending = false;
@@ -274,7 +262,8 @@ namespace UnityEngine.Playables
             double now = time;
             foreach (TrackRun track in run.m_tracks)
             {
-                object binding = GetGenericBinding(track.m_track);
+                // The game binds no track: every frame's player data is null.
+                object binding = null;
                 Playable mixer = track.m_mixer;
                 mixer.m_node.m_time = now;
                 for (int i = 0; i < track.m_clips.Count; i++)

@@ -79,15 +79,9 @@ namespace UnityEngine.Playables
             return graph.AddNode(null, inputCount);
         }
 
-        public bool IsValid() { return m_node != null; }
-        public PlayableGraph GetGraph() { return m_node.m_graph; }
-        public double GetTime() { return m_node.m_time; }
         public void SetTime(double value) { m_node.m_time = value; }
         public double GetDuration() { return m_node.m_duration; }
         public void SetDuration(double value) { m_node.m_duration = value; }
-        public int GetInputCount() { return m_node.m_inputs.Count; }
-        public Playable GetInput(int inputPort) { return m_node.m_inputs[inputPort]; }
-        public float GetInputWeight(int inputIndex) { return m_node.m_weights[inputIndex]; }
     }
 
     /// <summary>A playable whose work is done by a PlayableBehaviour of type T.</summary>

@@ -33,10 +33,6 @@ namespace UnityEngine.Events
             return m_calls.ToArray();
         }
 
-        public void RemoveAllListeners()
-        {
-            m_calls.Clear();
-        }
     }
 
     /// <summary>An event with no arguments.</summary>
@@ -46,11 +42,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke()
@@ -69,11 +60,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1, T2, T3> call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)

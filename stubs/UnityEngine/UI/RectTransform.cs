@@ -10,18 +10,6 @@ namespace UnityEngine
         private Vector2 m_pivot = new Vector2(0.5f, 0.5f);
         private Vector2 m_sizeDelta = new Vector2(100f, 100f);
 
-        public Vector2 anchorMin
-        {
-            get { return m_anchorMin; }
-            set { m_anchorMin = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_anchorMax; }
-            set { m_anchorMax = value; }
-        }
-
         public Vector2 pivot
         {
             get { return m_pivot; }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (engine, UI, plain): graphics keep their colour, sprite, fill and text;
+// Stand-in for UnityEngine.UI (engine, UI, plain): graphics keep their colour, sprite and text;
 // Button.onClick is a working event; layout and scaling keep their settings and move nothing.
 using System;
 using UnityEngine.Events;
@@ -18,18 +18,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Shows a sprite; keeps it and its fill amount.</summary>
+    /// <summary>Shows a sprite; keeps it.</summary>
     public class Image : Graphic
     {
-        private float m_fillAmount = 1f;
-
         public Sprite sprite { get; set; }
-
-        public float fillAmount
-        {
-            get { return m_fillAmount; }
-            set { m_fillAmount = Mathf.Clamp01(value); }
-        }
     }
 
     /// <summary>Shows a string; its preferred size follows a fixed metric (glyphs half the font size wide, lines one font size high).</summary>
