@@ -9,6 +9,7 @@ using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Utils;
+using static Example.LevelMake;
 
 namespace Example
 {
@@ -161,15 +162,6 @@ namespace Example
             spawner.m_activadores = spawner.m_activadores ?? new string[0];
             spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
             return setup;
-        }
-
-        private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.layer = parent.layer;
-            go.transform.SetParent(parent.transform, false);
-            go.transform.localPosition = localPosition;
-            return go;
         }
 
         /// <summary>A blank pooled effect.</summary>

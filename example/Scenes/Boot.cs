@@ -45,13 +45,6 @@ namespace Example
             return manager;
         }
 
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         /// <summary>
         /// When a scene is started directly (as the editor can), makes the object the Logos scene
         /// would have left alive and returns its save data's manager; null when that object is there.

@@ -12,6 +12,7 @@ using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
 using Velberen.ZPIW.UI.Credits;
+using static Example.Scenes;
 
 namespace Example
 {
@@ -224,20 +225,6 @@ namespace Example
             main.duration = 5f;
             main.loop = true;
             return particles;
-        }
-
-        private static GameObject Inactive(string name)
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            return go;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
         }
     }
 

@@ -15,6 +15,7 @@ using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
 using Velberen.ZPIW.Utils;
 using PelvaNix.Managers;
+using static Example.Scenes;
 
 namespace Example
 {
@@ -282,20 +283,6 @@ namespace Example
             LevelManager manager = LevelManager.Instance;
             GameObject player = manager == null ? null : number == 0 ? manager.m_player1 : manager.m_player2;
             return player != null ? player.GetComponent<T>() : null;
-        }
-
-        private static GameObject Inactive(string name)
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            return go;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
         }
 
         private static CallbackLayer Layer(string id, int layer)

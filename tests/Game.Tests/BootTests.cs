@@ -14,26 +14,10 @@ using Xunit;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class BootTests : IDisposable
+    public class BootTests : EngineTest
     {
-        private readonly string m_data = Path.Combine(Path.GetTempPath(), "boot-tests-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> m_scenes = new List<string>();
         private readonly List<float> m_sceneTimes = new List<float>();
-
-        public BootTests()
-        {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", m_data);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", null);
-            if (Directory.Exists(m_data))
-            {
-                Directory.Delete(m_data, true);
-            }
-        }
 
         /// <summary>Boots to the main menu, starts story mode as HistoriaOption does and runs until the level's cut-scene plays.</summary>
         internal static PlayableDirector StartStoryCutScene()

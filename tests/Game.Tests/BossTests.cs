@@ -14,25 +14,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class BossTests : IDisposable
+    public class BossTests : EngineTest
     {
-        private readonly string m_data = Path.Combine(Path.GetTempPath(), "boss-tests-" + Guid.NewGuid().ToString("N"));
-
-        public BossTests()
-        {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", m_data);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", null);
-            if (Directory.Exists(m_data))
-            {
-                Directory.Delete(m_data, true);
-            }
-        }
-
         private static int Points(string panel)
         {
             BossEnergyPanel energy = Object.FindObjectsOfType<BossEnergyPanel>().FirstOrDefault(p => p.name == panel);

@@ -13,25 +13,9 @@ using Xunit;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class EndTests : IDisposable
+    public class EndTests : EngineTest
     {
-        private readonly string m_data = Path.Combine(Path.GetTempPath(), "end-tests-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> m_scenes = new List<string>();
-
-        public EndTests()
-        {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", m_data);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", null);
-            if (Directory.Exists(m_data))
-            {
-                Directory.Delete(m_data, true);
-            }
-        }
 
         private static string Active => SceneManager.GetActiveScene().name;
 

@@ -15,25 +15,8 @@ using Xunit;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class LevelTests : IDisposable
+    public class LevelTests : EngineTest
     {
-        private readonly string m_data = Path.Combine(Path.GetTempPath(), "level-tests-" + Guid.NewGuid().ToString("N"));
-
-        public LevelTests()
-        {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", m_data);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", null);
-            if (Directory.Exists(m_data))
-            {
-                Directory.Delete(m_data, true);
-            }
-        }
-
         /// <summary>Starts the first level in a mode and lets its set-up run.</summary>
         internal static void StartLevel(GlobalGameStats.GameMode mode = GlobalGameStats.GameMode.Historia)
         {

@@ -17,25 +17,8 @@ using Xunit;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class MenuTests : IDisposable
+    public class MenuTests : EngineTest
     {
-        private readonly string m_data = Path.Combine(Path.GetTempPath(), "menu-tests-" + Guid.NewGuid().ToString("N"));
-
-        public MenuTests()
-        {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", m_data);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", null);
-            if (Directory.Exists(m_data))
-            {
-                Directory.Delete(m_data, true);
-            }
-        }
-
         private static void Press(string action, int player = 0)
         {
             ReInput.StandInPress(player, action);

@@ -8,25 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class SaveTests : IDisposable
+    public class SaveTests : EngineTest
     {
-        private readonly string m_data = Path.Combine(Path.GetTempPath(), "save-tests-" + Guid.NewGuid().ToString("N"));
-
-        public SaveTests()
-        {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", m_data);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", null);
-            if (Directory.Exists(m_data))
-            {
-                Directory.Delete(m_data, true);
-            }
-        }
-
         /// <summary>The first scene's PersistentDataManager, started.</summary>
         private static PersistentDataManager Boot()
         {

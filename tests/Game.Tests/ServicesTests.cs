@@ -18,24 +18,12 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class ServicesTests : IDisposable
+    public class ServicesTests : EngineTest
     {
-        private readonly string m_data = Path.Combine(Path.GetTempPath(), "services-tests-" + Guid.NewGuid().ToString("N"));
-
-        public ServicesTests()
+        public override void Dispose()
         {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", m_data);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", null);
             Environment.SetEnvironmentVariable("STANDIN_STEAM_LANGUAGE", null);
-            if (Directory.Exists(m_data))
-            {
-                Directory.Delete(m_data, true);
-            }
+            base.Dispose();
         }
 
         private static AudioSource SourceOf(AudioData sound)
