@@ -45,10 +45,6 @@ namespace Velberen.ZPIW.Utils
         /// </summary>
         private static T FindByName<T>(string fileName) where T : Object
         {
-            if (string.IsNullOrEmpty(fileName))
-            {
-                return null;
-            }
             string name = Path.GetFileNameWithoutExtension(fileName);
             foreach (T found in Resources.FindObjectsOfTypeAll<T>())
             {
