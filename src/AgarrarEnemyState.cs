@@ -81,8 +81,8 @@ public class AgarrarEnemyState : EnemyState
             if(e.m_mainPlayerTransform.GetComponent<PlayerCaught>().m_canReact.Value||e.m_currentBehaviour.m_ignoraOtrosAgarradores)
             {
                 // Frame counts are converted to seconds assuming 60 frames per second, e.g. 30
-                // frames gives 0.5 s. The division is only fractional if the field is a float.
-                e.m_isAgarrando = e.m_mainPlayerTransform.GetComponent<PlayerCaught>().PlayerGetCaught(e.m_transform, e.m_currentBehaviour.m_frameParaAgarrar / 60);
+                // frames gives 0.5 s.
+                e.m_isAgarrando = e.m_mainPlayerTransform.GetComponent<PlayerCaught>().PlayerGetCaught(e.m_transform, e.m_currentBehaviour.m_frameParaAgarrar / 60f);
                 if (e.m_isAgarrando)
                 {
                     e.m_animator.SetBool("IsRunning", false);
@@ -93,7 +93,7 @@ public class AgarrarEnemyState : EnemyState
 
                     // Slides the enemy to stand m_distanciaAgarrando short of the player along the
                     // approach direction, over the same grab duration.
-                    e.m_transform.DOMove(e.m_mainPlayerTransform.position + m_directionToPlayer.normalized * -e.m_currentBehaviour.m_distanciaAgarrando, e.m_currentBehaviour.m_frameParaAgarrar / 60);
+                    e.m_transform.DOMove(e.m_mainPlayerTransform.position + m_directionToPlayer.normalized * -e.m_currentBehaviour.m_distanciaAgarrando, e.m_currentBehaviour.m_frameParaAgarrar / 60f);
                 }
             
             }

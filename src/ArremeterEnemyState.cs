@@ -173,7 +173,7 @@ public class ArremeterEnemyState : EnemyState
 
         // The hit lands after twice the frame-derived time; with 15 frames that is 0.5 s of
         // charging. m_hasCharged makes it fire once per charge.
-        if (e.m_currentChargeSteep >= (e.m_currentBehaviour.m_frameParaGolpear / 60) * 2 && !e.m_hasCharged)
+        if (e.m_currentChargeSteep >= (e.m_currentBehaviour.m_frameParaGolpear / 60f) * 2 && !e.m_hasCharged)
         {
             e.m_hasCharged = true;
 

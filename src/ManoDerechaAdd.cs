@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEditor;
 using Sirenix.OdinInspector;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
+using UnityEditor;
 
 public class MeshRendererHider : MonoBehaviour
 {

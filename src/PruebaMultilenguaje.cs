@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEditor;
 using PelvaNix.Multilanguage;
 using Sirenix.OdinInspector;
 using Velberen.Plugins.Data;

@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using Example;
-using Rewired;
 using UnityEngine;
 using Velberen.ZPIW;
 using Velberen.ZPIW.Entities;
@@ -42,10 +41,8 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => enemy.m_isAgarrando, 15f));
             Assert.True(GameAssets.Players[0].IsCaught.Value);
 
-            // Shoot while held frees the player, whose melee blow kills the captor.
-            ReInput.StandInPress(0, "Shoot");
-            EngineLoop.Run(0.5f);
-            ReInput.StandInRelease(0, "Shoot");
+            // Breaking free ends in the player's melee blow, which kills the captor.
+            PlayerTests.BreakFree();
             Assert.True(enemy.m_haveBeginDie);
             Assert.Equal(1f, GameAssets.Level.CleanUpScore.Value);
             Assert.True(EngineLoop.RunUntil(() => enemy == null, 3f));

@@ -75,7 +75,7 @@ namespace Game.Tests
             EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Enemy>().Length == 1, 2f);
             Enemy enemy = UnityEngine.Object.FindObjectOfType<Enemy>();
 
-            Hold("Shoot", 0.2f);
+            Hold("Shoot", 0.3f);
 
             Assert.Equal("cuerpo", GameAssets.Players[0].ShootImpactHit.Hit.collider.name);
             Assert.True(enemy.m_haveBeginDie);
@@ -113,7 +113,7 @@ namespace Game.Tests
             Assert.False(p.CanMove.Value);
             Enemy captor = UnityEngine.Object.FindObjectsOfType<Enemy>().Single(e => e.m_isAgarrando);
             EngineLoop.Run(0.2f);
-            Hold("Shoot", 0.05f);
+            PlayerTests.BreakFree();
             EngineLoop.Run(0.1f);
             Assert.False(p.IsCaught.Value);
             Assert.True(captor.m_haveBeginDie);
@@ -131,7 +131,7 @@ namespace Game.Tests
             EngineLoop.RunUntil(() => GameObject.Find("CrosshairP1").transform.localPosition.x >= 270f, 2f);
             ReInput.StandInRelease(0, "CrosshairHorizontalMovement");
 
-            Hold("Shoot", 0.1f);
+            Hold("Shoot", 0.3f);
 
             Assert.Null(GameObject.Find("Caja"));
             Assert.Equal(1, p.DestroyedElements.Value);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Example;
-using PelvaNix.VibrationManager;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,7 +11,6 @@ using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Entities;
 using Xunit;
-using static Velberen.ZPIW.Data.Enumerators;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -54,7 +52,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheZombieAchievementComesAfterElevenKillsWithTheCountStored()
+        public void TheZombieAchievementComesAtTheTenthKillWithTheCountStored()
         {
             List<string> log = new List<string>();
             Application.logMessageReceived += (text, stack, type) => log.Add(text);
@@ -62,21 +60,21 @@ namespace Game.Tests
             EngineLoop.Run(0.1f);
             SteamAchievmentsManager achievements = SteamAchievmentsManager.Instance;
 
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < 9; i++)
             {
                 achievements.AddDeadZombie();
             }
             EngineLoop.Frame();
-            Steamworks.SteamUserStats.GetAchievement("LOGRO_ZOMBIES10", out bool afterTen);
+            Steamworks.SteamUserStats.GetAchievement("LOGRO_ZOMBIES10", out bool afterNine);
             achievements.AddDeadZombie();
             EngineLoop.Frame();
             EngineLoop.Frame();
 
-            Assert.False(afterTen);
-            Steamworks.SteamUserStats.GetAchievement("LOGRO_ZOMBIES10", out bool afterEleven);
-            Assert.True(afterEleven);
+            Assert.False(afterNine);
+            Steamworks.SteamUserStats.GetAchievement("LOGRO_ZOMBIES10", out bool afterTen);
+            Assert.True(afterTen);
             Steamworks.SteamUserStats.GetStat("DEAD_ZOMBIES", out int stored);
-            Assert.Equal(11, stored);
+            Assert.Equal(10, stored);
             Assert.Contains("STORE STATS - SUCCES", log);
         }
 
@@ -134,7 +132,6 @@ namespace Game.Tests
 
             ReInput.StandInConnectJoystick("Pad B");
             Assert.True(ReInput.players.GetPlayer(1).isPlaying);
-            VibrationManager.Instance.SetVibration(VibrationType.MuerteEnemigo, PlayerVibration.Player2);
             ReInput.StandInDisconnectJoystick(first.id);
             Assert.False(ReInput.players.GetPlayer(1).isPlaying);
         }

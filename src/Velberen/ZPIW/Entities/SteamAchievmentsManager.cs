@@ -166,9 +166,7 @@ namespace Velberen.ZPIW.Entities
                         break;
                         
                     case ZPIWAchievement.LOGRO_ZOMBIES10:
-                        // Strictly greater, so the achievement unlocks at the eleventh kill, not
-                        // the tenth.
-                        if (m_nTotalZombiesDead > 10)
+                        if (m_nTotalZombiesDead >= 10)
                         {
                             UnLockAcchievement(achievement);
                         }

@@ -50,10 +50,8 @@ namespace Velberen.ZPIW.Entities
         protected virtual void Start()
         {
             m_beforeTime = 0;
-            // Seconds between shots, e.g. 4 shots per second gives 0.25. If m_shotsPerSecond is an
-            // integer type this is integer division and yields 0 for any rate above 1, so every
-            // frame could fire.
-            m_timeStep = 1 / m_stats.m_shotsPerSecond;
+            // Seconds between shots, e.g. 4 shots per second gives 0.25.
+            m_timeStep = 1f / m_stats.m_shotsPerSecond;
 
             // Player numbers below 1 use the first player's ammo pool; every other value shares
             // the second pool.

@@ -1,0 +1,50 @@
+// J14 aim and shoot, J15 break free: the player's fire rate and grab, in the example's first level.
+using System.Linq;
+using Example;
+using UnityEngine;
+using Velberen.ZPIW.Entities;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class PlayerTests : EngineTest
+    {
+        /// <summary>Taps player 1's Shoot every tenth of a second until the grab is broken; gives the number of taps.</summary>
+        internal static int BreakFree()
+        {
+            int presses = 0;
+            while (GameAssets.Players[0].IsCaught.Value && presses < 20)
+            {
+                LevelTests.Hold("Shoot", 0.05f);
+                presses++;
+            }
+            return presses;
+        }
+
+        [Fact]
+        public void TheMachinegunFiresAtItsRateNotEveryFrame()
+        {
+            LevelTests.StartLevel();
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<Enemy>().Any(e => !e.m_isInmune), 2f));
+            Enemy enemy = Object.FindObjectOfType<Enemy>();
+            EnemyCollisionVolume volume = enemy.m_colliders[0].GetComponent<EnemyCollisionVolume>();
+
+            // Ten shots a second: a hold of 0.15 s fires twice at the enemy's three points of energy.
+            LevelTests.Hold("Shoot", 0.15f);
+
+            Assert.Equal(1, volume.m_zone.m_energy);
+            Assert.False(enemy.m_haveBeginDie);
+        }
+
+        [Fact]
+        public void BreakingAGrabTakesSeveralShootPresses()
+        {
+            LevelTests.StartLevel();
+            Assert.True(EngineLoop.RunUntil(() => GameAssets.Players[0].IsCaught.Value, 20f));
+
+            // The grab's 30 frames are half a second before a press counts.
+            Assert.InRange(BreakFree(), 5, 7);
+        }
+    }
+}
