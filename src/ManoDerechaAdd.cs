@@ -15,11 +15,12 @@ public class ManoDerechaAdd : MonoBehaviour
     [Button("Añadir mano derecha")]
     void AddManoDerecha()
     {
-        // Each iteration creates a new root object named "mano_derecha" in the open scene; an
-        // empty array creates none.
+        // Each iteration creates an object named "mano_derecha" under the enemy's bone named
+        // m_nombreHuesoPadre (a root object if it has none); an empty array creates none.
         foreach(GameObject obj in m_enemies)
         {
             GameObject manoDerecha = new GameObject("mano_derecha");
+            manoDerecha.transform.SetParent(System.Array.Find(obj.GetComponentsInChildren<Transform>(true), hueso => hueso.name == m_nombreHuesoPadre), false);
         }
     }
     #endregion

@@ -225,8 +225,6 @@ namespace Velberen.Plugins.Utils
             }
             else
             {
-                // Every tween starts from 0 and not from the layer's current scale, so layers drop
-                // to 0 and then ramp up to the target.
                 float[] layerValues = new float[m_callbackLayers.Length];
                 Tween[] layerTimescaleTweens = new Tween[m_callbackLayers.Length];
 
@@ -235,7 +233,7 @@ namespace Velberen.Plugins.Utils
                     int index = i;
                     // index is copied per iteration so each closure writes its own layer.
                     // Capturing i would leave every callback pointing at the final value.
-                    layerTimescaleTweens[i] = DOTween.To(() => layerValues[index], x => layerValues[index] = x, timeScale, timeTransition);
+                    layerTimescaleTweens[i] = DOTween.To(() => m_callbackLayers[index].m_timeScale, x => layerValues[index] = x, timeScale, timeTransition);
                     layerTimescaleTweens[i].OnUpdate(() =>
                     {
                         m_callbackLayers[index].m_timeScale = layerValues[index];

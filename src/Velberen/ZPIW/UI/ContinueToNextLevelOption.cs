@@ -101,8 +101,7 @@ namespace Velberen.ZPIW.UI
         {
             if (!m_alreadySelected)
             {
-                // Vibrates only Player2's pad, whichever player pressed.
-                PelvaNix.Scripts.Singleton<PelvaNix.VibrationManager.VibrationManager>.Instance.SetVibration(ZPIW.Data.Enumerators.VibrationType.BotonEspecial, ZPIW.Data.Enumerators.PlayerVibration.Player2);
+                PelvaNix.Scripts.Singleton<PelvaNix.VibrationManager.VibrationManager>.Instance.SetVibration(ZPIW.Data.Enumerators.VibrationType.BotonEspecial, data.playerId == 0 ? ZPIW.Data.Enumerators.PlayerVibration.Player1 : ZPIW.Data.Enumerators.PlayerVibration.Player2);
                 m_alreadySelected = true;
                 m_fade.gameObject.SetActive(true);
                 // The scene changes only after the fade; turning this object off during the fade

@@ -234,9 +234,8 @@ namespace Velberen.ZPIW.UI
             //Comprobamos si el texto se pasa de la altura máxima
             if (m_text.preferredHeight > m_text.rectTransform.sizeDelta.y)
             {
-                // The preferred height is already in screen pixels, yet it is multiplied again by
-                // the screen relation.
-                m_text.rectTransform.sizeDelta = new Vector2(m_text.rectTransform.sizeDelta.x, m_text.preferredHeight * screenRelation);
+                // The preferred height is already in screen pixels.
+                m_text.rectTransform.sizeDelta = new Vector2(m_text.rectTransform.sizeDelta.x, m_text.preferredHeight);
             }
 
             //Necesitamos cambiar el sprite dependiendo de si es Normal o burbuja
@@ -325,10 +324,7 @@ namespace Velberen.ZPIW.UI
                                 //Actualizamos la posición de la Dialogue tail con esta misma lógica (en el caso de que sea una caja normal)
                                 if (tailActive && !exclamationType)
                                 {
-                                    // While following, the tail uses only the fixed difference and
-                                    // not the half width from the first placement, so it can jump
-                                    // after the first frame.
-                                    m_dialogueTail.rectTransform.position = new Vector2(currentPosition.x + (TailHorizontalPositionDifference * screenRelation), m_rectTransform.position.y + (TailHeightDifference * screenRelation));
+                                    m_dialogueTail.rectTransform.position = new Vector2(currentPosition.x + (horizontalTailPosition * screenRelation), m_rectTransform.position.y + (TailHeightDifference * screenRelation));
                                 }
                             }
                             else

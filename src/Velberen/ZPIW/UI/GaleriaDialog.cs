@@ -202,7 +202,7 @@ namespace Velberen.ZPIW.UI
 
 		/// <summary>
 		/// Advances the suit index with wraparound. A locked target, or a single suit where the
-		/// index cannot change, drops the index back to suit 0 without refreshing the shown model.
+		/// index cannot change, drops the index back to suit 0 and shows suit 0 if it was not shown.
 		/// </summary>
 		private void ChangeSuit(InputActionEventData data)
 		{
@@ -237,6 +237,10 @@ namespace Velberen.ZPIW.UI
 			else
 			{
 				m_characters[CurrentCharacterIndex].m_currentSuitIndex = 0;
+				if (prevIndex != 0)
+				{
+					ChangeCharacter(0, true, data);
+				}
 			}
 		}
 
