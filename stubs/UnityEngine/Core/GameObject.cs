@@ -77,30 +77,44 @@ namespace UnityEngine
             RefreshActive(true);
         }
 
-        /// <summary>Works out the active state again for this object and its children, sending the messages.</summary>
+        /// <summary>
+        /// Works out the active state again for this object and its children, then sends the
+        /// messages: as in the engine, the whole hierarchy has its new state before any component
+        /// is woken or disabled.
+        /// </summary>
         internal void RefreshActive(bool recurse)
         {
-            Transform parent = m_transform.parent;
-            bool now = m_activeSelf && !m_destroyed && (parent == null || parent.gameObject.m_activeInHierarchy);
-            if (now != m_activeInHierarchy)
+            List<GameObject> changed = new List<GameObject>();
+            UpdateActiveInHierarchy(changed);
+            foreach (GameObject go in changed)
             {
-                m_activeInHierarchy = now;
-                foreach (Component c in m_components.ToArray())
+                foreach (Component c in go.m_components.ToArray())
                 {
-                    if (now)
+                    if (go.m_activeInHierarchy)
                     {
                         c.WakeIfNeeded();
                     }
-                    if (!m_activeInHierarchy)
+                    else
                     {
                         EngineLoop.StopCoroutinesOf(c);
                     }
                     c.UpdateEnabledState();
                 }
             }
-            foreach (Transform child in m_transform.m_children.ToArray())
+        }
+
+        private void UpdateActiveInHierarchy(List<GameObject> changed)
+        {
+            Transform parent = m_transform.parent;
+            bool now = m_activeSelf && !m_destroyed && (parent == null || parent.gameObject.m_activeInHierarchy);
+            if (now != m_activeInHierarchy)
             {
-                child.gameObject.RefreshActive(true);
+                m_activeInHierarchy = now;
+                changed.Add(this);
+            }
+            foreach (Transform child in m_transform.m_children)
+            {
+                child.gameObject.UpdateActiveInHierarchy(changed);
             }
         }
 
