@@ -1,5 +1,6 @@
-// The XML importers (J31) run on the files in Data/ as their inspector buttons run them, the level
-// events they feed (J18), the object lookups by file name, and the PC settings a save applies (J9/J26).
+// The XML importers (J31) run on the files in Data/ as their inspector buttons on the importers
+// component run them, saving their assets; the level events they feed (J18), the object lookups by
+// file name, and the PC settings a save applies (J9/J26).
 using System;
 using System.IO;
 using System.Linq;
@@ -21,12 +22,42 @@ using Xunit;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class ImportTests
+    public class ImportTests : EngineTest
     {
+        private readonly string m_project = Directory.GetCurrentDirectory();
+
+        /// <summary>The editor's working folder is the project's: the test's folder, deleted afterwards.</summary>
         public ImportTests()
         {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("save").FullName);
+            Directory.SetCurrentDirectory(Directory.CreateDirectory(m_data).FullName);
+        }
+
+        public override void Dispose()
+        {
+            Directory.SetCurrentDirectory(m_project);
+            base.Dispose();
+        }
+
+        /// <summary>A new object holding the importers, as dragging the component into a scene makes it.</summary>
+        internal static XMLImporters Importers()
+        {
+            return new GameObject("Importers").AddComponent<XMLImporters>();
+        }
+
+        /// <summary>
+        /// Points a reader at a Data/ file and the assets folder, presses its button, and gives the
+        /// asset it saved there, named after the file.
+        /// </summary>
+        internal static T Import<T>(object reader, string button, string xml) where T : ScriptableObject
+        {
+            string name = Path.GetFileNameWithoutExtension(xml);
+            foreach ((string field, string value) in new[] { ("m_name", name), ("m_XmlPath", DataFile(xml)), ("m_outPutPath", "Assets/Data") })
+            {
+                reader.GetType().GetField(field).SetValue(reader, value);
+            }
+            Press(reader, button);
+            Assert.True(File.Exists(Path.Combine("Assets/Data", name + ".asset")));
+            return Resources.FindObjectsOfTypeAll<T>().Single(a => a.name == name);
         }
 
         /// <summary>A file of Data/ as the test output holds it.</summary>
@@ -51,9 +82,7 @@ namespace Game.Tests
 
         internal static LevelEventsContainer ImportLevelEvents()
         {
-            LevelEventsContainer events = ScriptableObject.CreateInstance<LevelEventsContainer>();
-            events.SetData(ReadXml<LevelEventsRaw>(DataFile("LevelEvents.xml")), "Assets/Eventos/");
-            return events;
+            return Import<LevelEventsContainer>(Importers().m_events, "CreateEventsFromXML", "LevelEvents.xml");
         }
 
         [Fact]
@@ -115,10 +144,13 @@ namespace Game.Tests
         [Fact]
         public void DestructiblesXml_BecomesTheLevelsDataAsset()
         {
-            DestructibleElementsXMLImporter importer = new DestructibleElementsXMLImporter { m_levelName = "Nivel1", m_XmlPath = DataFile("Destructibles.xml") };
+            DestructibleElementsXMLImporter importer = Importers().m_destructibles;
+            (importer.m_levelName, importer.m_XmlPath) = ("Nivel1", DataFile("Destructibles.xml"));
 
             importer.CreateDestructibleObjectsFromXML();
 
+            // Saved where its path field says.
+            Assert.True(File.Exists(Path.Combine(importer.m_outPutPath, "Nivel1.asset")));
             DestructibleElementData data = Resources.FindObjectsOfTypeAll<DestructibleElementData>().Single(d => d.name == "Nivel1");
             var barrel = Assert.Single(data.m_objetosDestructibles);
             Assert.Equal(("Barril", 30, true, 25, 2.5f), (barrel.m_nombre, barrel.m_energia, barrel.m_explotaComoEsfera, barrel.m_danyoAlExplotar, barrel.m_radioDeDanyoAlExplotar));
@@ -130,7 +162,7 @@ namespace Game.Tests
         [Fact]
         public void ItemsXml_GivesTheNamedDestructiblesTheirItem()
         {
-            string folder = Directory.CreateTempSubdirectory("items").FullName;
+            string folder = Directory.CreateDirectory("items").FullName;
             File.Copy(DataFile("Items.xml"), Path.Combine(folder, "Items.xml"));
             File.WriteAllText(Path.Combine(folder, "notas.txt"), "not read");
             GameObject lifePrefab = new GameObject("Vida");
@@ -152,8 +184,7 @@ namespace Game.Tests
         [Fact]
         public void SceneLayerXml_PlacesTheMeshesUnderTheParent()
         {
-            SceneLayer layer = ScriptableObject.CreateInstance<SceneLayer>();
-            layer.m_entities = ReadXml<SceneLayerData>(DataFile("SceneLayer.xml")).m_entities;
+            SceneLayer layer = Import<SceneLayer>(Importers().m_sceneLayers, "CreateSceneLayerFromXML", "SceneLayer.xml");
             MeshContainer meshes = ScriptableObject.CreateInstance<MeshContainer>();
             GameObject tree = new GameObject("arbol");
             tree.SetActive(false);
@@ -179,17 +210,17 @@ namespace Game.Tests
         [Fact]
         public void CutSceneXml_BuildsATimelineOfItsSteps()
         {
-            CutScene cutScene = ScriptableObject.CreateInstance<CutScene>();
-            cutScene.name = "Intro";
-            cutScene.SetData(ReadXml<CutSceneRawData>(DataFile("CutScene.xml")));
-            CutSceneConstructor constructor = new CutSceneConstructor { m_cutScenesData = new[] { cutScene } };
+            XMLImporters importers = Importers();
+            CutScene cutScene = Import<CutScene>(importers.m_cutScenes, "CreateCutSceneFromXML", "CutScene.xml");
+            CutSceneConstructor constructor = importers.m_cutSceneConstructor;
+            constructor.m_cutScenesData = new[] { cutScene };
 
             Assert.Equal(("musica/intro.ogg", true, new Vector2(0.5f, -1f)), (cutScene.m_musica, cutScene.m_loop, cutScene.m_offset));
             Assert.Equal(new[] { typeof(Mostrar), typeof(Mover), typeof(SonidoCutSceneTrack), typeof(CambiarTexto), typeof(Mostrar), typeof(Fade) }, cutScene.m_tracks.Select(t => t.GetType()));
 
             Press(constructor, "Construir");
 
-            TimelineAsset timeline = Resources.FindObjectsOfTypeAll<TimelineAsset>().Single(t => t.name == "Intro");
+            TimelineAsset timeline = Resources.FindObjectsOfTypeAll<TimelineAsset>().Single(t => t.name == "CutScene");
             Assert.Equal(new[] { "ShowGroup", "MoveGroup", "PlaySoundGroup", "SetTextGroup", "Fade" }, timeline.GetRootTracks().Select(t => t.name));
             // Both steps on "Alicia" share one track; each clip starts at the sum of the deltas so far.
             TrackAsset show = Assert.Single(timeline.GetRootTracks().First().GetChildTracks());
@@ -199,14 +230,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GeneratorsXml_BecomesTheLevelsEnemyGenerator()
+        {
+            EnemyGenerator waves = Import<EnemyGenerator>(Importers().m_generators, "CreateGeneratorsFromXML", "Generators.xml");
+
+            EnemyGroup group = Assert.Single(waves.m_groups);
+            SpawnerInstance spawner = Assert.Single(group.m_spawners);
+            Assert.Equal((2f, "Oleada1", true), (waves.m_segundoInicial, group.m_name, group.m_executeOnlyOneTime));
+            Assert.Equal(("Zombi1", "ZombieComun", new Vector3(0f, 0f, 14f)), (spawner.m_name, spawner.m_enemyData, spawner.m_position));
+            Assert.Equal(new[] { "Caja" }, spawner.m_activadores);
+        }
+
+        [Fact]
+        public void EnemyXml_BecomesTheEnemysData()
+        {
+            EnemyData enemy = Import<EnemyData>(Importers().m_enemies, "CreateEnemyDataFromXML", "Enemy.xml");
+
+            Assert.Equal(("ZombieComun", 1.5f, 100, true, EnemyData.TipoEnemigo.Enano), (enemy.m_name, enemy.m_scale, enemy.m_scoreAtDeath, enemy.m_flyAtDeath, enemy.m_tipoEnemigo));
+            Assert.Equal(("cuerpo", "mallas/cuerpo.mesh"), (enemy.m_mallas[0].m_name, enemy.m_mallas[0].m_mesh));
+            Assert.Equal(("cuerpo", 3, true), (enemy.m_impactZones[0].m_mesh, enemy.m_impactZones[0].m_energy, enemy.m_impactZones[0].m_isVital));
+            Assert.Equal(("hueso", 2), (enemy.m_weapons.prop, enemy.m_weapons.energiaProyectil));
+        }
+
+        [Fact]
         public void XmlRewrite_TurnsActionTagsIntoActionEvents()
         {
-            string output = Path.Combine(Directory.CreateTempSubdirectory("rewrite").FullName, "Eventos.xml");
-            XMLReplacing rewrite = new XMLReplacing { m_filePath = DataFile("Rewrite.xml"), m_outputPathWithName = output, m_replacesData = new[] { "Terremoto", "ActivarJefe" } };
+            XMLReplacing rewrite = Importers().m_xmlReplacing;
+            (rewrite.m_filePath, rewrite.m_outputPathWithName, rewrite.m_replacesData) = (DataFile("Rewrite.xml"), "Eventos.xml", new[] { "Terremoto", "ActivarJefe" });
 
             Press(rewrite, "Replace");
 
-            EventActionRaw[] actions = ReadXml<LevelEventsRaw>(output).m_events[0].m_eventActions;
+            EventActionRaw[] actions = ReadXml<LevelEventsRaw>("Eventos.xml").m_events[0].m_eventActions;
             Assert.Equal(new[] { "Terremoto", "ActivarJefe" }, actions.Select(a => a.m_type));
             Assert.Equal("2", actions[0].m_primeraSacudidaFuerza);
         }
@@ -214,13 +268,14 @@ namespace Game.Tests
         [Fact]
         public void StartEndFrames_CorrectTheClipsOfTheNamedModels()
         {
-            string enemies = Directory.CreateTempSubdirectory("animations").FullName;
+            string enemies = Directory.CreateDirectory("animations").FullName;
             string zombie = Directory.CreateDirectory(Path.Combine(enemies, "Zombie")).FullName;
             File.Copy(DataFile("startEndFrames.xml"), Path.Combine(zombie, "startEndFrames.xml"));
             File.WriteAllText(Path.Combine(zombie, "zombie_andar.fbx"), "");
             File.WriteAllText(Path.Combine(zombie, "zombie_correr.fbx"), "");
             Directory.CreateDirectory(Path.Combine(enemies, "SinCorrecciones"));
-            CorrectorStartEndFramesXMLSerializer corrector = new CorrectorStartEndFramesXMLSerializer { m_enemiesAnimationsPath = enemies };
+            CorrectorStartEndFramesXMLSerializer corrector = Importers().m_startEndFramesCorrector;
+            corrector.m_enemiesAnimationsPath = enemies;
 
             Press(corrector, "ImportCorrections");
 

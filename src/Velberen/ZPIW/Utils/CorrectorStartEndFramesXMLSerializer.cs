@@ -6,6 +6,7 @@ using Sirenix.OdinInspector;
 
 namespace Velberen.ZPIW.Utils
 {
+    [System.Serializable]
     public class CorrectorStartEndFramesXMLSerializer
     {
         /// <summary>

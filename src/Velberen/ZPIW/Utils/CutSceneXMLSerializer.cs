@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using System.Xml.Serialization;
 using Sirenix.OdinInspector;
@@ -26,9 +27,34 @@ namespace Velberen.ZPIW.Utils
         public CutSceneTrackRawData[] m_tracksRawData;
     }
 
+    /// <summary>
+    /// Inspector tool that turns one cut-scene XML into a CutScene asset of the given name.
+    /// </summary>
+    [System.Serializable]
     public class CutScenesXMLSerializer
     {
+        [Required]
+        public string m_name;
 
+        [FilePath]
+        [Required]
+        public string m_XmlPath;
+
+        [FilePath]
+        [Required]
+        public string m_outPutPath = "Assets/_ZombiePanicInWonderland/ScriptableObjects/CutScenes";
+
+        [Button("Create cut-scene from xml", ButtonSizes.Large)]
+        public void CreateCutSceneFromXML()
+        {
+            XmlSerializer t_parser = new XmlSerializer(typeof(CutSceneRawData));
+            FileStream t_fileStream = new FileStream(m_XmlPath, FileMode.Open);
+            CutSceneRawData t_data = t_parser.Deserialize(t_fileStream) as CutSceneRawData;
+            t_fileStream.Close();
+
+            Data.CutScene t_cutScene = PelvaNix.ScriptableObjectUtility.CreateAsset<Data.CutScene>(m_outPutPath, m_name);
+            t_cutScene.SetData(t_data);
+        }
     }
 
     /// <summary>

@@ -10,8 +10,34 @@ using Sirenix.OdinInspector;
 
 namespace Velberen.ZPIW.Utils
 {
+    /// <summary>
+    /// Inspector tool that turns one enemy XML into an EnemyData asset of the given name.
+    /// </summary>
+    [Serializable]
     public class EnemyDataXMLSerializer
     {
+        [Required]
+        public string m_name;
+
+        [FilePath]
+        [Required]
+        public string m_XmlPath;
+
+        [FilePath]
+        [Required]
+        public string m_outPutPath = "Assets/_ZombiePanicInWonderland/ScriptableObjects/Data/";
+
+        [Button("Create enemy data from xml", ButtonSizes.Large)]
+        public void CreateEnemyDataFromXML()
+        {
+            XmlSerializer t_parser = new XmlSerializer(typeof(ZombieRawData));
+            FileStream t_fileStream = new FileStream(m_XmlPath, FileMode.Open);
+            ZombieRawData t_data = t_parser.Deserialize(t_fileStream) as ZombieRawData;
+            t_fileStream.Close();
+
+            Data.EnemyData t_enemy = ScriptableObjectUtility.CreateAsset<Data.EnemyData>(m_outPutPath, m_name);
+            t_enemy.SetData(t_data);
+        }
     }
 
     /// <summary>

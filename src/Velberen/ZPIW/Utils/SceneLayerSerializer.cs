@@ -1,15 +1,39 @@
 using System;
+using System.IO;
 using UnityEngine;
 using System.Xml.Serialization;
+using Sirenix.OdinInspector;
 
 namespace Velberen.ZPIW.Utils
 {
     /// <summary>
-    /// Empty class with no members.
+    /// Inspector tool that turns one scene layer XML into a SceneLayer asset of the given name.
     /// </summary>
     [Serializable]
     public class SceneLayerSerializer
     {
+        [Required]
+        public string m_name;
+
+        [FilePath]
+        [Required]
+        public string m_XmlPath;
+
+        [FilePath]
+        [Required]
+        public string m_outPutPath = "Assets/_ZombiePanicInWonderland/ScriptableObjects/Data/";
+
+        [Button("Create scene layer from xml", ButtonSizes.Large)]
+        public void CreateSceneLayerFromXML()
+        {
+            XmlSerializer t_parser = new XmlSerializer(typeof(SceneLayerData));
+            FileStream t_fileStream = new FileStream(m_XmlPath, FileMode.Open);
+            SceneLayerData t_data = t_parser.Deserialize(t_fileStream) as SceneLayerData;
+            t_fileStream.Close();
+
+            Data.SceneLayer t_layer = PelvaNix.ScriptableObjectUtility.CreateAsset<Data.SceneLayer>(m_outPutPath, m_name);
+            t_layer.m_entities = t_data.m_entities;
+        }
     }
 
     /// <summary>
