@@ -36,11 +36,13 @@ namespace Example
                 switch (args[i])
                 {
                     case "--in-scene":
-                        Program.Start(args[++i]);
+                        Program.Start(value);
+                        i++;
                         EngineLoop.Frame();
                         break;
                     case "--editor":
-                        selected = Select(args[++i]);
+                        selected = Select(value);
+                        i++;
                         if (selected == null)
                         {
                             Console.Error.WriteLine("no component type " + value);
@@ -48,17 +50,22 @@ namespace Example
                         }
                         break;
                     case "--set":
-                        string[] pair = args[++i].Split('=', 2);
+                        string[] pair = value.Split('=', 2);
+                        i++;
                         Set(selected, pair[0], pair[1]);
                         if (pair[1].Contains('/'))
                         {
-                            folders.Add(Path.GetDirectoryName(Path.GetFullPath(pair[1].Split(',')[0])));
+                            // A path names a folder or a file in one.
+                            string full = Path.GetFullPath(pair[1].Split(',')[0]);
+                            folders.Add(full);
+                            folders.Add(Path.GetDirectoryName(full));
                         }
                         break;
                     case "--press":
+                        i++;
                         try
                         {
-                            Saved(folders, () => Press(selected, args[++i]));
+                            Saved(folders, () => Press(selected, value));
                         }
                         catch (TargetInvocationException e)
                         {
@@ -190,7 +197,8 @@ namespace Example
             {
                 if (!before.TryGetValue(file.Key, out DateTime time) || time != file.Value)
                 {
-                    Console.WriteLine("[written] " + Path.GetRelativePath(Directory.GetCurrentDirectory(), file.Key));
+                    string shown = Path.GetRelativePath(Directory.GetCurrentDirectory(), file.Key);
+                    Console.WriteLine("[written] " + (shown.StartsWith("..", StringComparison.Ordinal) ? file.Key : shown));
                     if (file.Key.EndsWith(".asset", StringComparison.Ordinal))
                     {
                         Console.WriteLine(File.ReadAllText(file.Key));
