@@ -42,7 +42,7 @@ namespace Velberen.ZPIW.Utils
 
         [FilePath]
         [Required]
-        public string m_outPutPath = "Assets/_ZombiePanicInWonderland/ScriptableObjects/CutScenes";
+        public string m_outPutPath = "Assets/ScriptableObjects/CutScenes";
 
         [Button("Create cut-scene from xml", ButtonSizes.Large)]
         public void CreateCutSceneFromXML()

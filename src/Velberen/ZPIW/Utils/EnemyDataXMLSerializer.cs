@@ -25,7 +25,7 @@ namespace Velberen.ZPIW.Utils
 
         [FilePath]
         [Required]
-        public string m_outPutPath = "Assets/_ZombiePanicInWonderland/ScriptableObjects/Data/";
+        public string m_outPutPath = "Assets/ScriptableObjects/Data/";
 
         [Button("Create enemy data from xml", ButtonSizes.Large)]
         public void CreateEnemyDataFromXML()

@@ -23,7 +23,7 @@ namespace Velberen.ZPIW.Utils
 
         [FilePath]
         [Required]
-        public string m_outPutPath = "Assets/_ZombiePanicInWonderland/ScriptableObjects/Data/";
+        public string m_outPutPath = "Assets/ScriptableObjects/Data/";
 
         [Button("Create enemy generators from xml", ButtonSizes.Large)]
         public void CreateGeneratorsFromXML()

@@ -21,7 +21,7 @@ namespace Velberen.ZPIW.Utils
 
         [FilePath]
         [Required]
-        public string m_outPutPath = "Assets/_ZombiePanicInWonderland/ScriptableObjects/Data/";
+        public string m_outPutPath = "Assets/ScriptableObjects/Data/";
 
         [Button("Create scene layer from xml", ButtonSizes.Large)]
         public void CreateSceneLayerFromXML()

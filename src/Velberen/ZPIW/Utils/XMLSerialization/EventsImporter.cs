@@ -25,7 +25,7 @@ namespace Velberen.ZPIW.Utils.XMLSerialization
 
         [FilePath]
         [Required]
-        public string m_outPutPath = "Assets/_ZombiePanicInWonderland/ScriptableObjects/Data/";
+        public string m_outPutPath = "Assets/ScriptableObjects/Data/";
 
         public EventsImporter()
         {
