@@ -1,6 +1,7 @@
 // The start: registers a builder for each scene the game loads, loads the first scene and runs
 // frames on simulated time, feeding the scripted input to the input stand-in.
 //   dotnet run --project example -- [--scene NAME] [--time SECONDS] [--data DIR] [--input P:ACTION@T[+HOLD] ...]
+//   dotnet run --project example -- [--in-scene NAME] --editor TYPE [--set FIELD=VALUE]... --press METHOD   (editor tools, EditorHost.cs)
 // An input "0:Confirm@4.5" presses player 0's Confirm at 4.5 s and lets it go a tenth of a second
 // later; "+HOLD" holds it that long; "0:Horizontal=-1@3+0.5" sets an axis.
 using System;
@@ -59,6 +60,8 @@ namespace Example
                     case "--time": seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
                     case "--data": Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", args[++i]); break;
                     case "--input": inputs.Add(ScriptedInput.Parse(args[++i])); break;
+                    case "--editor":
+                    case "--in-scene": return EditorHost.Run(args);
                     default:
                         Console.Error.WriteLine("unknown option " + args[i]);
                         return 2;
