@@ -2,7 +2,7 @@
 // frames on simulated time, feeding the scripted input to the input stand-in.
 //   dotnet run --project example -- [--scene NAME] [--time SECONDS] [--data DIR] [--input P:ACTION@T[+HOLD] ...]
 // An input "0:Confirm@4.5" presses player 0's Confirm at 4.5 s and lets it go a tenth of a second
-// later; "+HOLD" holds it that long; "0:Horizontal=-1@3+0.5" sets an axis.
+// later; "+HOLD" holds it that long; "0:CrosshairHorizontalMovement=-1@3+0.5" sets an axis.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

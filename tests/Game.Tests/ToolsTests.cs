@@ -131,7 +131,7 @@ namespace Game.Tests
 
             ImportTests.Press(data, "PrepareDataForBuild");
 
-            Assert.Equal(new[] { true, false }, data.m_levelsUnlocked.GetLevels().Select(l => l.m_unlocked));
+            Assert.Equal(Enumerable.Range(1, 12).Select(id => id == 1), data.m_levelsUnlocked.GetLevels().Select(l => l.m_unlocked));
             Assert.Equal(0, data.m_levelStatistics[0].m_maxCombo.Value);
             Assert.False(data.m_charactersSuitsStates[1].m_suits[0].m_unlocked);
             Assert.Equal(2, data.m_matchGameSaveData.m_lives);
