@@ -1,6 +1,7 @@
 // The first scenes: "Logos" (the managers that live through the whole run, the logos, the save data
-// loaded and the cut-scene bundle read) and "Loading" (loads the next entry of the level order,
-// showing its story cut-scenes first).
+// loaded and the cut-scene bundle read), its debug build's twin "LogosCinematicViewer" (the same
+// scene with the cinematic viewer flag on, so the run goes to the viewer) and "Loading" (loads the
+// next entry of the level order, showing its story cut-scenes first).
 using PelvaNix.InputSystem;
 using PelvaNix.Multilanguage;
 using PelvaNix.Scripts;
@@ -18,9 +19,13 @@ namespace Example
 {
     public static partial class Scenes
     {
+        /// <summary>The first scene of a debug build: Logos with LogosBehaviour.m_goToCinematicViewer on.</summary>
+        public const string CinematicViewerLogos = "LogosCinematicViewer";
+
         static partial void RegisterBoot()
         {
-            SceneManager.StandInRegister("Logos", BuildLogos);
+            SceneManager.StandInRegister("Logos", () => BuildLogos(false));
+            SceneManager.StandInRegister(CinematicViewerLogos, () => BuildLogos(true));
             SceneManager.StandInRegister("Loading", BuildLoading);
         }
 
@@ -75,7 +80,17 @@ namespace Example
             return data;
         }
 
-        private static void BuildLogos()
+        /// <summary>
+        /// For a scene started directly: the cut-scene bundle read into LoadedBundles, as the Logos
+        /// scene would have left it.
+        /// </summary>
+        public static void ReadCutSceneBundle()
+        {
+            AssetBundle.Register(GameAssets.CutSceneBundleName, GameAssets.CutScenes);
+            GameAssets.LoadedBundles.AddBundle(GameAssets.CutSceneBundleName, AssetBundle.LoadFromMemory(System.Text.Encoding.UTF8.GetBytes(GameAssets.CutSceneBundleName)));
+        }
+
+        private static void BuildLogos(bool goToCinematicViewer)
         {
             // The placeholder bundle file in StreamingAssets stands for this bundle.
             AssetBundle.Register(GameAssets.CutSceneBundleName, GameAssets.CutScenes);
@@ -93,6 +108,7 @@ namespace Example
             logo.SetActive(false);
             LogosBehaviour behaviour = logos.AddComponent<LogosBehaviour>();
             behaviour.m_loadedBundles = GameAssets.LoadedBundles;
+            behaviour.m_goToCinematicViewer = goToCinematicViewer;
             behaviour.m_fade = fade;
             behaviour.m_logo = logo;
             behaviour.m_logoSound = GameAssets.LogoSound;

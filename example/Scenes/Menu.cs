@@ -463,7 +463,10 @@ namespace Example
         /// <summary>The viewer's menu: one entry per level order entry with cut-scenes (level 1).</summary>
         public static void BuildViewerMenu()
         {
-            Scenes.PersistentServices();
+            if (Scenes.PersistentServices() != null)
+            {
+                Scenes.ReadCutSceneBundle();
+            }
             Scenes.AudioManagerObject(GameAssets.MenuSelect, GameAssets.MenuMove);
             GameObject canvas = Canvas("Canvas");
             CinematicViewerManager manager = canvas.AddComponent<CinematicViewerManager>();

@@ -280,9 +280,7 @@ namespace Game.Tests
         {
             List<string> scenes = new List<string>();
             SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
-            Program.Start("Logos");
-            EngineLoop.Frame();
-            UnityEngine.Object.FindObjectOfType<LogosBehaviour>().m_goToCinematicViewer = true;
+            Program.Start(Scenes.CinematicViewerLogos);
             Assert.True(EngineLoop.RunUntil(() => IsScene("CinematicViewer"), 10f));
             EngineLoop.Run(0.5f);
 
@@ -292,7 +290,7 @@ namespace Game.Tests
             Press("Confirm");
             Assert.True(EngineLoop.RunUntil(() => IsScene("CinematicViewer") && scenes.Count > 3, 4f));
 
-            Assert.Equal(new[] { "Logos", "CinematicViewer", "CinematicViewerLoading", "CinematicViewer" }, scenes);
+            Assert.Equal(new[] { Scenes.CinematicViewerLogos, "CinematicViewer", "CinematicViewerLoading", "CinematicViewer" }, scenes);
         }
     }
 }
