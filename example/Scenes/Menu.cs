@@ -224,7 +224,10 @@ namespace Example
             return objects;
         }
 
-        /// <summary>"SelectCharacter{n}Dialog" with a slot per character, and Momotaro's suit panel "Momotaro{n}SuitPanel".</summary>
+        /// <summary>
+        /// "SelectCharacter{n}Dialog" with a slot per character, and a suit panel "{name}{n}SuitPanel"
+        /// per character but Alicia, whose slot chooses her suit itself.
+        /// </summary>
         private static SelectCharacterDialog CharacterChoice(Menu m, int n, ArcadeDialog arcade)
         {
             PlayerAssets p = GameAssets.Players[n - 1];
@@ -245,46 +248,49 @@ namespace Example
             dialog.m_uiMultilanguageStringsContainer = GameAssets.MenuStrings;
             dialog.m_localizationFontContainer = GameAssets.Fonts;
 
-            GameObject character = n == 1 ? GameAssets.Player1Character : GameAssets.Player2Character;
             SelectCharacterOption[] slots = new SelectCharacterOption[s_characters.Length];
             for (int i = 0; i < slots.Length; i++)
             {
-                SelectCharacterOption slot = Option<SelectCharacterOption>(dialog, s_characters[i]);
+                string name = s_characters[i];
+                SelectCharacterOption slot = Option<SelectCharacterOption>(dialog, name);
                 slot.m_characterPortrait = Ui(slot.transform, "Portrait").AddComponent<Image>();
                 slot.m_focusedCharacterColor = Color.white;
                 slot.m_unfocusedCharacterColor = Color.gray;
                 slot.m_selectCharacterDialogParent = dialog;
-                slot.m_isAlicia = s_characters[i] == "Alicia";
+                slot.m_isAlicia = name == "Alicia";
                 GameAssets.Set(slot, "m_globalGameStats", GameAssets.GameStats);
                 GameAssets.Set(slot, "m_isArcadeLevelSelection", GameAssets.IsArcadeLevelSelection);
                 GameAssets.Set(slot, "m_fadeTrigger", m.Fade);
-                GameAssets.Set(slot, "m_suit", character);
-                GameAssets.Set(slot, "m_alternativeAliceSuit", character);
+                GameAssets.Set(slot, "m_suit", GameAssets.CharacterPrefab(name, "Historia", n - 1));
+                GameAssets.Set(slot, "m_alternativeAliceSuit", GameAssets.CharacterPrefab(name, "Traje2", n - 1));
                 GameAssets.Set(slot, "m_playerPortrait", n == 1 ? GameAssets.Player1Portrait : GameAssets.Level.Player2Portrait);
                 GameAssets.Set(slot, "m_selectCharacterObjects", m.Characters);
-                GameAssets.Set(slot, "m_personajeAlta", m.Models[s_characters[i] + "_Historia"]);
+                GameAssets.Set(slot, "m_personajeAlta", m.Models[name + "_Historia"]);
                 GameAssets.Set(slot, "m_blocked", Ui(slot.transform, "Blocked", false));
                 GameAssets.Set(slot, "m_stats", Ui(slot.transform, "Stats", false));
                 GameAssets.Set(slot, "m_characterSuitsState", suits[i]);
                 slots[i] = slot;
+                if (slot.m_isAlicia)
+                {
+                    continue;
+                }
+
+                SelectSuitPanel panel = Dialog<SelectSuitPanel>(m.Dialogs, name + n + "SuitPanel", n == 1 ? Players.P1 : Players.P2);
+                panel.m_numberPlayer = n;
+                panel.m_onBackSound = GameAssets.MenuBack;
+                GameAssets.Set(panel, "m_suitsContainer", suits[i]);
+                panel.m_selectCharacterOption = slot;
+                panel.m_selectorTransform = Ui(panel.transform, "Selector").GetComponent<RectTransform>();
+                panel.m_availableColor = Color.white;
+                panel.m_notAvailableColor = Color.gray;
+                panel.m_options = new AUIOption[] { Suit(m, panel, name, "Historia", p), Suit(m, panel, name, "Traje2", p) };
             }
             dialog.m_options = slots;
-
-            SelectSuitPanel panel = Dialog<SelectSuitPanel>(m.Dialogs, "Momotaro" + n + "SuitPanel", n == 1 ? Players.P1 : Players.P2);
-            panel.m_numberPlayer = n;
-            panel.m_onBackSound = GameAssets.MenuBack;
-            GameAssets.Set(panel, "m_suitsContainer", suits[0]);
-            panel.m_selectCharacterOption = slots[0];
-            panel.m_selectorTransform = Ui(panel.transform, "Selector").GetComponent<RectTransform>();
-            panel.m_availableColor = Color.white;
-            panel.m_notAvailableColor = Color.gray;
-            GameObject second = n == 1 ? GameAssets.Player1SecondSuit : GameAssets.Player2Character;
-            panel.m_options = new AUIOption[] { Suit(m, panel, "Historia", character, p), Suit(m, panel, "Traje2", second, p) };
             return dialog;
         }
 
         /// <summary>A suit option, named by the suit's id; its first child holds the label and its outline.</summary>
-        private static SelectSuitOption Suit(Menu m, SelectSuitPanel panel, string id, GameObject character, PlayerAssets p)
+        private static SelectSuitOption Suit(Menu m, SelectSuitPanel panel, string character, string id, PlayerAssets p)
         {
             SelectSuitOption suit = Option<SelectSuitOption>(panel, id);
             GameObject label = Ui(suit.transform, "Label");
@@ -293,15 +299,15 @@ namespace Example
             GameAssets.Set(suit, "m_isArcadeLevelSelection", GameAssets.IsArcadeLevelSelection);
             GameAssets.Set(suit, "m_fadeTrigger", m.Fade);
             GameAssets.Set(suit, "m_selectCharacterObjects", m.Characters);
-            GameAssets.Set(suit, "m_personajeAlta", m.Models["Momotaro_" + id]);
-            GameAssets.Set(suit, "m_suit", character);
+            GameAssets.Set(suit, "m_personajeAlta", m.Models[character + "_" + id]);
+            GameAssets.Set(suit, "m_suit", GameAssets.CharacterPrefab(character, id, p.Number));
             GameAssets.Set(suit, "m_selectSuitPanel", panel);
             GameAssets.Set(suit, "m_text", label.AddComponent<Text>());
             GameAssets.Set(suit, "m_playerPortrait", p.Number == 0 ? GameAssets.Player1Portrait : GameAssets.Level.Player2Portrait);
             return suit;
         }
 
-        /// <summary>"SelectLevelDialog": one slot per level of the level order (level 1).</summary>
+        /// <summary>"SelectLevelDialog": a slot per level of the level order.</summary>
         private static void LevelChoice(Menu m)
         {
             SelectLevelDialog dialog = Dialog<SelectLevelDialog>(m.Dialogs, "SelectLevelDialog", Players.All);
@@ -321,19 +327,33 @@ namespace Example
             dialog.m_nextLevelButton = Ui(dialog.transform, "Next").AddComponent<Button>();
             dialog.m_previousLevelButton = Ui(dialog.transform, "Previous").AddComponent<Button>();
 
-            SelectLevelOption level = Option<SelectLevelOption>(dialog, "Nivel1");
-            level.m_levelId = 1;
-            level.m_multilanguageLevelNameId = "ID_NIVEL_1";
+            Transform shown = Ui(world.transform, "World").transform;
+            Transform camera = Ui(world.transform, "Camera").transform;
+            AUIOption[] levels = new AUIOption[GameAssets.LevelCount];
+            for (int id = 1; id <= levels.Length; id++)
+            {
+                levels[id - 1] = Level(m, dialog, shown, camera, id);
+            }
+            dialog.m_options = levels;
+        }
+
+        /// <summary>The carousel's slot of one level id: its name, records, lock and preview view.</summary>
+        private static SelectLevelOption Level(Menu m, SelectLevelDialog dialog, Transform world, Transform camera, int id)
+        {
+            SelectLevelOption level = Option<SelectLevelOption>(dialog, "Nivel" + id);
+            level.m_levelId = id;
+            level.m_multilanguageLevelNameId = "ID_NIVEL_" + id;
             level.m_fade = m.Fade;
             level.m_globalGameStats = GameAssets.GameStats;
+            level.m_worldRotation = new Vector3(0f, 30f * (id - 1), 0f);
             GameAssets.Set(level, "m_lock", Ui(level.transform, "Lock").transform);
-            GameAssets.Set(level, "m_levelNameLabel", Label(level.transform, "Name", "ID_NIVEL_1"));
-            GameAssets.Set(level, "m_levelStadistics", GameAssets.Level1Statistics);
+            GameAssets.Set(level, "m_levelNameLabel", Label(level.transform, "Name", level.m_multilanguageLevelNameId));
+            GameAssets.Set(level, "m_levelStadistics", GameAssets.LevelStatistics(id));
             GameAssets.Set(level, "m_destructionText", Ui(level.transform, "DestructionValue").AddComponent<Text>());
             GameAssets.Set(level, "m_individualScoreText", Ui(level.transform, "IndividualValue").AddComponent<Text>());
             GameAssets.Set(level, "m_coopScoreText", Ui(level.transform, "CoopValue").AddComponent<Text>());
-            GameAssets.Set(level, "m_world", Ui(world.transform, "World").transform);
-            GameAssets.Set(level, "m_camera", Ui(world.transform, "Camera").transform);
+            GameAssets.Set(level, "m_world", world);
+            GameAssets.Set(level, "m_camera", camera);
             GameObject[] heroes = new GameObject[4];
             for (int i = 0; i < heroes.Length; i++)
             {
@@ -341,7 +361,7 @@ namespace Example
             }
             GameAssets.Set(level, "m_heroesDisplays", heroes);
             TwoPlayersRunValues(level);
-            dialog.m_options = new AUIOption[] { level };
+            return level;
         }
 
         /// <summary>"AjustesDialog" (volumes, aim speed, control scheme, resolution, display mode, control test) and its resolution check.</summary>

@@ -171,7 +171,7 @@ namespace Game.Tests
 
             Assert.Equal(GlobalGameStats.GameMode.Arcade, GameAssets.GameStats.m_currentGameMode);
             Assert.True(GameAssets.InMultiplayerMode.Value);
-            Assert.Same(GameAssets.Player2Character, GameAssets.GameStats.m_player2Character);
+            Assert.Same(GameAssets.CharacterPrefab("Momotaro", "Traje2", 1), GameAssets.GameStats.m_player2Character);
             Assert.True(GameAssets.CharacterSuits[0].IsSuitChosen("Historia"));
         }
 
