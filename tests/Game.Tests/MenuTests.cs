@@ -176,6 +176,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackFromTheWaitForThePadReturnsThroughTheDialogLayer()
+        {
+            ToMainDialog();
+            ReInput.players.GetPlayer(1).isPlaying = false;
+            Press("Down", "Confirm", "Confirm", "Down", "Confirm", "Confirm", "Confirm");
+            Assert.True(Shown("WaitToSecondPlayerDialog"));
+
+            Press("Back");
+            Assert.True(Shown("SelectCharacter1Dialog"));
+            Assert.False(GameAssets.InMultiplayerMode.Value);
+            Press("Back", "Confirm");
+            Assert.True(Shown("ChangeMultiplayerModeDialog"));
+            Assert.False(Shown("SelectCharacter1Dialog"));
+        }
+
+        [Fact]
         public void LevelSelectionLoadsTheLevelAndTheMenuReopensOnIt()
         {
             ToMainDialog();

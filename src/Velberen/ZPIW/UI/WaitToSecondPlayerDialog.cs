@@ -79,7 +79,7 @@ namespace Velberen.ZPIW.UI
 
             m_globalGameStats.m_inMultiplayerMode.Value = false;
             Hide();
-            m_initialSelectCharacterDialog.Show();
+            m_mainController.ShowScreen(m_initialSelectCharacterDialog.name);
         }
     }
 }
