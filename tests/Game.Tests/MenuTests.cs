@@ -228,6 +228,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DorothysPanelOffersHerUnlockedSuitAndNavigationPassesOverTheLockedOne()
+        {
+            GameAssets.CharacterSuits[1].UnlockSuit("Historia");
+            ToMainDialog();
+            Press("Down", "Confirm", "Confirm", "Confirm", "Right", "Confirm");
+            Assert.True(Shown("Dorothy1SuitPanel"));
+
+            // Her second suit is locked: Down does not rest on it, so Confirm takes the first.
+            Press("Down", "Confirm");
+            Assert.True(EngineLoop.RunUntil(() => IsScene(GameAssets.LevelSceneName), 3f));
+            Assert.Same(GameAssets.CharacterPrefab("Dorothy", "Historia", 0), GameAssets.GameStats.m_player1Character);
+            Assert.False(GameAssets.CharacterSuits[1].IsSuitChosen("Traje2"));
+        }
+
+        [Fact]
         public void SettingsChangedInTheMenuAreSavedOnLeaving()
         {
             ToMainDialog();

@@ -273,6 +273,7 @@ namespace Velberen.Plugins.Utils
 
         private void CalculateIndex(int amount)
         {
+            int startIndex = CurrentIndex;
             CurrentIndex += amount;
 
             for (int i = 0; i < m_options.Length; i++)
@@ -283,6 +284,12 @@ namespace Velberen.Plugins.Utils
                 }
 
                 CurrentIndex += amount;
+            }
+
+            // A list that does not wrap can end on a non-navigable option: focus stays where it was.
+            if (!m_options[CurrentIndex].m_isNavigable)
+            {
+                CurrentIndex = startIndex;
             }
         }
 
