@@ -5,7 +5,7 @@ namespace Rewired
     /// <summary>When an input event delegate fires.</summary>
     public enum InputActionEventType
     {
-        /// <summary>Every frame.</summary>
+        /// <summary>Every frame the action's value is not zero (as its only callers, the gallery's, read it).</summary>
         Axis,
         /// <summary>Every frame the action's value is not zero.</summary>
         AxisActive,

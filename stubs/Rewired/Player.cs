@@ -162,6 +162,7 @@ namespace Rewired
                     case InputActionEventType.ButtonJustReleased: fire = !down && wasDown; break;
                     case InputActionEventType.ButtonPressed: fire = down; break;
                     case InputActionEventType.ButtonUnpressed: fire = !down; break;
+                    case InputActionEventType.Axis:
                     case InputActionEventType.AxisActive: fire = state.m_value != 0f; break;
                     default: fire = true; break;
                 }

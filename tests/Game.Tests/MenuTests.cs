@@ -307,6 +307,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GalleryZoomsAndTurnsWhileTheirActionsAreHeld()
+        {
+            ToMainDialog();
+            Press("Down", "Down", "Confirm");
+            EngineLoop.Run(0.6f);
+            Transform camera = GameObject.Find("GalleryCamera").transform;
+            Transform model = GameObject.Find("Momotaro_Historia").transform;
+            float z = camera.position.z;
+            Quaternion facing = model.rotation;
+
+            ReInput.StandInPress(0, "ZoomIn");
+            ReInput.StandInPress(0, "RotateCharacterLeft");
+            EngineLoop.Run(0.5f);
+            ReInput.StandInRelease(0, "ZoomIn");
+            ReInput.StandInRelease(0, "RotateCharacterLeft");
+            EngineLoop.Run(0.2f);
+
+            // 2 units and 90 degrees a second, for half a second.
+            Assert.InRange(camera.position.z - z, 0.9f, 1.1f);
+            Assert.InRange(Quaternion.Angle(facing, model.rotation), 40f, 50f);
+        }
+
+        [Fact]
         public void CinematicViewerPlaysTheChosenCutSceneAndComesBack()
         {
             List<string> scenes = new List<string>();
