@@ -60,6 +60,15 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => Shown("MainDialog"), 1.5f));
         }
 
+        /// <summary>A two-player arcade run with no second pad: player 1 takes Momotaro's first suit and the game waits.</summary>
+        private static void ToWaitForTheSecondPad()
+        {
+            ToMainDialog();
+            ReInput.players.GetPlayer(1).isPlaying = false;
+            Press("Down", "Confirm", "Confirm", "Down", "Confirm", "Confirm", "Confirm");
+            Assert.True(Shown("WaitToSecondPlayerDialog"));
+        }
+
         private string SavedJson()
         {
             return File.ReadAllText(Path.Combine(m_data, "SaveData", "ZPIW_SavedData.dat"));
@@ -155,10 +164,7 @@ namespace Game.Tests
         [Fact]
         public void TwoPlayerArcadeWaitsForTheSecondPadThenBothChoose()
         {
-            ToMainDialog();
-            ReInput.players.GetPlayer(1).isPlaying = false;
-            Press("Down", "Confirm", "Confirm", "Down", "Confirm", "Confirm", "Confirm");
-            Assert.True(Shown("WaitToSecondPlayerDialog"));
+            ToWaitForTheSecondPad();
             Assert.Same(GameAssets.Player1Character, GameAssets.GameStats.m_player1Character);
 
             ReInput.StandInConnectJoystick("Pad 2");
@@ -178,10 +184,7 @@ namespace Game.Tests
         [Fact]
         public void BackFromTheWaitForThePadReturnsThroughTheDialogLayer()
         {
-            ToMainDialog();
-            ReInput.players.GetPlayer(1).isPlaying = false;
-            Press("Down", "Confirm", "Confirm", "Down", "Confirm", "Confirm", "Confirm");
-            Assert.True(Shown("WaitToSecondPlayerDialog"));
+            ToWaitForTheSecondPad();
 
             Press("Back");
             Assert.True(Shown("SelectCharacter1Dialog"));
