@@ -60,6 +60,15 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => Shown("MainDialog"), 1.5f));
         }
 
+        /// <summary>A two-player arcade run with no second pad: player 1 takes Momotaro's first suit and the game waits.</summary>
+        private static void ToWaitForTheSecondPad()
+        {
+            ToMainDialog();
+            ReInput.players.GetPlayer(1).isPlaying = false;
+            Press("Down", "Confirm", "Confirm", "Down", "Confirm", "Confirm", "Confirm");
+            Assert.True(Shown("WaitToSecondPlayerDialog"));
+        }
+
         private string SavedJson()
         {
             return File.ReadAllText(Path.Combine(m_data, "SaveData", "ZPIW_SavedData.dat"));
@@ -155,10 +164,7 @@ namespace Game.Tests
         [Fact]
         public void TwoPlayerArcadeWaitsForTheSecondPadThenBothChoose()
         {
-            ToMainDialog();
-            ReInput.players.GetPlayer(1).isPlaying = false;
-            Press("Down", "Confirm", "Confirm", "Down", "Confirm", "Confirm", "Confirm");
-            Assert.True(Shown("WaitToSecondPlayerDialog"));
+            ToWaitForTheSecondPad();
             Assert.Same(GameAssets.Player1Character, GameAssets.GameStats.m_player1Character);
 
             ReInput.StandInConnectJoystick("Pad 2");
@@ -171,8 +177,21 @@ namespace Game.Tests
 
             Assert.Equal(GlobalGameStats.GameMode.Arcade, GameAssets.GameStats.m_currentGameMode);
             Assert.True(GameAssets.InMultiplayerMode.Value);
-            Assert.Same(GameAssets.Player2Character, GameAssets.GameStats.m_player2Character);
+            Assert.Same(GameAssets.CharacterPrefab("Momotaro", "Traje2", 1), GameAssets.GameStats.m_player2Character);
             Assert.True(GameAssets.CharacterSuits[0].IsSuitChosen("Historia"));
+        }
+
+        [Fact]
+        public void BackFromTheWaitForThePadReturnsThroughTheDialogLayer()
+        {
+            ToWaitForTheSecondPad();
+
+            Press("Back");
+            Assert.True(Shown("SelectCharacter1Dialog"));
+            Assert.False(GameAssets.InMultiplayerMode.Value);
+            Press("Back", "Confirm");
+            Assert.True(Shown("ChangeMultiplayerModeDialog"));
+            Assert.False(Shown("SelectCharacter1Dialog"));
         }
 
         [Fact]
@@ -209,6 +228,21 @@ namespace Game.Tests
             Assert.True(GameAssets.CharacterSuits[0].IsSuitChosen("Traje2"));
             Assert.False(GameAssets.InMultiplayerMode.Value);
             Assert.True(EngineLoop.RunUntil(() => GameObject.Find("MomotaroTraje2Player1(Clone)") != null, 3f));
+        }
+
+        [Fact]
+        public void DorothysPanelOffersHerUnlockedSuitAndNavigationPassesOverTheLockedOne()
+        {
+            GameAssets.CharacterSuits[1].UnlockSuit("Historia");
+            ToMainDialog();
+            Press("Down", "Confirm", "Confirm", "Confirm", "Right", "Confirm");
+            Assert.True(Shown("Dorothy1SuitPanel"));
+
+            // Her second suit is locked: Down does not rest on it, so Confirm takes the first.
+            Press("Down", "Confirm");
+            Assert.True(EngineLoop.RunUntil(() => IsScene(GameAssets.LevelSceneName), 3f));
+            Assert.Same(GameAssets.CharacterPrefab("Dorothy", "Historia", 0), GameAssets.GameStats.m_player1Character);
+            Assert.False(GameAssets.CharacterSuits[1].IsSuitChosen("Traje2"));
         }
 
         [Fact]
@@ -276,13 +310,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GalleryZoomsAndTurnsWhileTheirActionsAreHeld()
+        {
+            ToMainDialog();
+            Press("Down", "Down", "Confirm");
+            EngineLoop.Run(0.6f);
+            Transform camera = GameObject.Find("GalleryCamera").transform;
+            Transform model = GameObject.Find("Momotaro_Historia").transform;
+            float z = camera.position.z;
+            Quaternion facing = model.rotation;
+
+            ReInput.StandInPress(0, "ZoomIn");
+            ReInput.StandInPress(0, "RotateCharacterLeft");
+            EngineLoop.Run(0.5f);
+            ReInput.StandInRelease(0, "ZoomIn");
+            ReInput.StandInRelease(0, "RotateCharacterLeft");
+            EngineLoop.Run(0.2f);
+
+            // 2 units and 90 degrees a second, for half a second.
+            Assert.InRange(camera.position.z - z, 0.9f, 1.1f);
+            Assert.InRange(Quaternion.Angle(facing, model.rotation), 40f, 50f);
+        }
+
+        [Fact]
         public void CinematicViewerPlaysTheChosenCutSceneAndComesBack()
         {
             List<string> scenes = new List<string>();
             SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
-            Program.Start("Logos");
-            EngineLoop.Frame();
-            UnityEngine.Object.FindObjectOfType<LogosBehaviour>().m_goToCinematicViewer = true;
+            Program.Start(Scenes.CinematicViewerLogos);
             Assert.True(EngineLoop.RunUntil(() => IsScene("CinematicViewer"), 10f));
             EngineLoop.Run(0.5f);
 
@@ -292,7 +347,7 @@ namespace Game.Tests
             Press("Confirm");
             Assert.True(EngineLoop.RunUntil(() => IsScene("CinematicViewer") && scenes.Count > 3, 4f));
 
-            Assert.Equal(new[] { "Logos", "CinematicViewer", "CinematicViewerLoading", "CinematicViewer" }, scenes);
+            Assert.Equal(new[] { Scenes.CinematicViewerLogos, "CinematicViewer", "CinematicViewerLoading", "CinematicViewer" }, scenes);
         }
     }
 }
