@@ -126,7 +126,7 @@ namespace Game.Tests
 
             Joystick first = ReInput.StandInConnectJoystick("Pad A");
             Assert.False(ReInput.players.GetPlayer(1).isPlaying);
-            ReInput.StandInPress(0, "Horizontal");
+            ReInput.StandInPress(0, "Up");
             EngineLoop.Frame();
             Assert.Same(GameAssets.ActionIcons.m_xboxController, icon.sprite);
 
