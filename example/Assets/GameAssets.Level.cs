@@ -22,9 +22,14 @@ namespace Example
         private static GameObject s_player1Character;
         private static GameObject s_player2Character;
         private static GameObject s_commonEnemy;
+        private static GameObject s_meleeEnemy;
+        private static GameObject s_throwerEnemy;
         private static GameObject s_ammoItem;
+        private static GameObject s_lifeItem;
+        private static GameObject s_continueItem;
         private static LevelSetup s_level1;
         private static LevelSetup s_testControls;
+        private static readonly Dictionary<int, LevelSetup> s_ordinaryLevels = new Dictionary<int, LevelSetup>();
         private static PlayableCharactersContainer s_player2Characters;
 
         /// <summary>The variables and events the level's objects share.</summary>
@@ -51,18 +56,36 @@ namespace Example
             get { return s_player2Character != null ? s_player2Character : (s_player2Character = LevelMake.PlayerCharacter("MomotaroPlayer2", Players[1])); }
         }
 
-        /// <summary>The characters player 2 can pick when dropping in (one: Momotaro).</summary>
+        /// <summary>The four characters, in the order of GameAssets.CharacterSuits.</summary>
+        public static readonly string[] CharacterNames = { "Momotaro", "Dorothy", "Blancanieves", "Alicia" };
+
+        /// <summary>A character's prefab for player 1 (0) or 2 (1), "&lt;character&gt;&lt;suit&gt;Player&lt;n&gt;", with the character's own stats.</summary>
+        public static GameObject Character(string character, int player, string suit = "")
+        {
+            string name = character + suit + "Player" + (player + 1);
+            if (character == "Momotaro" && suit == "")
+            {
+                return player == 0 ? Player1Character : Player2Character;
+            }
+            return Shared(name, () => LevelMake.PlayerCharacter(name, Players[player], LevelMake.CharacterStats(character)));
+        }
+
+        /// <summary>The characters player 2 can pick when dropping in: the four, each with its suit state.</summary>
         public static PlayableCharactersContainer Player2Characters
         {
             get
             {
-                if (s_player2Characters == null)
+                if (s_player2Characters == null || s_player2Characters.m_playableCharacters[0].m_characters[0] == null)
                 {
-                    PlayableCharacterList momotaro = LevelMake.Asset<PlayableCharacterList>("MomotaroPlayer2List");
-                    momotaro.m_characters = new[] { Player2Character, Player2Character };
-                    momotaro.m_characterSuitsState = PersistentData.m_charactersSuitsStates[0];
                     s_player2Characters = LevelMake.Asset<PlayableCharactersContainer>("Player2Characters");
-                    s_player2Characters.m_playableCharacters = new List<PlayableCharacterList> { momotaro };
+                    s_player2Characters.m_playableCharacters = new List<PlayableCharacterList>();
+                    for (int i = 0; i < CharacterNames.Length; i++)
+                    {
+                        PlayableCharacterList list = LevelMake.Asset<PlayableCharacterList>(CharacterNames[i] + "Player2List");
+                        list.m_characters = new[] { Character(CharacterNames[i], 1), Character(CharacterNames[i], 1) };
+                        list.m_characterSuitsState = PersistentData.m_charactersSuitsStates[i];
+                        s_player2Characters.m_playableCharacters.Add(list);
+                    }
                 }
                 return s_player2Characters;
             }
@@ -74,16 +97,54 @@ namespace Example
             get { return s_commonEnemy != null ? s_commonEnemy : (s_commonEnemy = LevelMake.CommonEnemy()); }
         }
 
+        /// <summary>The melee enemy: runs up to the player and strikes (CuerpoACuerpo).</summary>
+        public static GameObject MeleeEnemy
+        {
+            get { return s_meleeEnemy != null ? s_meleeEnemy : (s_meleeEnemy = LevelMake.MeleeEnemy()); }
+        }
+
+        /// <summary>The enemy that stands and throws stones at the player.</summary>
+        public static GameObject ThrowerEnemy
+        {
+            get { return s_throwerEnemy != null ? s_throwerEnemy : (s_throwerEnemy = LevelMake.ThrowerEnemy()); }
+        }
+
         /// <summary>The ammo pick-up the destructible drops (always).</summary>
         public static GameObject AmmoItem
         {
             get { return s_ammoItem != null ? s_ammoItem : (s_ammoItem = LevelMake.AmmoItem()); }
         }
 
+        /// <summary>The life pick-up: one more life for the player who takes it.</summary>
+        public static GameObject LifeItem
+        {
+            get { return s_lifeItem != null ? s_lifeItem : (s_lifeItem = LevelMake.LifeItem()); }
+        }
+
+        /// <summary>The continue pick-up: one more credit.</summary>
+        public static GameObject ContinueItem
+        {
+            get { return s_continueItem != null ? s_continueItem : (s_continueItem = LevelMake.ContinueItem()); }
+        }
+
         /// <summary>The first level: two waves (one enemy, then two), a destructible with an item, the end event.</summary>
         public static LevelSetup Level1
         {
             get { return s_level1 != null && s_level1.Data != null ? s_level1 : (s_level1 = LevelMake.Level1()); }
+        }
+
+        /// <summary>The ids of the ordinary levels after the first (each world's third level is its boss level).</summary>
+        public static readonly int[] OrdinaryLevelIds = { 2, 4, 5, 7, 8, 10, 11 };
+
+        /// <summary>An ordinary level "Level&lt;id&gt;": the first level's stage with attacking enemies and scripted events.</summary>
+        public static LevelSetup OrdinaryLevel(int id)
+        {
+            if (!s_ordinaryLevels.TryGetValue(id, out LevelSetup setup) || setup.Data == null)
+            {
+                setup = LevelMake.Ordinary(id);
+                s_ordinaryLevels[id] = setup;
+            }
+            return setup;
         }
 
         /// <summary>The control-test level: the same stage with infinite ammo and one looping enemy.</summary>
@@ -106,6 +167,8 @@ namespace Example
         public bool InfiniteAmmo;
         /// <summary>The destructible crates (each drops the ammo item): name and position.</summary>
         public List<KeyValuePair<string, Vector3>> Destructibles = new List<KeyValuePair<string, Vector3>>();
+        /// <summary>The item a crate drops instead of the ammo item, by the crate's name.</summary>
+        public Dictionary<string, GameObject> DestructibleItems = new Dictionary<string, GameObject>();
     }
 
     /// <summary>The level's shared variables and events.</summary>
@@ -186,18 +249,7 @@ namespace Example
             MovementState = LevelMake.State("Movement", this, true);
             SpecialState = LevelMake.State("Special", this, false);
             ReactionState = LevelMake.State("Reaction", this, false);
-            Stats = LevelMake.Asset<PlayableCharacterStats>("MomotaroStats");
-            Stats.m_playerIcon = new Sprite();
-            Stats.m_name = "Momotaro";
-            Stats.m_movementSpeed = LevelMake.Float(5f);
-            Stats.m_staticChestAngleOffset = new Vector3Reference();
-            Stats.m_movementLeftChestAngleOffset = new Vector3Reference();
-            Stats.m_movementRightChestAngleOffset = new Vector3Reference();
-            LevelAssets l = GameAssets.Level;
-            Stats.m_damageAudioClip = l.Damage;
-            Stats.m_evasionAudioClip = l.Evasion;
-            Stats.m_caughtAudioClip = l.Caught;
-            Stats.m_meleeAttackAudioClip = l.Melee;
+            Stats = LevelMake.CharacterStats("Momotaro");
             Controller = LevelMake.Controller(this);
         }
     }
@@ -247,6 +299,24 @@ namespace Example
         internal static IntReference Int(IntVariable variable)
         {
             return new IntReference { UseConstant = false, Variable = variable };
+        }
+
+        /// <summary>A character's stats: its name and icon, speed and sounds.</summary>
+        internal static PlayableCharacterStats CharacterStats(string character)
+        {
+            LevelAssets l = GameAssets.Level;
+            PlayableCharacterStats stats = Asset<PlayableCharacterStats>(character + "Stats");
+            stats.m_playerIcon = new Sprite();
+            stats.m_name = character;
+            stats.m_movementSpeed = Float(5f);
+            stats.m_staticChestAngleOffset = new Vector3Reference();
+            stats.m_movementLeftChestAngleOffset = new Vector3Reference();
+            stats.m_movementRightChestAngleOffset = new Vector3Reference();
+            stats.m_damageAudioClip = l.Damage;
+            stats.m_evasionAudioClip = l.Evasion;
+            stats.m_caughtAudioClip = l.Caught;
+            stats.m_meleeAttackAudioClip = l.Melee;
+            return stats;
         }
 
         /// <summary>An ammo asset, its private fields set from JSON as the asset file would set them.</summary>
@@ -390,7 +460,7 @@ namespace Example
         }
 
         /// <summary>A player character with movement, shooting, two weapons, health, evasion, grenade and break-free.</summary>
-        internal static GameObject PlayerCharacter(string name, PlayerAssets p)
+        internal static GameObject PlayerCharacter(string name, PlayerAssets p, PlayableCharacterStats stats = null)
         {
             LevelAssets l = GameAssets.Level;
             GameObject go = Prefab(name, 9);
@@ -409,7 +479,7 @@ namespace Example
             state.m_playerIsCaught = p.IsCaught;
             state.m_inCinematicMode = l.InCinematicMode;
             state.m_isPaused = l.IsPaused;
-            state.m_playableCharacterStats = p.Stats;
+            state.m_playableCharacterStats = stats ?? p.Stats;
             state.m_currentPlayerState = p.CurrentState;
             state.m_movementState = p.MovementState;
             state.m_specialState = p.SpecialState;
@@ -496,6 +566,11 @@ namespace Example
             GameObject bullet = Bullet();
             MachinegunWeapon machinegun = Weapon<MachinegunWeapon>(go, "Machinegun", p,
                 Stats("Machinegun", DamageType.Normal, 1, GameAssets.Players[0].MachinegunAmmo, GameAssets.Players[1].MachinegunAmmo, bullet, Prefab("MuzzleFlash")));
+            HeavyMachinegunWeapon heavy = Weapon<HeavyMachinegunWeapon>(go, "HeavyMachinegun", p,
+                Stats("HeavyMachinegun", DamageType.Normal, 2, GameAssets.Players[0].HeavyMachinegunAmmo, GameAssets.Players[1].HeavyMachinegunAmmo, HeavyBullet("HeavyBullet"), Prefab("HeavyMuzzleFlash")));
+            heavy.m_extraProjectile = HeavyBullet("HeavyBulletPair");
+            heavy.m_shellsOrigin = Child(heavy.gameObject, "ShellsOrigin", Vector3.zero).transform;
+            heavy.gameObject.SetActive(false);
             GameObject flame = Effect("Flame");
             flame.AddComponent<FlamethrowerTrail>();
             FlamethrowerWeapon flamethrower = Weapon<FlamethrowerWeapon>(go, "Flamethrower", p,
@@ -505,7 +580,7 @@ namespace Example
             PlayerWeaponChange weapons = Get<PlayerWeaponChange>(go);
             weapons.m_playerCanChangeWeapon = p.CanChangeWeapon;
             weapons.m_playerWeaponChange = p.WeaponChanged;
-            weapons.m_weapons = new Weapon[] { machinegun, flamethrower };
+            weapons.m_weapons = new Weapon[] { machinegun, heavy, flamethrower };
             weapons.m_ammoErrorSound = l.AmmoError;
             return go;
         }
@@ -522,6 +597,22 @@ namespace Example
             bullet.m_trailDuration = Float(0.05f);
             bullet.m_maxTrailScale = Float(1f);
             bullet.m_projectileTrail = Child(go, "Trail", Vector3.zero).transform;
+            return go;
+        }
+
+        /// <summary>The heavy machine gun's bullet: two trails that stretch, an impact effect where it stops.</summary>
+        private static GameObject HeavyBullet(string name)
+        {
+            GameObject go = Prefab(name, 2);
+            go.AddComponent<PooledObject>();
+            HeavyMachinegunProjectile bullet = go.AddComponent<HeavyMachinegunProjectile>();
+            bullet.m_speed = Float(80f);
+            bullet.m_nonImpactLifetime = Float(0.5f);
+            bullet.m_scenarioImpactEffect = Effect("HeavyScenarioImpact", 2);
+            bullet.m_enemyImpactEffect = Effect("HeavyEnemyImpact", 2);
+            bullet.m_trailDuration = Float(0.05f);
+            bullet.m_maxTrailScale = Float(1f);
+            bullet.m_projectileTrails = new[] { Child(go, "TrailLeft", Vector3.left * 0.05f).transform, Child(go, "TrailRight", Vector3.right * 0.05f).transform };
             return go;
         }
 
@@ -552,22 +643,28 @@ namespace Example
         /// <summary>The common enemy's data, filled through the game's own XML data types.</summary>
         private static EnemyData EnemyData()
         {
-            EnemyData data = Asset<EnemyData>("ZombieComun");
+            return EnemyData("ZombieComun", new ZombiIAData
+            {
+                m_velocidad = "1",
+                m_velocidadAlCorrer = "2",
+                m_detenerseAlRecibirDanyo = "false",
+                m_agarrarBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_mirarAlJugador = "true", m_frameParaAgarrar = "30", m_distanciaParaAgarrar = "1.2", m_distanciaAgarrando = "0.8" },
+            }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
+        }
+
+        /// <summary>An enemy's data with one vital body zone of 3 energy, filled through the game's own XML data types.</summary>
+        private static EnemyData EnemyData(string name, ZombiIAData ia, ArmasZombieData weapon)
+        {
+            EnemyData data = Asset<EnemyData>(name);
             data.SetData(new ZombieRawData
             {
-                m_nombre = "ZombieComun",
+                m_nombre = name,
                 m_escala = "1",
                 m_puntuacionAlMorir = "100",
                 m_mallas = new MallaZombieData[0],
                 m_zonasDeImpacto = new[] { new ZonaDeImpactoEnemyData { m_malla = "cuerpo", m_energia = "3", m_volumenDeColision = "cuerpo", m_isVital = "true" } },
-                m_armas = new[] { new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] } },
-                m_ia = new ZombiIAData
-                {
-                    m_velocidad = "1",
-                    m_velocidadAlCorrer = "2",
-                    m_detenerseAlRecibirDanyo = "false",
-                    m_agarrarBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_mirarAlJugador = "true", m_frameParaAgarrar = "30", m_distanciaParaAgarrar = "1.2", m_distanciaAgarrando = "0.8" },
-                },
+                m_armas = new[] { weapon },
+                m_ia = ia,
                 m_animaciones = new AnimationsZombie(),
                 m_sonidos = new SonidosZombieRaw(),
                 m_sonidosDeImpacto = new SonidosZombieData[0],
@@ -579,9 +676,72 @@ namespace Example
 
         internal static GameObject CommonEnemy()
         {
+            return EnemyPrefab(EnemyData(), GameAssets.Level.GrabState);
+        }
+
+        /// <summary>The melee enemy: walks up, runs the last stretch, strikes whoever is near, backs off and comes again.</summary>
+        internal static GameObject MeleeEnemy()
+        {
+            EnemyData data = EnemyData("ZombieGolpeador", new ZombiIAData
+            {
+                m_velocidad = "2",
+                m_velocidadAlCorrer = "4",
+                m_detenerseAlRecibirDanyo = "false",
+                m_cuerpoACuerpoBehaviourData = new IAZombieBehaviourData
+                {
+                    m_puedeAtacar = "false", m_mirarAlJugador = "true", m_distanciaParaEmpezarACorrer = "6", m_distanciaParaAtacar = "1.2",
+                    m_frameParaGolpear = "15", m_tiempoVolver = "0.5", m_correrAlVolver = "true", m_tiempoEsperaEntreAtaques = "0.5", m_encararEnEsperaEntreAtaques = "true",
+                },
+            }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
+            // The length of its strike animation, which the clip would give.
+            data.m_ia.m_behaviours[0].m_duracionAnimacionAtacar = 1f;
+            CuerpoACuerpoEnemyState state = Asset<CuerpoACuerpoEnemyState>("CuerpoACuerpo");
+            state.m_layerMask = LayerMask.GetMask("Player");
+            return EnemyPrefab(data, state);
+        }
+
+        /// <summary>The thrower: stands where it appears and throws a stone at the player every one to two seconds.</summary>
+        internal static GameObject ThrowerEnemy()
+        {
+            EnemyData data = EnemyData("ZombieLanzador", new ZombiIAData
+            {
+                m_velocidad = "0",
+                m_detenerseAlRecibirDanyo = "false",
+                m_paradoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "true", m_mirarAlJugador = "true", m_rangoDeTiempoParaAtacar = "1 2" },
+            }, new ArmasZombieData
+            {
+                prop = "Piedra",
+                velocidadMovimientoProyectil = "1",
+                anguloTiro = "20",
+                frameLanzarProp = "0",
+                m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0],
+            });
+            // The throw's animation length, which the clip would give.
+            data.m_animations.m_launchProjectileDuration = 0.5f;
+            GameObject go = EnemyPrefab(data, Asset<ParadoEnemyState>("Parado"));
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            controller.name = "ZombieLanzadorController";
+            controller.StandInAddState("Idle", AnimationClip.StandInCreate("Idle", 1f));
+            controller.StandInAddState("LaunchProjectile", AnimationClip.StandInCreate("Lanzar", 0.5f), Asset<EnemyProjectileLauncher>("Lanzar"));
+            go.GetComponent<Animator>().runtimeAnimatorController = controller;
+
+            GameObject stone = Child(go, "Piedra", new Vector3(0.4f, 1.6f, 0f), 2);
+            stone.AddComponent<PooledObject>();
+            SphereCollider sphere = stone.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 0.3f;
+            stone.AddComponent<MeshRenderer>();
+            EnemyProyectile projectile = stone.AddComponent<EnemyProyectile>();
+            projectile.m_impactSound = GameAssets.Level.Damage;
+            go.GetComponent<Enemy>().m_attackProp = stone;
+            return go;
+        }
+
+        /// <summary>An enemy prefab from its data and first state, with one vital body volume.</summary>
+        private static GameObject EnemyPrefab(EnemyData data, EnemyState state)
+        {
             LevelAssets l = GameAssets.Level;
-            EnemyData data = EnemyData();
-            GameObject go = Prefab("ZombieComun", 11);
+            GameObject go = Prefab(data.name, 11);
             go.AddComponent<Animator>();
             go.AddComponent<AudioSource>();
             Enemy enemy = go.AddComponent<Enemy>();
@@ -589,7 +749,7 @@ namespace Example
             enemy.m_data = data;
             enemy.m_currentIaData = data.m_ia;
             enemy.m_currentBehaviour = data.m_ia.m_behaviours[0];
-            enemy.m_currentState = l.GrabState;
+            enemy.m_currentState = state;
             enemy.m_enemyDeathEvent = l.EnemyDeath;
             enemy.m_enemyDestroyedEvent = l.EnemyDestroyed;
             enemy.m_inCinematicMode = Bool(l.InCinematicMode);
@@ -612,12 +772,43 @@ namespace Example
 
         internal static GameObject AmmoItem()
         {
+            AmmoItem item = Item<AmmoItem>("AmmoItem");
+            item.m_player1Ammo = GameAssets.Players[0].FlamethrowerAmmo;
+            item.m_player2Ammo = GameAssets.Players[1].FlamethrowerAmmo;
+            item.m_player1AmmoUiUpdateEvent = GameAssets.Players[0].AmmoUiUpdated;
+            item.m_player2AmmoUiUpdateEvent = GameAssets.Players[1].AmmoUiUpdated;
+            item.m_amount = Int(20);
+            return item.gameObject;
+        }
+
+        internal static GameObject LifeItem()
+        {
+            LifeItem item = Item<LifeItem>("LifeItem");
+            item.m_player1CurrentHealth = GameAssets.Players[0].Lives;
+            item.m_player2CurrentHealth = GameAssets.Players[1].Lives;
+            item.m_player1AddHealth = GameAssets.Players[0].HealthAdded;
+            item.m_player2AddHealth = GameAssets.Players[1].HealthAdded;
+            return item.gameObject;
+        }
+
+        internal static GameObject ContinueItem()
+        {
+            ContinueItem item = Item<ContinueItem>("ContinueItem");
+            item.m_globalGameStats = GameAssets.GameStats;
+            item.m_currentStoryContinues = GameAssets.Level.Credits;
+            item.m_currentArcadeContinues = GameAssets.Level.Credits;
+            return item.gameObject;
+        }
+
+        /// <summary>A pick-up prefab with the fields every item shares.</summary>
+        private static T Item<T>(string name) where T : Item
+        {
             LevelAssets l = GameAssets.Level;
-            GameObject go = Prefab("AmmoItem");
+            GameObject go = Prefab(name);
             SphereCollider sphere = go.AddComponent<SphereCollider>();
             sphere.isTrigger = true;
             sphere.radius = 0.5f;
-            AmmoItem item = go.AddComponent<AmmoItem>();
+            T item = go.AddComponent<T>();
             item.m_score = Int(50);
             item.m_probabilidadAparicion = Float(100f);
             item.m_distanceToPlayer = Float(1.5f);
@@ -629,15 +820,10 @@ namespace Example
             item.m_nextItemTargetPosition = l.NextItemTarget;
             item.m_itemMesh = Child(go, "Mesh", Vector3.zero);
             item.m_isPaused = Bool(l.IsPaused);
-            item.m_player1Ammo = GameAssets.Players[0].FlamethrowerAmmo;
-            item.m_player2Ammo = GameAssets.Players[1].FlamethrowerAmmo;
-            item.m_player1AmmoUiUpdateEvent = GameAssets.Players[0].AmmoUiUpdated;
-            item.m_player2AmmoUiUpdateEvent = GameAssets.Players[1].AmmoUiUpdated;
-            item.m_amount = Int(20);
-            return go;
+            return item;
         }
 
-        private static CameraOrientationEvent View(string name, Vector3 position, Vector3 target)
+        internal static CameraOrientationEvent View(string name, Vector3 position, Vector3 target)
         {
             CameraOrientationEvent view = Asset<CameraOrientationEvent>(name);
             view.m_name = name;
@@ -648,7 +834,7 @@ namespace Example
             return view;
         }
 
-        private static Generador Spawner(string name, float second, float x)
+        internal static Generador Spawner(string name, float second, float x, string enemy = "ZombieComun")
         {
             return new Generador
             {
@@ -657,12 +843,12 @@ namespace Example
                 m_segundo = "0",
                 m_posicion = x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0 14",
                 m_tiempoParaVolverAEmpezar = "0",
-                m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = second.ToString(System.Globalization.CultureInfo.InvariantCulture), m_enemigo = "Enemigos/ZombieComun.xml" },
+                m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = second.ToString(System.Globalization.CultureInfo.InvariantCulture), m_enemigo = "Enemigos/" + enemy + ".xml" },
             };
         }
 
-        /// <summary>Waves through the game's XML data types; every spawner gets the common enemy.</summary>
-        private static EnemyGenerator Waves(string name, params Grupo[] groups)
+        /// <summary>Waves through the game's XML data types; each spawner gets the enemy prefab its enemy file names.</summary>
+        internal static EnemyGenerator Waves(string name, params Grupo[] groups)
         {
             EnemyGenerator generator = Asset<EnemyGenerator>(name);
             generator.SetData(new GeneradoresData { m_segundoInicial = "0", m_grupos = groups });
@@ -670,7 +856,8 @@ namespace Example
             {
                 foreach (SpawnerInstance spawner in group.m_spawners)
                 {
-                    spawner.m_enemyPrefab = GameAssets.CommonEnemy;
+                    spawner.m_enemyPrefab = spawner.m_enemyData == "ZombieGolpeador" ? GameAssets.MeleeEnemy
+                        : spawner.m_enemyData == "ZombieLanzador" ? GameAssets.ThrowerEnemy : GameAssets.CommonEnemy;
                     spawner.m_activadores = spawner.m_activadores ?? new string[0];
                     spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
                 }
@@ -678,7 +865,7 @@ namespace Example
             return generator;
         }
 
-        private static LevelSetup Stage(string name, int id, float cleanUpTarget, EnemyGenerator waves)
+        internal static LevelSetup Stage(string name, int id, float cleanUpTarget, EnemyGenerator waves)
         {
             LevelAssets l = GameAssets.Level;
             CameraOrientationEvent view = View("Normal", new Vector3(0f, 1.5f, -8.5f), new Vector3(0f, 1.5f, 10f));
@@ -697,11 +884,12 @@ namespace Example
             setup.Data.m_tiempoFadeAlComenzar = 1f;
             setup.Data.m_normalCameraOrientation = view;
             setup.Data.m_maxDistanceBetweenPlayers = l.MaxDistanceBetweenPlayers;
+            setup.Data.m_musicFile = GameAssets.Sound("Musica" + name, 90f, true, true);
             setup.Enemies = waves;
             setup.CameraEvents = Asset<CameraOrientationEventHolder>(name + "Views");
             setup.CameraEvents.m_cameraOrientationevents = new[] { view };
             setup.Particles = Asset<SceneParticleSystemContainer>(name + "Particles");
-            setup.Particles.m_sceneParticleSystems = new SceneParticleSystem[0];
+            setup.Particles.m_sceneParticleSystems = new[] { new SceneParticleSystem { m_fichero = Effect("Niebla"), m_posicion = new Vector3(0f, 0.5f, 12f) } };
             setup.Events = Asset<LevelEventsContainer>(name + "Events");
             // The events the level's end runs: a cinematic one that takes the players' controls,
             // then the one before the count, which puts up the results.
@@ -711,6 +899,10 @@ namespace Example
             List<LevelStadistics> statistics = GameAssets.PersistentData.m_levelStatistics;
             setup.Statistics = statistics[Mathf.Min(id, statistics.Count) - 1];
             setup.Destructibles.Add(new KeyValuePair<string, Vector3>("Caja", new Vector3(3f, 1.5f, 8f)));
+            setup.Destructibles.Add(new KeyValuePair<string, Vector3>("CajaVida", new Vector3(-3f, 1.5f, 8f)));
+            setup.Destructibles.Add(new KeyValuePair<string, Vector3>("CajaContinuar", new Vector3(-6f, 1.5f, 8f)));
+            setup.DestructibleItems["CajaVida"] = GameAssets.LifeItem;
+            setup.DestructibleItems["CajaContinuar"] = GameAssets.ContinueItem;
             return setup;
         }
 
@@ -721,6 +913,17 @@ namespace Example
                 new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi2", 0.5f, 0f), Spawner("Zombi3", 3f, 0f) } }));
             setup.Data.m_unlocksNewCharacter = true;
             setup.Data.m_characterSuitsState = GameAssets.PersistentData.m_charactersSuitsStates[1];
+            return setup;
+        }
+
+        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each.</summary>
+        internal static LevelSetup Ordinary(int id)
+        {
+            string name = "Level" + id;
+            LevelSetup setup = Stage(name, id, 4f, Waves(name + "Waves",
+                new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Golpeador1", 1f, -1f, "ZombieGolpeador"), Spawner("Lanzador1", 1.5f, 4f, "ZombieLanzador") } },
+                new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi1", 0.5f, 0f) } },
+                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 1f, -2f, "ZombieGolpeador") } }));
             return setup;
         }
 

@@ -1,5 +1,6 @@
-// The level scenes: the first level (GameAssets.LevelSceneName) and the control-test level
-// ("PruebaControl", the name SceneLoader.m_testControlsLevelName has by default). Each holds the
+// The level scenes: the first level (GameAssets.LevelSceneName), the other ordinary levels
+// ("Level2", "Level4", ... "Level11") and the control-test level ("PruebaControl", the name
+// SceneLoader.m_testControlsLevelName has by default). Each holds the
 // update manager, the camera rig, the HUD canvas with the crosshairs, the results and the pause
 // dialog, the destructibles and one object with the level's managers, which spawns the player.
 using System;
@@ -25,6 +26,11 @@ namespace Example
         {
             SceneManager.StandInRegister(GameAssets.LevelSceneName, () => LevelScene.Build(GameAssets.Level1));
             SceneManager.StandInRegister(LevelScene.TestControlsName, () => LevelScene.Build(GameAssets.TestControls));
+            foreach (int id in GameAssets.OrdinaryLevelIds)
+            {
+                int n = id;
+                SceneManager.StandInRegister("Level" + n, () => LevelScene.Build(GameAssets.OrdinaryLevel(n)));
+            }
         }
     }
 
@@ -67,11 +73,14 @@ namespace Example
             {
                 Text label = Child(hud, "ScoreP" + (i + 1)).AddComponent<Text>();
                 label.text = "0";
+                label.gameObject.AddComponent<ScreenEcho>();
                 scores[i] = label.gameObject.AddComponent<PlayerScoreUI>();
                 GameAssets.Set(scores[i], "m_currentScore", players[i].Score);
                 GameAssets.Set(scores[i], "m_labelOutline", label.gameObject.AddComponent<Outline>());
                 multipliers[i] = Child(hud, "MultiplierP" + (i + 1)).AddComponent<PlayerScoreMultiplierUI>();
-                GameAssets.Set(multipliers[i], "m_scoreMultiplierText", Child(multipliers[i].gameObject, "MultiplierTextP" + (i + 1)).AddComponent<Text>());
+                Text multiplierText = Child(multipliers[i].gameObject, "MultiplierTextP" + (i + 1)).AddComponent<Text>();
+                multiplierText.gameObject.AddComponent<ScreenEcho>();
+                GameAssets.Set(multipliers[i], "m_scoreMultiplierText", multiplierText);
                 GameAssets.Set(multipliers[i], "m_currentScoreMultiplier", players[i].Multiplier);
             }
             TimerCounterUI timer = Child(Child(hud, "Timer"), "TimerText").AddComponent<TimerCounterUI>();
@@ -111,7 +120,8 @@ namespace Example
             destructibleManager.m_elementsBeingDestroyed = new System.Collections.Generic.List<DestructibleElement>();
             foreach (System.Collections.Generic.KeyValuePair<string, Vector3> element in setup.Destructibles)
             {
-                Destructible(destructibles, element.Key, element.Value);
+                setup.DestructibleItems.TryGetValue(element.Key, out GameObject item);
+                Destructible(destructibles, element.Key, element.Value, item ?? GameAssets.AmmoItem);
             }
             destructibles.SetActive(true);
 
@@ -252,6 +262,7 @@ namespace Example
                 Listen(crosshairs[i].gameObject, p.StartedShooting, () => crosshairs[n].SetRaycastingState(true));
                 Listen(crosshairs[i].gameObject, p.StoppedShooting, () => crosshairs[n].SetRaycastingState(false));
                 Listen(crosshairs[i].gameObject, p.WeaponChanged, crosshairs[i].ChangeCrosshairSprite);
+                Listen(crosshairs[i].gameObject, p.ShotGrenade, crosshairs[i].OnSetPointToShoot);
                 // In the game these sit on the player prefab and call its own components; a copied
                 // prefab's listeners would still call the prefab here, so they sit on the level
                 // object and reach the spawned player.
@@ -397,6 +408,11 @@ namespace Example
             results.m_destructionValueTextP2 = Child(go, "DestructionP2").AddComponent<Text>();
             results.m_totalScoreValueTextP2 = Child(go, "TotalP2").AddComponent<Text>();
             results.m_totalScoreLabel = Child(go, "TotalLabel").AddComponent<Text>();
+            foreach (Text tally in new[] { results.m_timeBonusValueText, results.m_comboValueTextP1, results.m_destructionValueTextP1, results.m_totalScoreValueTextP1,
+                results.m_comboValueTextP2, results.m_destructionValueTextP2, results.m_totalScoreValueTextP2 })
+            {
+                tally.gameObject.AddComponent<ScreenEcho>();
+            }
             results.m_inMultiplayerMode = GameAssets.GameStats.m_inMultiplayerMode;
             results.m_currentMaxComboP1 = players[0].MaxMultiplier;
             results.m_currentDestructionPercentageP1 = players[0].DestructionPercentage;
@@ -450,8 +466,8 @@ namespace Example
             dialog.SetActive(false);
         }
 
-        /// <summary>A destructible crate that always drops the ammo item.</summary>
-        private static void Destructible(GameObject manager, string name, Vector3 position)
+        /// <summary>A destructible crate that always drops its item.</summary>
+        private static void Destructible(GameObject manager, string name, Vector3 position, GameObject item)
         {
             PlayerAssets[] players = GameAssets.Players;
             GameObject go = Child(manager, name);
@@ -469,7 +485,7 @@ namespace Example
             {
                 m_energia = 3,
                 m_fuerzaTemblor = 0.05f,
-                m_item = GameAssets.AmmoItem.GetComponent<Item>(),
+                m_item = item.GetComponent<Item>(),
                 m_sonidosImpacto = new System.Collections.Generic.List<Velberen.Plugins.Data.AudioData>(),
                 m_objetosHijos = new GameObject[0],
             };

@@ -102,6 +102,8 @@ namespace Game.Tests
             Assert.True(p.CanReact.Value);
 
             Hold("ChangeToRightWeapon", 0.05f);
+            Assert.IsType<HeavyMachinegunWeapon>(p.CurrentWeapon.m_weapon);
+            Hold("ChangeToRightWeapon", 0.05f);
             Assert.IsType<FlamethrowerWeapon>(p.CurrentWeapon.m_weapon);
 
             int grenades = p.GrenadeAmmo.CurrentAmmo;
