@@ -165,6 +165,8 @@ namespace Example
         public SceneParticleSystemContainer Particles;
         /// <summary>Infinite ammo while the level is up (the control test).</summary>
         public bool InfiniteAmmo;
+        /// <summary>The level's first event plays when the level starts.</summary>
+        public bool PlayFirstEventAtStart;
         /// <summary>The destructible crates (each drops the ammo item): name and position.</summary>
         public List<KeyValuePair<string, Vector3>> Destructibles = new List<KeyValuePair<string, Vector3>>();
         /// <summary>The item a crate drops instead of the ammo item, by the crate's name.</summary>
@@ -255,7 +257,7 @@ namespace Example
     }
 
     /// <summary>Makes the level's assets and prefabs.</summary>
-    internal static class LevelMake
+    internal static partial class LevelMake
     {
         internal static T Asset<T>(string name) where T : ScriptableObject
         {
@@ -695,9 +697,15 @@ namespace Example
             }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
             // The length of its strike animation, which the clip would give.
             data.m_ia.m_behaviours[0].m_duracionAnimacionAtacar = 1f;
+            data.m_eventAnimations = new[] { new EventAnimationZombie { m_nombre = "Rugido", m_fichero = "Enemigos/Rugido.fbx", m_eventAnimation = AnimationClip.StandInCreate("Rugido", 1f) } };
             CuerpoACuerpoEnemyState state = Asset<CuerpoACuerpoEnemyState>("CuerpoACuerpo");
             state.m_layerMask = LayerMask.GetMask("Player");
-            return EnemyPrefab(data, state);
+            GameObject go = EnemyPrefab(data, state);
+            GameObject cup = Child(go, "taza", new Vector3(0.4f, 1.4f, 0f));
+            cup.AddComponent<MeshRenderer>();
+            cup.SetActive(false);
+            go.GetComponent<Enemy>().m_props = new[] { cup };
+            return go;
         }
 
         /// <summary>The thrower: stands where it appears and throws a stone at the player every one to two seconds.</summary>
@@ -843,6 +851,7 @@ namespace Example
                 m_segundo = "0",
                 m_posicion = x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0 14",
                 m_tiempoParaVolverAEmpezar = "0",
+                m_eventoAlActivar = name,
                 m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = second.ToString(System.Globalization.CultureInfo.InvariantCulture), m_enemigo = "Enemigos/" + enemy + ".xml" },
             };
         }
@@ -921,9 +930,11 @@ namespace Example
         {
             string name = "Level" + id;
             LevelSetup setup = Stage(name, id, 4f, Waves(name + "Waves",
-                new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Golpeador1", 1f, -1f, "ZombieGolpeador"), Spawner("Lanzador1", 1.5f, 4f, "ZombieLanzador") } },
-                new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi1", 0.5f, 0f) } },
-                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 1f, -2f, "ZombieGolpeador") } }));
+                new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Golpeador1", 3f, -1f, "ZombieGolpeador"), Spawner("Lanzador1", 3.5f, 4f, "ZombieLanzador") } },
+                new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi1", 1f, 0f) } },
+                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } }));
+            setup.Events.m_eventDatas = OrdinaryEvents(name);
+            setup.PlayFirstEventAtStart = true;
             return setup;
         }
 

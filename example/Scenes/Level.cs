@@ -110,6 +110,8 @@ namespace Example
             timeUpUi.m_splashSprites = new Image[0];
             timeUp.SetActive(false);
 
+            DialogueBoxManager dialogues = Dialogues(canvas);
+            InformativeMarkManager marks = Marks(canvas);
             ResultScreenUI results = Results(canvas);
             PauseDialog(canvas);
             canvas.SetActive(true);
@@ -152,6 +154,9 @@ namespace Example
             events.m_canCountTime = l.CanCountTime;
             events.m_isPaused = l.IsPaused;
             events.m_levelEventsContainer = setup.Events;
+            events.m_playFirstEventAtStart = setup.PlayFirstEventAtStart;
+            events.m_dialogueBoxManager = dialogues;
+            events.m_informativeMarkManager = marks;
 
             EnemySpawner spawner = level.GetComponent<EnemySpawner>();
             spawner.m_destructibleElementManager = destructibleManager;
@@ -381,6 +386,47 @@ namespace Example
             crosshair.m_scaleSize = LevelMake.Float(1.2f);
             crosshair.m_layerMask = LayerMask.GetMask("Enemies", "DestructibleEnvironment");
             return crosshair;
+        }
+
+        /// <summary>The dialogue boxes the level events show: a pooled box with its text (echoed), background and tail.</summary>
+        private static DialogueBoxManager Dialogues(GameObject canvas)
+        {
+            GameObject box = LevelMake.Prefab("DialogueBox");
+            box.AddComponent<RectTransform>();
+            DialogueBox dialogue = box.AddComponent<DialogueBox>();
+            dialogue.m_dialogueContainer = GameAssets.EventStrings;
+            dialogue.m_boxBackground = LevelMake.Child(box, "Background", Vector3.zero).AddComponent<Image>();
+            dialogue.m_dialogueTail = LevelMake.Child(box, "Tail", Vector3.zero).AddComponent<Image>();
+            dialogue.m_text = LevelMake.Child(box, "DialogueText", Vector3.zero).AddComponent<Text>();
+            dialogue.m_text.gameObject.AddComponent<ScreenEcho>();
+            dialogue.m_normalBox = new Sprite { name = "Bocadillo" };
+            dialogue.m_exclamationBox = new Sprite { name = "BocadilloExclamacion" };
+            dialogue.m_originalFontSize = LevelMake.Float(24f);
+            dialogue.m_isPause = GameAssets.Level.IsPaused;
+            DialogueBoxManager manager = Child(canvas, "DialogueBoxes").AddComponent<DialogueBoxManager>();
+            manager.m_dialogueBox = dialogue;
+            manager.m_currentLanguage = GameAssets.CurrentLanguage;
+            manager.m_localizationFontContainer = GameAssets.Fonts;
+            return manager;
+        }
+
+        /// <summary>The informative mark the level events put on what the player must notice: four arrows that close in.</summary>
+        private static InformativeMarkManager Marks(GameObject canvas)
+        {
+            GameObject go = Child(canvas, "InformativeMarks");
+            GameObject crosshair = Child(go, "CrosshairInformativeMark");
+            crosshair.AddComponent<RectTransform>();
+            CrosshairInformativeMark mark = crosshair.AddComponent<CrosshairInformativeMark>();
+            mark.m_rightArrowImage = Child(crosshair, "Right").AddComponent<Image>();
+            mark.m_leftArrowImage = Child(crosshair, "Left").AddComponent<Image>();
+            mark.m_upArrowImage = Child(crosshair, "Up").AddComponent<Image>();
+            mark.m_downArrowImage = Child(crosshair, "Down").AddComponent<Image>();
+            mark.m_arrowMovementDuration = LevelMake.Float(0.3f);
+            mark.m_arrowMovementDelay = LevelMake.Float(0.1f);
+            mark.m_isPause = GameAssets.Level.IsPaused;
+            InformativeMarkManager manager = go.AddComponent<InformativeMarkManager>();
+            manager.m_crosshairInformativeMark = mark;
+            return manager;
         }
 
         private static GameObject Popup(string name)

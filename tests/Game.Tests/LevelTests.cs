@@ -1,4 +1,4 @@
-// J13-J15 and J19-J23: the example's first level, played through its scene and the players' input.
+// J13-J15, J18-J24: the example's first level and an ordinary level, played through their scenes and the players' input.
 using System;
 using System.IO;
 using System.Linq;
@@ -210,6 +210,22 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name != GameAssets.LevelSceneName, 2f));
             Assert.Equal("Loading", SceneManager.GetActiveScene().name);
             Assert.True(GameAssets.MatchGameSaveData.m_existsHalfwayMatchGame);
+        }
+
+        [Fact]
+        public void OrdinaryLevelOpensWithItsScriptedIntroThenItsEnemiesStrikeThePlayerDownToGameOver()
+        {
+            Program.Start("Level2");
+            EngineLoop.Run(1f);
+            Assert.True(GameAssets.Level.InCinematicMode.Value);
+            Assert.Equal("Here they come. Stay sharp!", Text("DialogueText"));
+            Assert.True(EngineLoop.RunUntil(() => !GameAssets.Level.InCinematicMode.Value, 3f));
+            Assert.True(EngineLoop.RunUntil(() => GameAssets.Players[0].CanMove.Value, 0.5f));
+
+            PlayerHealthManager health = Player1.GetComponent<PlayerHealthManager>();
+            int lives = health.m_playerCurrentHealth.Value;
+            Assert.True(EngineLoop.RunUntil(() => health.m_playerCurrentHealth.Value < lives, 8f));
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "GameOver", 20f));
         }
 
         [Fact]
