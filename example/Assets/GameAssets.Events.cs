@@ -29,19 +29,19 @@ namespace Example
     internal static partial class LevelMake
     {
         /// <summary>An event built from its raw flags, holding the given actions in order.</summary>
-        private static EventData Event(string name, bool cinematic, params EventAction[] actions)
+        internal static EventData Event(string name, bool cinematic, params EventAction[] actions)
         {
             EventData data = new EventData(new EventDataRaw { m_nombre = name, m_esCinematico = cinematic ? "true" : "false", m_eventActions = new EventActionRaw[0] }, "");
             data.m_eventActions = actions;
             return data;
         }
 
-        private static T Action<T>(string name, System.Action<T> fields) where T : EventAction
+        internal static T Action<T>(string name, System.Action<T> fields) where T : EventAction
         {
             return GameAssets.Asset(name, fields);
         }
 
-        private static CuadroDialogo Dialogue(string name, EventData.PosicionTipoElemento at, string actor, string textId, bool exclamation)
+        internal static CuadroDialogo Dialogue(string name, EventData.PosicionTipoElemento at, string actor, string textId, bool exclamation)
         {
             return Action<CuadroDialogo>(name, a =>
             {

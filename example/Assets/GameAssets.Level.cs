@@ -1,6 +1,7 @@
 // The level's assets: the variables and events its objects share, each player's set, the player
-// characters, the common enemy, the destructible's item and the data of the first level and of the
-// control-test level. Each set is made on first use and made again once destroyed.
+// characters, the enemies (the common one, the melee one, the thrower), the destructibles' items
+// and the data of the first level, of the other ordinary levels and of the control-test level.
+// Each set is made on first use and made again once destroyed.
 using System.Collections.Generic;
 using PelvaNix;
 using Velberen.Plugins.Data;
@@ -655,7 +656,7 @@ namespace Example
         }
 
         /// <summary>An enemy's data with one vital body zone of 3 energy, filled through the game's own XML data types.</summary>
-        private static EnemyData EnemyData(string name, ZombiIAData ia, ArmasZombieData weapon)
+        internal static EnemyData EnemyData(string name, ZombiIAData ia, ArmasZombieData weapon)
         {
             EnemyData data = Asset<EnemyData>(name);
             data.SetData(new ZombieRawData
@@ -746,7 +747,7 @@ namespace Example
         }
 
         /// <summary>An enemy prefab from its data and first state, with one vital body volume.</summary>
-        private static GameObject EnemyPrefab(EnemyData data, EnemyState state)
+        internal static GameObject EnemyPrefab(EnemyData data, EnemyState state)
         {
             LevelAssets l = GameAssets.Level;
             GameObject go = Prefab(data.name, 11);
