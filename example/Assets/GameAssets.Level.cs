@@ -128,7 +128,7 @@ namespace Example
             get { return s_continueItem != null ? s_continueItem : (s_continueItem = LevelMake.ContinueItem()); }
         }
 
-        /// <summary>The first level: two waves (one enemy, then two), a destructible with an item, the end event.</summary>
+        /// <summary>The first level: two waves (one enemy, then two), three crates (ammo, life, continue), the end events.</summary>
         public static LevelSetup Level1
         {
             get { return s_level1 != null && s_level1.Data != null ? s_level1 : (s_level1 = LevelMake.Level1()); }
@@ -168,7 +168,7 @@ namespace Example
         public bool InfiniteAmmo;
         /// <summary>The level's first event plays when the level starts.</summary>
         public bool PlayFirstEventAtStart;
-        /// <summary>The destructible crates (each drops the ammo item): name and position.</summary>
+        /// <summary>The destructible crates (each drops the ammo item unless DestructibleItems names another): name and position.</summary>
         public List<KeyValuePair<string, Vector3>> Destructibles = new List<KeyValuePair<string, Vector3>>();
         /// <summary>The item a crate drops instead of the ammo item, by the crate's name.</summary>
         public Dictionary<string, GameObject> DestructibleItems = new Dictionary<string, GameObject>();
@@ -462,7 +462,7 @@ namespace Example
             return weapon;
         }
 
-        /// <summary>A player character with movement, shooting, two weapons, health, evasion, grenade and break-free.</summary>
+        /// <summary>A player character with movement, shooting, three weapons, health, evasion, grenade and break-free.</summary>
         internal static GameObject PlayerCharacter(string name, PlayerAssets p, PlayableCharacterStats stats = null)
         {
             LevelAssets l = GameAssets.Level;
@@ -875,6 +875,10 @@ namespace Example
             return generator;
         }
 
+        /// <summary>
+        /// A level's stage: the data (bounds, camera, time, music), the normal view, a fog particle
+        /// system, the two level-end events and three crates (ammo, life, continue).
+        /// </summary>
         internal static LevelSetup Stage(string name, int id, float cleanUpTarget, EnemyGenerator waves)
         {
             LevelAssets l = GameAssets.Level;
