@@ -1,5 +1,6 @@
-// The level scenes: the first level (GameAssets.LevelSceneName) and the control-test level
-// ("PruebaControl", the name SceneLoader.m_testControlsLevelName has by default). Each holds the
+// The level scenes: the first level (GameAssets.LevelSceneName), the other ordinary levels
+// ("Level2", "Level4", ... "Level11") and the control-test level ("PruebaControl", the name
+// SceneLoader.m_testControlsLevelName has by default). Each holds the
 // update manager, the camera rig, the HUD canvas with the crosshairs, the results and the pause
 // dialog, the destructibles and one object with the level's managers, which spawns the player.
 using System;
@@ -25,6 +26,11 @@ namespace Example
         {
             SceneManager.StandInRegister(GameAssets.LevelSceneName, () => LevelScene.Build(GameAssets.Level1));
             SceneManager.StandInRegister(LevelScene.TestControlsName, () => LevelScene.Build(GameAssets.TestControls));
+            foreach (int id in GameAssets.OrdinaryLevelIds)
+            {
+                int n = id;
+                SceneManager.StandInRegister("Level" + n, () => LevelScene.Build(GameAssets.OrdinaryLevel(n)));
+            }
         }
     }
 
@@ -67,11 +73,14 @@ namespace Example
             {
                 Text label = Child(hud, "ScoreP" + (i + 1)).AddComponent<Text>();
                 label.text = "0";
+                label.gameObject.AddComponent<ScreenEcho>();
                 scores[i] = label.gameObject.AddComponent<PlayerScoreUI>();
                 GameAssets.Set(scores[i], "m_currentScore", players[i].Score);
                 GameAssets.Set(scores[i], "m_labelOutline", label.gameObject.AddComponent<Outline>());
                 multipliers[i] = Child(hud, "MultiplierP" + (i + 1)).AddComponent<PlayerScoreMultiplierUI>();
-                GameAssets.Set(multipliers[i], "m_scoreMultiplierText", Child(multipliers[i].gameObject, "MultiplierTextP" + (i + 1)).AddComponent<Text>());
+                Text multiplierText = Child(multipliers[i].gameObject, "MultiplierTextP" + (i + 1)).AddComponent<Text>();
+                multiplierText.gameObject.AddComponent<ScreenEcho>();
+                GameAssets.Set(multipliers[i], "m_scoreMultiplierText", multiplierText);
                 GameAssets.Set(multipliers[i], "m_currentScoreMultiplier", players[i].Multiplier);
             }
             TimerCounterUI timer = Child(Child(hud, "Timer"), "TimerText").AddComponent<TimerCounterUI>();
@@ -101,6 +110,8 @@ namespace Example
             timeUpUi.m_splashSprites = new Image[0];
             timeUp.SetActive(false);
 
+            DialogueBoxManager dialogues = Dialogues(canvas);
+            InformativeMarkManager marks = Marks(canvas);
             ResultScreenUI results = Results(canvas);
             PauseDialog(canvas);
             canvas.SetActive(true);
@@ -111,7 +122,8 @@ namespace Example
             destructibleManager.m_elementsBeingDestroyed = new System.Collections.Generic.List<DestructibleElement>();
             foreach (System.Collections.Generic.KeyValuePair<string, Vector3> element in setup.Destructibles)
             {
-                Destructible(destructibles, element.Key, element.Value);
+                setup.DestructibleItems.TryGetValue(element.Key, out GameObject item);
+                Destructible(destructibles, element.Key, element.Value, item ?? GameAssets.AmmoItem);
             }
             destructibles.SetActive(true);
 
@@ -142,6 +154,9 @@ namespace Example
             events.m_canCountTime = l.CanCountTime;
             events.m_isPaused = l.IsPaused;
             events.m_levelEventsContainer = setup.Events;
+            events.m_playFirstEventAtStart = setup.PlayFirstEventAtStart;
+            events.m_dialogueBoxManager = dialogues;
+            events.m_informativeMarkManager = marks;
 
             EnemySpawner spawner = level.GetComponent<EnemySpawner>();
             spawner.m_destructibleElementManager = destructibleManager;
@@ -252,6 +267,7 @@ namespace Example
                 Listen(crosshairs[i].gameObject, p.StartedShooting, () => crosshairs[n].SetRaycastingState(true));
                 Listen(crosshairs[i].gameObject, p.StoppedShooting, () => crosshairs[n].SetRaycastingState(false));
                 Listen(crosshairs[i].gameObject, p.WeaponChanged, crosshairs[i].ChangeCrosshairSprite);
+                Listen(crosshairs[i].gameObject, p.ShotGrenade, crosshairs[i].OnSetPointToShoot);
                 // In the game these sit on the player prefab and call its own components; a copied
                 // prefab's listeners would still call the prefab here, so they sit on the level
                 // object and reach the spawned player.
@@ -372,6 +388,47 @@ namespace Example
             return crosshair;
         }
 
+        /// <summary>The dialogue boxes the level events show: a pooled box with its text (echoed), background and tail.</summary>
+        private static DialogueBoxManager Dialogues(GameObject canvas)
+        {
+            GameObject box = LevelMake.Prefab("DialogueBox");
+            box.AddComponent<RectTransform>();
+            DialogueBox dialogue = box.AddComponent<DialogueBox>();
+            dialogue.m_dialogueContainer = GameAssets.EventStrings;
+            dialogue.m_boxBackground = LevelMake.Child(box, "Background", Vector3.zero).AddComponent<Image>();
+            dialogue.m_dialogueTail = LevelMake.Child(box, "Tail", Vector3.zero).AddComponent<Image>();
+            dialogue.m_text = LevelMake.Child(box, "DialogueText", Vector3.zero).AddComponent<Text>();
+            dialogue.m_text.gameObject.AddComponent<ScreenEcho>();
+            dialogue.m_normalBox = new Sprite { name = "Bocadillo" };
+            dialogue.m_exclamationBox = new Sprite { name = "BocadilloExclamacion" };
+            dialogue.m_originalFontSize = LevelMake.Float(24f);
+            dialogue.m_isPause = GameAssets.Level.IsPaused;
+            DialogueBoxManager manager = Child(canvas, "DialogueBoxes").AddComponent<DialogueBoxManager>();
+            manager.m_dialogueBox = dialogue;
+            manager.m_currentLanguage = GameAssets.CurrentLanguage;
+            manager.m_localizationFontContainer = GameAssets.Fonts;
+            return manager;
+        }
+
+        /// <summary>The informative mark the level events put on what the player must notice: four arrows that close in.</summary>
+        private static InformativeMarkManager Marks(GameObject canvas)
+        {
+            GameObject go = Child(canvas, "InformativeMarks");
+            GameObject crosshair = Child(go, "CrosshairInformativeMark");
+            crosshair.AddComponent<RectTransform>();
+            CrosshairInformativeMark mark = crosshair.AddComponent<CrosshairInformativeMark>();
+            mark.m_rightArrowImage = Child(crosshair, "Right").AddComponent<Image>();
+            mark.m_leftArrowImage = Child(crosshair, "Left").AddComponent<Image>();
+            mark.m_upArrowImage = Child(crosshair, "Up").AddComponent<Image>();
+            mark.m_downArrowImage = Child(crosshair, "Down").AddComponent<Image>();
+            mark.m_arrowMovementDuration = LevelMake.Float(0.3f);
+            mark.m_arrowMovementDelay = LevelMake.Float(0.1f);
+            mark.m_isPause = GameAssets.Level.IsPaused;
+            InformativeMarkManager manager = go.AddComponent<InformativeMarkManager>();
+            manager.m_crosshairInformativeMark = mark;
+            return manager;
+        }
+
         private static GameObject Popup(string name)
         {
             GameObject go = LevelMake.Prefab(name);
@@ -397,6 +454,11 @@ namespace Example
             results.m_destructionValueTextP2 = Child(go, "DestructionP2").AddComponent<Text>();
             results.m_totalScoreValueTextP2 = Child(go, "TotalP2").AddComponent<Text>();
             results.m_totalScoreLabel = Child(go, "TotalLabel").AddComponent<Text>();
+            foreach (Text tally in new[] { results.m_timeBonusValueText, results.m_comboValueTextP1, results.m_destructionValueTextP1, results.m_totalScoreValueTextP1,
+                results.m_comboValueTextP2, results.m_destructionValueTextP2, results.m_totalScoreValueTextP2 })
+            {
+                tally.gameObject.AddComponent<ScreenEcho>();
+            }
             results.m_inMultiplayerMode = GameAssets.GameStats.m_inMultiplayerMode;
             results.m_currentMaxComboP1 = players[0].MaxMultiplier;
             results.m_currentDestructionPercentageP1 = players[0].DestructionPercentage;
@@ -450,8 +512,8 @@ namespace Example
             dialog.SetActive(false);
         }
 
-        /// <summary>A destructible crate that always drops the ammo item.</summary>
-        private static void Destructible(GameObject manager, string name, Vector3 position)
+        /// <summary>A destructible crate that always drops its item.</summary>
+        private static void Destructible(GameObject manager, string name, Vector3 position, GameObject item)
         {
             PlayerAssets[] players = GameAssets.Players;
             GameObject go = Child(manager, name);
@@ -469,7 +531,7 @@ namespace Example
             {
                 m_energia = 3,
                 m_fuerzaTemblor = 0.05f,
-                m_item = GameAssets.AmmoItem.GetComponent<Item>(),
+                m_item = item.GetComponent<Item>(),
                 m_sonidosImpacto = new System.Collections.Generic.List<Velberen.Plugins.Data.AudioData>(),
                 m_objetosHijos = new GameObject[0],
             };
