@@ -60,17 +60,6 @@ namespace Example
         /// <summary>The four characters, in the order of GameAssets.CharacterSuits.</summary>
         public static readonly string[] CharacterNames = { "Momotaro", "Dorothy", "Blancanieves", "Alicia" };
 
-        /// <summary>A character's prefab for player 1 (0) or 2 (1), "&lt;character&gt;&lt;suit&gt;Player&lt;n&gt;", with the character's own stats.</summary>
-        public static GameObject Character(string character, int player, string suit = "")
-        {
-            string name = character + suit + "Player" + (player + 1);
-            if (character == "Momotaro" && suit == "")
-            {
-                return player == 0 ? Player1Character : Player2Character;
-            }
-            return Shared(name, () => LevelMake.PlayerCharacter(name, Players[player], LevelMake.CharacterStats(character)));
-        }
-
         /// <summary>The characters player 2 can pick when dropping in: the four, each with its suit state.</summary>
         public static PlayableCharactersContainer Player2Characters
         {
@@ -83,7 +72,7 @@ namespace Example
                     for (int i = 0; i < CharacterNames.Length; i++)
                     {
                         PlayableCharacterList list = LevelMake.Asset<PlayableCharacterList>(CharacterNames[i] + "Player2List");
-                        list.m_characters = new[] { Character(CharacterNames[i], 1), Character(CharacterNames[i], 1) };
+                        list.m_characters = new[] { CharacterPrefab(CharacterNames[i], "Historia", 1), CharacterPrefab(CharacterNames[i], "Historia", 1) };
                         list.m_characterSuitsState = PersistentData.m_charactersSuitsStates[i];
                         s_player2Characters.m_playableCharacters.Add(list);
                     }

@@ -4,7 +4,7 @@ using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
 using PelvaNix.Multilanguage;
 using UnityEngine;
-using Velberen.ZPIW.Entities;
+using Velberen.ZPIW.Data;
 
 namespace Example
 {
@@ -39,12 +39,9 @@ namespace Example
             string name = character + (suit == "Historia" ? "" : suit) + "Player" + (player + 1);
             return Shared(name, () =>
             {
-                GameObject prefab = LevelMake.PlayerCharacter(name, Players[player]);
-                PlayerStateManager state = prefab.GetComponent<PlayerStateManager>();
-                state.m_playableCharacterStats = Object.Instantiate(state.m_playableCharacterStats);
-                state.m_playableCharacterStats.name = state.m_playableCharacterStats.m_name = character;
-                state.m_playableCharacterStats.m_playerIcon = new Sprite { name = character + suit };
-                return prefab;
+                PlayableCharacterStats stats = LevelMake.CharacterStats(character);
+                stats.m_playerIcon = new Sprite { name = character + suit };
+                return LevelMake.PlayerCharacter(name, Players[player], stats);
             });
         }
 
