@@ -22,7 +22,7 @@ namespace DG.Tweening
 
         public static Sequence Sequence() => Add(new Sequence());
 
-        /// <summary>Kills the free-standing tweens whose target or id is the given object.</summary>
+        /// <summary>Kills the free-standing tweens whose target is the given object.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             int killed = 0;
@@ -32,7 +32,7 @@ namespace DG.Tweening
             }
             foreach (Tween t in s_tweens.ToArray())
             {
-                if (t.m_active && t.m_parent == null && (Equals(t.m_target, targetOrId) || Equals(t.m_id, targetOrId)))
+                if (t.m_active && t.m_parent == null && Equals(t.m_target, targetOrId))
                 {
                     t.Kill(complete);
                     killed++;

@@ -37,14 +37,14 @@ namespace DG.Tweening
     public abstract class Tween
     {
         public float timeScale = 1f;
-        public TweenCallback onComplete, onUpdate, onKill, onStart, onPlay, onStepComplete;
+        public TweenCallback onComplete, onUpdate, onKill;
 
-        internal object m_target, m_id;
+        internal object m_target;
         internal Sequence m_parent;
         internal Ease m_ease = Ease.OutQuad;
         internal LoopType m_loopType;
         internal float m_duration, m_delay, m_time, m_at;
-        internal int m_loops = 1, m_doneLoops;
+        internal int m_loops = 1;
         internal bool m_active = true, m_playing = true, m_autoKill = true, m_started, m_complete, m_independent;
 
         internal virtual float Length => Math.Max(0f, m_duration);
@@ -97,7 +97,6 @@ namespace DG.Tweening
                 }
                 m_started = true;
                 Startup();
-                Call(onStart);
             }
             float len = Length;
             int done, loop;
@@ -130,15 +129,9 @@ namespace DG.Tweening
             Render(loop, frac, fire);
             if (!fire)
             {
-                m_doneLoops = done;
                 return;
             }
             Call(onUpdate);
-            while (m_doneLoops < done && m_active)
-            {
-                m_doneLoops++;
-                Call(onStepComplete);
-            }
             if (t >= full && !m_complete && m_active)
             {
                 m_complete = true;
@@ -173,7 +166,6 @@ namespace DG.Tweening
             m_playing = false;
             SetTime(t, false);
             m_complete = false;
-            m_doneLoops = 0;
         }
 
         internal virtual void Die(bool callKill)

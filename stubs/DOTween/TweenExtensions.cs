@@ -37,12 +37,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetId<T>(this T t, object id) where T : Tween
-        {
-            t.m_id = id;
-            return t;
-        }
-
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
@@ -52,30 +46,6 @@ namespace DG.Tweening
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onUpdate = action;
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStart = action;
-            return t;
-        }
-
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onPlay = action;
-            return t;
-        }
-
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onKill = action;
-            return t;
-        }
-
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStepComplete = action;
             return t;
         }
     }
@@ -88,7 +58,6 @@ namespace DG.Tweening
             if (Free(t) && !t.m_playing && !t.m_complete)
             {
                 t.m_playing = true;
-                Tween.Call(t.onPlay);
             }
             return t;
         }
@@ -117,7 +86,6 @@ namespace DG.Tweening
             {
                 t.GoBack(includeDelay ? 0f : t.m_delay);
                 t.m_playing = true;
-                Tween.Call(t.onPlay);
             }
         }
 

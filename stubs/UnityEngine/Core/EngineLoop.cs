@@ -181,7 +181,7 @@ namespace UnityEngine
             }
             if (result is IEnumerator routine && mb.gameObject.activeInHierarchy)
             {
-                StartCoroutine(mb, routine, null);
+                StartCoroutine(mb, routine);
             }
             return true;
         }
@@ -192,25 +192,6 @@ namespace UnityEngine
             if (m != null)
             {
                 m.Invoke(so, null);
-            }
-        }
-
-        internal static object CallMethod(MonoBehaviour mb, string methodName, object arg)
-        {
-            MethodInfo m = FindMethod(mb.GetType(), methodName, arg == null ? 0 : 1) ?? FindMethod(mb.GetType(), methodName, 1);
-            if (m == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            try
-            {
-                return m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-                return null;
             }
         }
 
@@ -226,8 +207,6 @@ namespace UnityEngine
         private sealed class Routine
         {
             public MonoBehaviour Owner;
-            public IEnumerator Root;
-            public string MethodName;
             public readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
             public Coroutine Handle;
             public object Waiting;
@@ -237,13 +216,13 @@ namespace UnityEngine
             public bool Done;
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
                 return null;
             }
-            Routine r = new Routine { Owner = owner, Root = routine, MethodName = methodName };
+            Routine r = new Routine { Owner = owner };
             r.Handle = new Coroutine(() => r.Done);
             r.Stack.Push(routine);
             s_routines.Add(r);
@@ -345,11 +324,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, object which)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine which)
         {
             foreach (Routine r in s_routines.ToArray())
             {
-                if (r.Owner == owner && (ReferenceEquals(r.Handle, which) || ReferenceEquals(r.Root, which) || (which is string s && r.MethodName == s)))
+                if (r.Owner == owner && ReferenceEquals(r.Handle, which))
                 {
                     Finish(r);
                 }
@@ -380,16 +359,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
         {
             s_invokes.Add(new InvokeEntry { Target = target, Method = method, Time = Time.time + delay, Repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            s_invokes.RemoveAll(e => ReferenceEquals(e.Target, target) && (method == null || e.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_invokes.Any(e => ReferenceEquals(e.Target, target) && (method == null || e.Method == method));
         }
 
         private static void RunInvokes()

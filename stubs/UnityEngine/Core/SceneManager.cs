@@ -21,12 +21,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return SceneManager.StandInName(m_handle); }
         }
-
-        public int handle
-        {
-            get { return m_handle; }
-        }
-
     }
 
     /// <summary>How a scene is loaded.</summary>
@@ -36,10 +30,9 @@ namespace UnityEngine.SceneManagement
         Additive
     }
 
-    /// <summary>Loads scenes by name or build index.</summary>
+    /// <summary>Loads scenes by name.</summary>
     public static class SceneManager
     {
-        private static readonly List<string> s_buildOrder = new List<string>();
         private static readonly Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
         private static readonly Dictionary<int, string> s_names = new Dictionary<int, string>();
         private static readonly List<KeyValuePair<string, AsyncOperation>> s_pending = new List<KeyValuePair<string, AsyncOperation>>();
@@ -53,13 +46,9 @@ namespace UnityEngine.SceneManagement
             get { return s_activeHandle; }
         }
 
-        /// <summary>Stand-in only: the host registers a scene, in build order, with what builds it.</summary>
+        /// <summary>Stand-in only: the host registers a scene with what builds it.</summary>
         public static void StandInRegister(string sceneName, Action builder)
         {
-            if (!s_buildOrder.Contains(sceneName))
-            {
-                s_buildOrder.Add(sceneName);
-            }
             s_builders[sceneName] = builder;
         }
 
@@ -73,26 +62,11 @@ namespace UnityEngine.SceneManagement
             Enqueue(sceneName, null);
         }
 
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(NameOf(sceneBuildIndex));
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             AsyncOperation op = new AsyncOperation();
             Enqueue(sceneName, op);
             return op;
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(NameOf(sceneBuildIndex));
-        }
-
-        private static string NameOf(int index)
-        {
-            return index >= 0 && index < s_buildOrder.Count ? s_buildOrder[index] : "#" + index;
         }
 
         private static void Enqueue(string sceneName, AsyncOperation op)
@@ -152,7 +126,6 @@ namespace UnityEngine.SceneManagement
         {
             s_pending.Clear();
             s_builders.Clear();
-            s_buildOrder.Clear();
             s_names.Clear();
             s_activeHandle = 0;
             sceneLoaded = null;
