@@ -9,11 +9,6 @@ public class SimpleAnimation : MonoBehaviour
     private Dictionary<string, AnimationClip> m_clips = new Dictionary<string, AnimationClip>();
     private string m_current;
 
-    public bool isPlaying
-    {
-        get { return m_current != null; }
-    }
-
     public void AddClip(AnimationClip clip, string newName)
     {
         m_clips[newName] = clip;

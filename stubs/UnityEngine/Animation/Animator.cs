@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator (engine, plain): keeps its parameters; Play, CrossFade and
+// Stand-in for UnityEngine.Animator (engine, plain): keeps its parameters; Play, CrossFadeInFixedTime and
 // triggers set a layer's current state (a trigger at the next animator update, then it is
 // consumed); state time runs on the simulated clock; state behaviours get enter/update/exit calls.
 using System.Collections.Generic;
@@ -101,11 +101,6 @@ namespace UnityEngine
             SetState(layer < 0 ? 0 : layer, stateName, normalizedTime * LengthOf(stateName));
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f)
-        {
-            Play(stateName, layer, normalizedTimeOffset);
-        }
-
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
         {
             SetState(layer < 0 ? 0 : layer, stateName, fixedTimeOffset);
@@ -127,11 +122,6 @@ namespace UnityEngine
         {
             m_layers.Clear();
             m_triggers.Clear();
-        }
-
-        public void Update(float deltaTime)
-        {
-            Advance(deltaTime);
         }
 
         private string DefaultState

@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.AssetBundle and AssetBundleCreateRequest (engine, plain): a bundle holds the
-// assets the host registered under its name. The bundle's name is the file name for LoadFromFile, and
-// the file's text for LoadFromMemory (the game reads the file's bytes first), so a placeholder bundle
-// file the host ships holds the bundle's name as its text; an unknown name gives an empty bundle.
+// assets the host registered under its name. The bundle's name is the text of what LoadFromMemory reads
+// (the game reads the file's bytes first), so a placeholder bundle file the host ships holds the
+// bundle's name as its text; an unknown name gives an empty bundle.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
 
@@ -30,16 +29,6 @@ namespace UnityEngine
         {
             s_registered[bundleName] = assets;
             Hook();
-        }
-
-        public static AssetBundle LoadFromFile(string path)
-        {
-            if (!File.Exists(path))
-            {
-                Debug.LogError("Unable to open archive file: " + path);
-                return null;
-            }
-            return new AssetBundle(Path.GetFileNameWithoutExtension(path));
         }
 
         public static AssetBundle LoadFromMemory(byte[] binary)
@@ -69,11 +58,6 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type)
         {
             return m_assets.FirstOrDefault(a => a != null && type.IsInstanceOfType(a) && string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase));
-        }
-
-        public bool Contains(string name)
-        {
-            return m_assets.Any(a => a != null && string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase));
         }
 
         private static void Hook()

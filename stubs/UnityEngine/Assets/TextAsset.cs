@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.TextAsset (engine, plain): keeps its text.
-using System.Text;
-
 namespace UnityEngine
 {
     /// <summary>A text file asset.</summary>
@@ -20,11 +18,6 @@ namespace UnityEngine
         public string text
         {
             get { return m_text; }
-        }
-
-        public byte[] bytes
-        {
-            get { return Encoding.UTF8.GetBytes(m_text); }
         }
 
         public override string ToString()

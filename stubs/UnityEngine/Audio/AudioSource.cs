@@ -41,7 +41,6 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
         public float dopplerLevel { get; set; } = 1f;
         public AudioRolloffMode rolloffMode { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
@@ -50,12 +49,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return !m_paused && ((m_playing && m_delay <= 0f) || m_oneShots.Count > 0); }
-        }
-
-        public float time
-        {
-            get { return m_time; }
-            set { m_time = value; }
         }
 
         public void Play()

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Camera (engine): draws nothing, but converts between world, viewport
-// and screen points with real perspective/orthographic projection from its transform and Screen.
+// and screen points with real perspective projection from its transform and Screen.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,15 +8,10 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         private static readonly List<Camera> s_enabled = new List<Camera>();
-        private float m_aspect = -1f;
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public float depth { get; set; }
-        public Color backgroundColor { get; set; }
 
         /// <summary>The first enabled camera tagged "MainCamera", or null.</summary>
         public static Camera main
@@ -43,25 +38,24 @@ namespace UnityEngine
             get { return (int)pixelRect.height; }
         }
 
-        /// <summary>Width over height of the view, unless set.</summary>
+        /// <summary>Width over height of the view.</summary>
         public float aspect
         {
-            get { return m_aspect > 0f ? m_aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
-            set { m_aspect = value; }
+            get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
         }
 
         /// <summary>x, y in 0..1 over the view; z is the distance in front of the camera.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfHeight = orthographic ? orthographicSize : p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfHeight = p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfWidth = halfHeight * aspect;
             return new Vector3(p.x / halfWidth * 0.5f + 0.5f, p.y / halfHeight * 0.5f + 0.5f, p.z);
         }
 
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
-            float halfHeight = orthographic ? orthographicSize : position.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfHeight = position.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfWidth = halfHeight * aspect;
             Vector3 local = new Vector3((position.x * 2f - 1f) * halfWidth, (position.y * 2f - 1f) * halfHeight, position.z);
             return transform.position + transform.rotation * local;
@@ -80,12 +74,11 @@ namespace UnityEngine
             return ViewportToWorldPoint(ScreenToViewport(position));
         }
 
-        /// <summary>From the near plane through the point (along the view for an orthographic camera).</summary>
+        /// <summary>From the near plane through the point.</summary>
         public Ray ViewportPointToRay(Vector3 position)
         {
             Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 direction = orthographic ? transform.forward : origin - transform.position;
-            return new Ray(origin, direction);
+            return new Ray(origin, origin - transform.position);
         }
 
         public Ray ScreenPointToRay(Vector3 position)

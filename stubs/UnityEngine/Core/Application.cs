@@ -86,17 +86,7 @@ namespace UnityEngine
             Write(message, LogType.Warning);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write(message, LogType.Warning);
-        }
-
         public static void LogError(object message)
-        {
-            Write(message, LogType.Error);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write(message, LogType.Error);
         }

@@ -298,10 +298,6 @@ namespace UnityEngine
             {
                 return Time.time >= r.ResumeTime;
             }
-            if (w is CustomYieldInstruction custom)
-            {
-                return !custom.keepWaiting;
-            }
             if (w is Coroutine other)
             {
                 return other.IsDone;

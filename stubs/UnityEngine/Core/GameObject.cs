@@ -139,12 +139,9 @@ namespace UnityEngine
             AttachComponent(c);
             foreach (RequireComponent req in componentType.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (GetComponent(req.m_Type0) == null && !req.m_Type0.IsAbstract)
                 {
-                    if (needed != null && GetComponent(needed) == null && !needed.IsAbstract)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(req.m_Type0);
                 }
             }
             if (m_activeInHierarchy)
