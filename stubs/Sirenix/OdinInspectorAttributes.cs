@@ -93,10 +93,6 @@ namespace Sirenix.OdinInspector
         public string Name;
         public ButtonSizes Size;
 
-        public ButtonAttribute()
-        {
-        }
-
         public ButtonAttribute(string name, ButtonSizes size = ButtonSizes.Small)
         {
             Name = name;

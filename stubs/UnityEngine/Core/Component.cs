@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (engine core): the messages
 // (Awake, OnEnable, Start, OnDisable, OnDestroy), coroutines and Invoke on the simulated clock.
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -34,12 +32,6 @@ namespace UnityEngine
                 }
                 base.name = value;
             }
-        }
-
-        public string tag
-        {
-            get { return m_gameObject.tag; }
-            set { m_gameObject.tag = value; }
         }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }

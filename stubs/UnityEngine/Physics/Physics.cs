@@ -17,11 +17,6 @@ namespace UnityEngine
         {
             get { return collider != null ? collider.transform : null; }
         }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
     }
 
     /// <summary>Queries and trigger messages on the colliders' world axis-aligned boxes.</summary>

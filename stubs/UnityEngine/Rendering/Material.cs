@@ -7,19 +7,6 @@ namespace UnityEngine
     /// <summary>A shader, known only by name.</summary>
     public class Shader : Object
     {
-        private static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
-
-        public static Shader Find(string name)
-        {
-            Shader shader;
-            if (!s_shaders.TryGetValue(name, out shader) || shader == null)
-            {
-                shader = new Shader();
-                shader.name = name;
-                s_shaders[name] = shader;
-            }
-            return shader;
-        }
     }
 
     /// <summary>An image asset: its size only.</summary>
@@ -99,12 +86,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             m_floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return m_floats.TryGetValue(name, out value) ? value : 0f;
         }
     }
 }

@@ -21,20 +21,8 @@ namespace UnityEngine
                 constantMax = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                constantMin = min;
-                constantMax = max;
-            }
-
             public float constantMin { get; set; }
             public float constantMax { get; set; }
-
-            public float constant
-            {
-                get { return constantMax; }
-                set { constantMin = value; constantMax = value; }
-            }
 
             public static implicit operator MinMaxCurve(float constant)
             {
@@ -62,12 +50,6 @@ namespace UnityEngine
             {
                 get { return m_system.m_duration; }
                 set { m_system.m_duration = value; }
-            }
-
-            public bool playOnAwake
-            {
-                get { return m_system.m_playOnAwake; }
-                set { m_system.m_playOnAwake = value; }
             }
 
             public MinMaxCurve startDelay

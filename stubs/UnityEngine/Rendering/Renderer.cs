@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Renderer and its kinds (MeshRenderer, SkinnedMeshRenderer,
 // SpriteRenderer) and MeshFilter (engine, plain): keep their materials, colour and enabled flag;
-// draw nothing. Reading material(s) gives this renderer its own copies first, as the engine does.
+// draw nothing. Reading materials gives this renderer its own copies first, as the engine does.
 namespace UnityEngine
 {
     /// <summary>Something drawn with materials.</summary>
@@ -21,24 +21,6 @@ namespace UnityEngine
             }
         }
 
-        public Material sharedMaterial
-        {
-            get { return m_materials.Length > 0 ? m_materials[0] : null; }
-            set
-            {
-                if (m_materials.Length > 0)
-                {
-                    m_materials = (Material[])m_materials.Clone();
-                    m_materials[0] = value;
-                }
-                else
-                {
-                    m_materials = new Material[] { value };
-                }
-                m_instanced = false;
-            }
-        }
-
         /// <summary>This renderer's own copies of its materials (made on first read).</summary>
         public Material[] materials
         {
@@ -50,20 +32,6 @@ namespace UnityEngine
             set
             {
                 sharedMaterials = value;
-                m_instanced = true;
-            }
-        }
-
-        public Material material
-        {
-            get
-            {
-                Instance();
-                return sharedMaterial;
-            }
-            set
-            {
-                sharedMaterial = value;
                 m_instanced = true;
             }
         }

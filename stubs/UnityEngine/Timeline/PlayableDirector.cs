@@ -115,15 +115,6 @@ namespace UnityEngine.Playables
             stopped?.Invoke(this);
         }
 
-        /// <summary>Plays the current time again without advancing.</summary>
-        public void Evaluate()
-        {
-            if (m_run != null)
-            {
-                Evaluate(time, 0f);
-            }
-        }
-
         internal override void StandInEnabled()
         {
             if (!m_woken)

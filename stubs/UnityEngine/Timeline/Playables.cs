@@ -89,11 +89,6 @@ namespace UnityEngine.Playables
     {
         private Playable m_playable;
 
-        public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0)
-        {
-            return Create(graph, null, inputCount);
-        }
-
         /// <summary>The behaviour is a copy of the template (its fields as set on the clip asset).</summary>
         public static ScriptPlayable<T> Create(PlayableGraph graph, T template, int inputCount = 0)
         {
@@ -102,11 +97,6 @@ namespace UnityEngine.Playables
             result.m_playable = graph.AddNode(behaviour, inputCount);
             behaviour.OnPlayableCreate(result.m_playable);
             return result;
-        }
-
-        public T GetBehaviour()
-        {
-            return (T)m_playable.m_node.m_behaviour;
         }
 
         public static implicit operator Playable(ScriptPlayable<T> playable)

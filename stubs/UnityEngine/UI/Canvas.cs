@@ -9,7 +9,7 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
     }
 
-    /// <summary>Alpha and input flags for a UI subtree; kept, not applied.</summary>
+    /// <summary>Alpha for a UI subtree; kept, not applied.</summary>
     public class CanvasGroup : Behaviour
     {
         private float m_alpha = 1f;
@@ -19,7 +19,5 @@ namespace UnityEngine
             get { return m_alpha; }
             set { m_alpha = Mathf.Clamp01(value); }
         }
-
-        public bool interactable { get; set; } = true;
     }
 }

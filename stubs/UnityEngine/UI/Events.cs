@@ -22,11 +22,6 @@ namespace UnityEngine.Events
             m_calls.Add(call);
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            m_calls.Remove(call);
-        }
-
         /// <summary>A copy, so listeners may add or remove listeners while being called.</summary>
         protected Delegate[] Calls()
         {
