@@ -128,7 +128,7 @@ public partial class PrincipeEnfadado : Enemy
     /// <summary>
     /// Central state switch. It records the previous state, cancels whatever the old state was
     /// running, and starts the routine for the new state. ST_UNDEFINED and ST_STOPPED get no
-    /// routine.
+    /// routine except the one listed below.
     /// </summary>
     private void SetState(StatePrincipeEnfadado newState)
     {
@@ -150,6 +150,7 @@ public partial class PrincipeEnfadado : Enemy
                 StartCoroutine(UpdateIdle());
                 break;
             case StatePrincipeEnfadado.ST_STOPPED:
+                StartCoroutine(UpdateStopped());
                 break;
             case StatePrincipeEnfadado.ST_KISSING:
                 StartCoroutine(UpdateKissing());
@@ -214,6 +215,18 @@ public partial class PrincipeEnfadado : Enemy
         yield return WaitForSecondsWithPause(m_remainingIdleTime);
         m_isInmune = false;
         SetState(StatePrincipeEnfadado.ST_WALKING_TO_COLUMN);
+    }
+
+    /// <summary>
+    /// Stands still facing the front, immune, until another state is set.
+    /// </summary>
+    private System.Collections.IEnumerator UpdateStopped()
+    {
+        m_mirarEnDireccion = false;
+        LookAtFront();
+        m_animator.SetTrigger("Parar");
+        m_isInmune = true;
+        yield break;
     }
 
     private System.Collections.IEnumerator UpdateWalkingToColumn()
@@ -357,7 +370,7 @@ public partial class PrincipeEnfadado : Enemy
                 {
                     yield return null;
                 }
-                target = GetTargetPlayerPosition() - m_transform.position;
+                target = GetTargetPlayerPosition();
                 transform.LookAt(target);
                 transform.position = Vector3.MoveTowards(transform.position, target, 6f * Time.deltaTime);
                 if (Vector3.Distance(m_transform.position, target) <= m_currentMeleeAttackData.m_runDistance)
@@ -389,7 +402,7 @@ public partial class PrincipeEnfadado : Enemy
             // RotateTowards with maxRadiansDelta = deltaTime limits turning to about 1 radian per
             // second while running.
             transform.rotation = Quaternion.LookRotation(Vector3.RotateTowards(m_transform.forward, target.normalized, Time.deltaTime, 0f));
-            transform.position = Vector3.MoveTowards(transform.position, target, 6f * Time.deltaTime);
+            transform.position = Vector3.MoveTowards(transform.position, GetTargetPlayerPosition(), 6f * Time.deltaTime);
             if (Vector3.Distance(m_transform.position, GetTargetPlayerPosition(true)) <= m_currentMeleeAttackData.m_attackDistance)
             {
                 isOnPosition = true;

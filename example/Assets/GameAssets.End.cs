@@ -9,6 +9,7 @@ using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Utils;
+using PelvaNix.XMLSerialization.Events;
 using static Example.LevelMake;
 
 namespace Example
@@ -32,62 +33,23 @@ namespace Example
         /// <summary>The dog, the boss's first phase: idles, charges, digs throwing rocks; 6 energy.</summary>
         public static GameObject Perro => Shared("Perro", () => BossMake.Boss<Perro>("Perro", 6, Mono));
 
+        /// <summary>World 1's boss level: the pheasant, which turns into the dog and then the monkey.</summary>
         public static LevelSetup PerroLevel
         {
-            get { return s_perroLevel != null && s_perroLevel.Data != null ? s_perroLevel : (s_perroLevel = BossMake.Level()); }
+            get { return s_perroLevel != null && s_perroLevel.Data != null ? s_perroLevel : (s_perroLevel = BossMake.FaisanLevel()); }
         }
     }
 
-    /// <summary>Makes the boss prefabs and its level.</summary>
-    internal static class BossMake
+    /// <summary>Makes the boss prefabs and their levels.</summary>
+    internal static partial class BossMake
     {
-        /// <summary>A boss: its data (one vital body zone), animator, body volume and what its phase reads.</summary>
+        /// <summary>A boss with one vital body volume ("cuerpo"): its data, animator, volume and what its phase reads.</summary>
         internal static GameObject Boss<T>(string name, int energy, GameObject nextPhase) where T : Enemy
         {
-            ZonaDeImpactoEnemyData zone = new ZonaDeImpactoEnemyData { m_malla = "cuerpo", m_energia = energy.ToString(), m_volumenDeColision = "cuerpo", m_isVital = "true" };
-            EnemyData data = GameAssets.Asset<EnemyData>(name, d => d.SetData(new ZombieRawData
+            return Boss<T>(name, (go, boss) =>
             {
-                m_nombre = name,
-                m_escala = "2",
-                m_puntuacionAlMorir = "0",
-                m_mallas = new MallaZombieData[0],
-                m_zonasDeImpacto = new[] { zone },
-                m_armas = new[] { new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] } },
-                m_ia = new ZombiIAData { m_velocidad = "0", m_paradoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false" } },
-                m_animaciones = new AnimationsZombie(),
-                m_sonidos = new SonidosZombieRaw(),
-                m_sonidosDeImpacto = new SonidosZombieData[0],
-            }));
-            data.m_ia.m_iniciarIaInmediatamente = true;
-            LevelAssets l = GameAssets.Level;
-
-            return GameAssets.Prefab(name, go =>
-            {
-                go.layer = LayerMask.NameToLayer("Enemies");
-                go.AddComponent<Animator>();
-                T boss = go.AddComponent<T>();
-                boss.m_data = data;
-                boss.m_currentIaData = data.m_ia;
-                boss.m_inCinematicMode = new BoolReference { UseConstant = false, Variable = l.InCinematicMode };
-                boss.m_isPause = new BoolReference { UseConstant = false, Variable = l.IsPaused };
-                boss.m_enemyDeathEvent = l.EnemyDeath;
-                boss.m_enemyDestroyedEvent = l.EnemyDestroyed;
-                boss.m_props = new GameObject[0];
-                boss.m_additionalPartsToFade = new Renderer[0];
-                // The engine makes a serialized field's object even where no spawner fills it.
-                boss.m_generador = (SpawnerInstance)RuntimeHelpers.GetUninitializedObject(typeof(SpawnerInstance));
-
-                GameObject body = Child(go, "cuerpo", new Vector3(0f, 1f, 0f));
-                BoxCollider box = body.AddComponent<BoxCollider>();
-                box.size = new Vector3(2f, 2f, 2f);
-                Child(body, "Mesh", Vector3.zero).AddComponent<MeshRenderer>();
-                EnemyCollisionVolume volume;
                 if (boss is Perro perro)
                 {
-                    PerroCollisionVolume v = body.AddComponent<PerroCollisionVolume>();
-                    v.m_perro = perro;
-                    v.m_changesEnergyBar = true;
-                    volume = v;
                     perro.m_mono = nextPhase;
                     perro.m_meleeLayerMask = LayerMask.GetMask("Player");
                     perro.m_posicionIzquierdaInicioEstampida = new Vector3(-8f, 0f, 14f);
@@ -99,84 +61,164 @@ namespace Example
                     perro.m_particulasPegadasAlModeloAlCargar = Effect("PerroCargaPegada");
                     perro.m_particulasAlAlcanzarAlJugador = Effect("PerroAlcanza");
                     perro.m_sonidoAlCargar = GameAssets.Sound("PerroCarga", 1f);
-                    perro.m_roca = Projectile("Roca");
+                    perro.m_roca = Projectile<EnemyProyectile>("Roca");
                     perro.m_originRoca = Child(go, "OrigenRoca", new Vector3(0f, 1f, -1f)).transform;
                 }
                 else
                 {
                     Mono mono = (Mono)(Enemy)boss;
-                    MonoCollisionVolume v = body.AddComponent<MonoCollisionVolume>();
-                    v.m_mono = mono;
-                    v.m_changesEnergyBar = true;
-                    volume = v;
-                    mono.m_calavera = Projectile("Calavera");
+                    mono.m_calavera = Projectile<EnemyProyectile>("Calavera");
                     mono.m_origenCalvera = Child(go, "Mano", new Vector3(0.5f, 1.5f, 0f)).transform;
                     mono.m_posicionIzquierda = new Vector3(-6f, 0f, 14f);
                     mono.m_posicionDerecha = new Vector3(6f, 0f, 14f);
                     mono.m_rangoTiempoLanzarEscombro = new Vector2(1f, 2f);
                     mono.m_sonidoMuerte = GameAssets.Sound("MonoMuerte", 2f);
                 }
-                volume.m_enemy = boss;
-                volume.m_zone = new ImpactZoneZombie(zone);
-                volume.m_mesh = body.transform.GetChild(0).gameObject;
-                boss.m_colliders = new Collider[] { box };
+            }, new Zone("cuerpo", energy, new Vector3(0f, 1f, 0f), body =>
+            {
+                if (body.transform.parent.GetComponent<Perro>() is Perro perro)
+                {
+                    PerroCollisionVolume v = body.AddComponent<PerroCollisionVolume>();
+                    v.m_perro = perro;
+                    v.m_changesEnergyBar = true;
+                    return v;
+                }
+                MonoCollisionVolume m = body.AddComponent<MonoCollisionVolume>();
+                m.m_mono = body.transform.parent.GetComponent<Mono>();
+                m.m_changesEnergyBar = true;
+                return m;
+            }));
+        }
+
+        /// <summary>A hit zone: its volume's name, energy, place on the body and the volume component it gets.</summary>
+        internal sealed class Zone
+        {
+            public readonly string Name;
+            public readonly int Energy;
+            public readonly Vector3 Position;
+            public readonly System.Func<GameObject, EnemyCollisionVolume> Volume;
+            public bool Vital = true;
+
+            public Zone(string name, int energy, Vector3 position, System.Func<GameObject, EnemyCollisionVolume> volume)
+            {
+                Name = name;
+                Energy = energy;
+                Position = position;
+                Volume = volume;
+            }
+        }
+
+        /// <summary>A boss prefab: its data (one hit zone a volume), animator, the zones' volumes, then its own fields.</summary>
+        internal static GameObject Boss<T>(string name, System.Action<GameObject, T> fields, params Zone[] zones) where T : Enemy
+        {
+            ZonaDeImpactoEnemyData[] raw = System.Array.ConvertAll(zones, z => new ZonaDeImpactoEnemyData
+            {
+                m_malla = z.Name, m_energia = z.Energy.ToString(), m_volumenDeColision = z.Name, m_isVital = z.Vital ? "true" : "false",
+            });
+            EnemyData data = GameAssets.Asset<EnemyData>(name, d => d.SetData(new ZombieRawData
+            {
+                m_nombre = name,
+                m_escala = "2",
+                m_puntuacionAlMorir = "0",
+                m_mallas = new MallaZombieData[0],
+                m_zonasDeImpacto = raw,
+                m_armas = new[] { new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] } },
+                m_ia = new ZombiIAData { m_velocidad = "0", m_paradoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false" } },
+                m_animaciones = new AnimationsZombie(),
+                m_sonidos = new SonidosZombieRaw(),
+                m_sonidosDeImpacto = new SonidosZombieData[0],
+            }));
+            data.m_ia.m_iniciarIaInmediatamente = true;
+            data.m_sounds.m_sonidosDeImpacto = new[] { GameAssets.Sound("ImpactoJefe", 0.3f) };
+            LevelAssets l = GameAssets.Level;
+
+            return GameAssets.Prefab(name, go =>
+            {
+                go.layer = LayerMask.NameToLayer("Enemies");
+                go.AddComponent<Animator>();
+                T boss = go.AddComponent<T>();
+                boss.m_data = data;
+                boss.m_currentIaData = data.m_ia;
+                boss.m_inCinematicMode = Bool(l.InCinematicMode);
+                boss.m_isPause = Bool(l.IsPaused);
+                boss.m_enemyDeathEvent = l.EnemyDeath;
+                boss.m_enemyDestroyedEvent = l.EnemyDestroyed;
+                boss.m_props = new GameObject[0];
+                boss.m_additionalPartsToFade = new Renderer[0];
+                // The engine makes a serialized field's object even where no spawner fills it.
+                boss.m_generador = (SpawnerInstance)RuntimeHelpers.GetUninitializedObject(typeof(SpawnerInstance));
+
+                Collider[] colliders = new Collider[zones.Length];
+                for (int i = 0; i < zones.Length; i++)
+                {
+                    GameObject body = Child(go, zones[i].Name, zones[i].Position);
+                    BoxCollider box = body.AddComponent<BoxCollider>();
+                    box.size = new Vector3(2f, 2f, 2f);
+                    Child(body, "Mesh", Vector3.zero).AddComponent<MeshRenderer>();
+                    colliders[i] = box;
+                }
+                boss.m_colliders = colliders;
+                for (int i = 0; i < zones.Length; i++)
+                {
+                    EnemyCollisionVolume volume = zones[i].Volume(colliders[i].gameObject);
+                    volume.m_enemy = boss;
+                    volume.m_zone = new ImpactZoneZombie(raw[i]);
+                    volume.m_mesh = colliders[i].transform.GetChild(0).gameObject;
+                }
+                fields(go, boss);
             });
         }
 
-        /// <summary>The stage of the first level, its one wave the dog at 1 s; a boss level starts the player active.</summary>
-        internal static LevelSetup Level()
+        /// <summary>
+        /// A boss level on the first level's stage, its one wave "Jefe" (the boss at 1 s, or none when
+        /// the level's event of that name brings the boss in); a boss level starts the player active.
+        /// </summary>
+        internal static LevelSetup Level(string name, int id, GameObject boss, params EventActionRaw[] onBossWave)
         {
             LevelSetup first = GameAssets.Level1;
             LevelSetup setup = new LevelSetup
             {
                 Data = Object.Instantiate(first.Data),
-                Events = first.Events,
                 CameraEvents = first.CameraEvents,
-                Statistics = first.Statistics,
                 Particles = first.Particles,
             };
-            setup.Data.name = setup.Data.m_nombre = GameAssets.PerroLevelName;
+            setup.Data.name = setup.Data.m_nombre = name;
+            setup.Data.m_levelId = id;
             setup.Data.m_nivelDeJefe = true;
+            setup.Data.m_unlocksNewCharacter = false;
             setup.Data.m_objetivoDePuntuacionDeDestruccion = -1f;
-            setup.Enemies = GameAssets.Asset<EnemyGenerator>(GameAssets.PerroLevelName + "Waves", g => g.SetData(new GeneradoresData
+            List<LevelStadistics> statistics = GameAssets.PersistentData.m_levelStatistics;
+            setup.Statistics = statistics[Mathf.Min(id, statistics.Count) - 1];
+            List<EventData> events = new List<EventData>(first.Events.m_eventDatas);
+            if (onBossWave.Length > 0)
+            {
+                events.Insert(0, new EventData(new EventDataRaw { m_nombre = "Jefe", m_eventActions = onBossWave }, ""));
+            }
+            setup.Events = GameAssets.Asset<LevelEventsContainer>(name + "Events", e => e.m_eventDatas = events.ToArray());
+            Generador[] spawners = boss == null ? new Generador[0] : new[]
+            {
+                new Generador
+                {
+                    m_nombre = boss.name, m_minuto = "0", m_segundo = "0", m_posicion = "0 0 14", m_tiempoParaVolverAEmpezar = "0",
+                    m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = "1", m_enemigo = "Enemigos/" + boss.name + ".xml" },
+                },
+            };
+            setup.Enemies = GameAssets.Asset<EnemyGenerator>(name + "Waves", g => g.SetData(new GeneradoresData
             {
                 m_segundoInicial = "0",
-                m_grupos = new[]
-                {
-                    new Grupo
-                    {
-                        m_nombre = "Jefe",
-                        m_generadores = new[]
-                        {
-                            new Generador
-                            {
-                                m_nombre = "Perro", m_minuto = "0", m_segundo = "0", m_posicion = "0 0 14", m_tiempoParaVolverAEmpezar = "0",
-                                m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = "1", m_enemigo = "Enemigos/Perro.xml" },
-                            },
-                        },
-                    },
-                },
+                m_grupos = new[] { new Grupo { m_nombre = "Jefe", m_generadores = spawners } },
             }));
-            SpawnerInstance spawner = setup.Enemies.m_groups[0].m_spawners[0];
-            spawner.m_enemyPrefab = GameAssets.Perro;
-            spawner.m_activadores = spawner.m_activadores ?? new string[0];
-            spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
+            foreach (SpawnerInstance spawner in setup.Enemies.m_groups[0].m_spawners)
+            {
+                spawner.m_enemyPrefab = boss;
+                spawner.m_activadores = spawner.m_activadores ?? new string[0];
+                spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
+            }
             return setup;
         }
 
-        /// <summary>A blank pooled effect.</summary>
-        private static GameObject Effect(string name)
-        {
-            return GameAssets.Prefab(name, go =>
-            {
-                ParticleSystemInstance particles = go.AddComponent<ParticleSystemInstance>();
-                particles.m_isPaused = GameAssets.Level.IsPaused;
-                particles.m_childrenSystemsEmissionRates = new List<float>();
-            });
-        }
-
-        /// <summary>A thrown rock or skull: a small sphere that hurts the player it reaches.</summary>
-        private static GameObject Projectile(string name)
+        /// <summary>A thrown rock, skull, fireball, axe...: a small sphere that hurts the player it reaches.</summary>
+        internal static GameObject Projectile<T>(string name) where T : EnemyProyectile
         {
             return GameAssets.Prefab(name, go =>
             {
@@ -185,7 +227,7 @@ namespace Example
                 sphere.isTrigger = true;
                 sphere.radius = 0.3f;
                 go.AddComponent<MeshRenderer>();
-                go.AddComponent<EnemyProyectile>();
+                go.AddComponent<T>();
             });
         }
     }

@@ -1,7 +1,7 @@
 // The end scenes: "GameOver" (the continue dialog with its options and countdown, the game-over
 // message, the chosen character's suits) and the credits (GameAssets.CreditsSceneName: the staff
-// roll, the end texts and the option that goes back to the menu); and world 1's boss level
-// (GameAssets.PerroLevelName: a level scene with the bosses' energy panels).
+// roll, the end texts and the option that goes back to the menu); the boss levels are built in
+// Bosses.cs.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,11 +22,12 @@ namespace Example
         {
             SceneManager.StandInRegister("GameOver", EndScenes.BuildGameOver);
             SceneManager.StandInRegister(GameAssets.CreditsSceneName, EndScenes.BuildCredits);
-            SceneManager.StandInRegister(GameAssets.PerroLevelName, EndScenes.BuildPerroLevel);
+            SceneManager.StandInRegister(GameAssets.PerroLevelName, BossScenes.BuildPerroLevel);
+            SceneManager.StandInRegister(GameAssets.LenadorLevelName, BossScenes.BuildLenadorLevel);
         }
     }
 
-    /// <summary>Builds the game-over, credits and boss level scenes.</summary>
+    /// <summary>Builds the game-over and credits scenes.</summary>
     internal static class EndScenes
     {
         /// <summary>The suit names GameOverManager looks for, in its index order.</summary>
@@ -182,32 +183,6 @@ namespace Example
             int level = GameAssets.LevelsOrder.m_levelsInfo.FindIndex(l => l.m_levelName == GameAssets.LevelSceneName);
             GameAssets.LevelsOrder.NextLevelToLoad = level + 1;
             GameAssets.LevelsOrder.LastLevelPlayed = 1;
-        }
-
-        /// <summary>The boss level: the level scene of its setup, and the bosses' energy panels.</summary>
-        public static void BuildPerroLevel()
-        {
-            LevelScene.Build(GameAssets.PerroLevel);
-            GameObject root = Inactive("BossesEnergyUI");
-            GameObject layer = Child(root, "Panels");
-            foreach (string boss in new[] { "Perro", "Mono" })
-            {
-                GameObject go = Child(layer, boss + "EnergyPanel");
-                BossEnergyPanel panel = go.AddComponent<BossEnergyPanel>();
-                panel.m_hideWhenNoMoreEnergy = true;
-                Image[] points = new Image[6];
-                for (int i = 0; i < points.Length; i++)
-                {
-                    points[i] = Child(go, "Point" + i).AddComponent<Image>();
-                    Child(points[i].gameObject, "White").AddComponent<Image>();
-                }
-                GameAssets.Set(panel, "m_energyPoints", points);
-                go.SetActive(false);
-            }
-            UIBossesEnergyController controller = root.AddComponent<UIBossesEnergyController>();
-            controller.m_panelLayerController = layer.AddComponent<UIPanelLayerController>();
-            controller.m_showsScreenOnInit = false;
-            root.SetActive(true);
         }
 
         private static T Hidden<T>(T graphic) where T : Graphic

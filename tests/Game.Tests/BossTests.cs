@@ -1,13 +1,15 @@
-// J17 bosses: world 1's boss level, the dog (Perro) and its second phase (Mono), hit through IDamageable.
+// J17 bosses: each world's boss level, started as the program starts it, fought to its end through
+// the bosses' hit volumes (IDamageable).
 using System;
-using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
 using Velberen.ZPIW;
 using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
+using Velberen.ZPIW.Entities.Enemies;
 using Velberen.ZPIW.UI;
+using Velberen.ZPIW.Utils;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -22,35 +24,80 @@ namespace Game.Tests
             return energy == null ? -1 : energy.GetComponentsInChildren<UnityEngine.UI.Image>().Count(i => i.name.StartsWith("Point"));
         }
 
-        [Fact]
-        public void PerroHitThroughIDamageableTurnsIntoMonoWhoseDeathEndsTheLevel()
+        private static void StartBossLevel(string scene)
         {
             GameAssets.GameStats.m_currentGameMode = GlobalGameStats.GameMode.Historia;
             GameAssets.GameStats.m_player1Character = GameAssets.Player1Character;
-            Program.Start(GameAssets.PerroLevelName);
-            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Perro>() != null, 5f));
+            // Lives for a whole fight that nobody dodges.
+            GameAssets.Players[0].Lives.Value = 99;
+            Program.Start(scene);
+        }
+
+        /// <summary>Hits the volume every tenth of a second until the condition holds or the time is up.</summary>
+        private static bool HitUntil(IDamageable volume, int amount, Func<bool> done, float seconds)
+        {
+            for (float t = 0f; t < seconds; t += 0.1f)
+            {
+                volume.TakeDamage(DamageType.Normal, amount);
+                if (EngineLoop.RunUntil(done, 0.1f))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        [Fact]
+        public void FaisanBroughtDownTurnsIntoPerroThenMonoWhoseDeathEndsTheLevel()
+        {
+            StartBossLevel(GameAssets.PerroLevelName);
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Faisan>() != null, 5f));
+            Faisan faisan = Object.FindObjectOfType<Faisan>();
+            Assert.NotNull(GameObject.Find("n3ds_momotaro_03_templo"));
+
+            // First phase: any hit goes to a wing; a broken wing brings the bird down at its state's end.
+            Assert.True(HitUntil(faisan.m_cabeza, 1, () => faisan.m_isBringedDown, 20f));
+            Assert.True(HitUntil(faisan.m_cabeza, 1, () => Object.FindObjectOfType<Perro>() != null, 5f));
             EngineLoop.Run(0.2f);
+            Assert.True(faisan == null);
+            Assert.Equal(5000, GameAssets.Players[0].Score.Value);
+
             Perro perro = Object.FindObjectOfType<Perro>();
             IDamageable dog = perro.GetComponentInChildren<PerroCollisionVolume>();
-
             dog.TakeDamage(DamageType.Normal, 2);
             EngineLoop.Run(0.2f);
             Assert.Equal(4, Points("PerroEnergyPanel"));
-            Assert.True(perro != null);
-
             dog.TakeDamage(DamageType.Fire, 4);
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Mono>() != null, 2f));
             EngineLoop.Run(0.2f);
             Assert.True(perro == null);
             Assert.Equal(-1, Points("PerroEnergyPanel"));
             Assert.Equal(6, Points("MonoEnergyPanel"));
-            Assert.Equal(5000, GameAssets.Players[0].Score.Value);
             Assert.False(GameAssets.Level.LevelEnded.Value);
 
             IDamageable monkey = Object.FindObjectOfType<Mono>().GetComponentInChildren<MonoCollisionVolume>();
             monkey.TakeDamage(DamageType.Normal, 6);
             Assert.True(EngineLoop.RunUntil(() => GameAssets.Level.LevelEnded.Value, 2f));
-            Assert.Equal(10000, GameAssets.Players[0].Score.Value);
+            Assert.Equal(15000, GameAssets.Players[0].Score.Value);
+        }
+
+        [Fact]
+        public void LenadorComesInThroughItsWaveEventAndFightsEveryPhaseToItsDeath()
+        {
+            StartBossLevel(GameAssets.LenadorLevelName);
+            EngineLoop.Run(0.5f);
+            // The scene holds it inactive; the event of its wave ("Jefe") activates it.
+            Lenador lenador = Object.FindObjectOfType<Lenador>();
+            Assert.Same(EventManager.Instance.m_levelBoss, lenador.gameObject);
+            IDamageable body = lenador.GetComponentsInChildren<LenadorCollisionVOlume>().First(v => v.m_isCuerpo);
+
+            // Cuts the tree (slices), throws its axe and trees, shoots missiles walking, then flying.
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<RodajaLenador>() != null, 25f));
+            Assert.True(HitUntil(body, 2, () => Object.FindObjectOfType<ArbolRodandoProjectile>() != null, 40f));
+            Assert.True(HitUntil(body, 2, () => Object.FindObjectsOfType<EnemyProyectile>().Any(p => p.name.StartsWith("Misil")), 40f));
+            Assert.True(HitUntil(body, 2, () => lenador.transform.position.y > 1f, 40f));
+            Assert.True(HitUntil(body, 2, () => GameAssets.Level.LevelEnded.Value, 60f));
+            Assert.Equal(15000, GameAssets.Players[0].Score.Value);
         }
     }
 }

@@ -285,9 +285,8 @@ namespace Velberen.ZPIW.Entities.Enemies
                 m_cuerpo.m_disabled = false;
             }
 
-            // Each call creates a new iterator, so this comparison is never true and the wing caps
-            // set here are never applied.
-            if (nextState == HuevosState())
+            // The egg pass caps the wings: compared by the iterator's kind (a new, unstarted one).
+            if (nextState.GetType() == HuevosState().GetType())
             {
                 m_alaDerecha.m_lifeLimitEnabled = true;
                 m_alaIzquierda.m_lifeLimitEnabled = true;
@@ -552,8 +551,8 @@ namespace Velberen.ZPIW.Entities.Enemies
         {
             m_shadow.SetVisibility(true, 0.5f, false);
 
-            // Integer Random.Range(1, 2) is always 1, so only one bombing pass runs.
-            for (int i = 0; i < Random.Range(1, 2); i++)
+            // One or two bombing passes (the bound is re-rolled on every check).
+            for (int i = 0; i < Random.Range(1, 3); i++)
             {
                 m_animator.SetTrigger("Planear");
                 // Entry point is 6 units left of the configured start, jittered by ±2 on x.

@@ -148,7 +148,7 @@ namespace Velberen.ZPIW.Entities.Enemies
             m_projectilesManager = m_managerProyectiles;
 
             m_lenadorEnergyPanel = (UIBossesEnergyController.Instance.GetScreen("LenadorEnergyPanel") as BossEnergyPanel);
-            m_currentEnergy = 700;
+            m_currentEnergy = m_startingEnergy;
             m_lenadorEnergyPanel.SetEnergyParameters("lenador", m_currentEnergy);
             m_timeToDoGruntSound = 0.25f;
             m_currentPullOutTree = 0;
@@ -310,8 +310,7 @@ namespace Velberen.ZPIW.Entities.Enemies
 
         private void SelectNewAvailableState()
         {
-            // Health fraction used by every threshold below; with the default m_startingEnergy of
-            // 800 and the 700 set in OnEnable it starts at 0.875, already under 1.
+            // Health fraction used by every threshold below.
             float percentageActualLife = (float)m_currentEnergy / (float)m_startingEnergy;
 
             // Each case records the next behaviour step before calling SetState, because SetState

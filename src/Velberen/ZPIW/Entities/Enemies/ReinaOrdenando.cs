@@ -179,10 +179,7 @@ namespace Velberen.ZPIW.Entities.Enemies
             if (m_remainingTimeToAllowPendingToChargeActors <= 0.0f)
             {
                 m_remainingTimeToAllowPendingToChargeActors = 0.5f;
-                // The int overload of Random.Range leaves out its upper bound, so the last pending
-                // actor is never picked while others remain. With 3 pending actors the range is
-                // 0..1. With one actor the call is Random.Range(0, 0), which returns 0.
-                int actorIndex = Random.Range(0, m_pendingToChargeActors.Count - 1);
+                int actorIndex = Random.Range(0, m_pendingToChargeActors.Count);
                 Enemy enemyScript                      = m_pendingToChargeActors[actorIndex].GetComponent<Enemy>();
                 enemyScript.m_lastState                = enemyScript.m_currentState;
                 enemyScript.m_currentState             = m_arremeterEnemyState;

@@ -75,10 +75,7 @@ namespace Velberen.ZPIW.Entities.Enemies
                     if (transform.position.z < 3.6f && m_isFollowingTarget)
                     {
                         m_isFollowingTarget = false;
-                        // This adds the current position to a direction scaled by 20, so the new
-                        // velocity is that sum. At position (0,1,3.5) with the target straight
-                        // down -z, it becomes (0,1,-16.5).
-                        m_velocityVector = transform.position + (m_targetMovement.position + Vector3.up - transform.position).normalized * 20;
+                        m_velocityVector = (m_targetMovement.position + Vector3.up - transform.position).normalized * 20;
                         // timer counts down while flying straight but nothing here reads it.
                         timer = 4;
                     }

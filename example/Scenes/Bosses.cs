@@ -1,0 +1,116 @@
+// The boss levels: each a level scene (LevelScene.Build) with the bosses' energy panels and the
+// scene objects the boss finds or is given: world 1's "NivelPerro" (the pheasant as the one wave,
+// its temple), world 2's "NivelLenador" (the woodcutter waiting in the scene until its wave's event
+// brings it in, its trees).
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Velberen.ZPIW.Entities;
+using Velberen.ZPIW.Entities.Enemies;
+using Velberen.ZPIW.Managers;
+using Velberen.ZPIW.UI;
+using Velberen.ZPIW.Utils;
+using Velberen.Plugins.Utils;
+using static Example.Scenes;
+
+namespace Example
+{
+    /// <summary>Builds the boss level scenes.</summary>
+    internal static class BossScenes
+    {
+        public static void BuildPerroLevel()
+        {
+            LevelScene.Build(GameAssets.PerroLevel);
+            Panels("Faisan", "Perro", "Mono");
+        }
+
+        public static void BuildLenadorLevel()
+        {
+            LevelScene.Build(GameAssets.LenadorLevel);
+            Panels("Lenador");
+            // The level object as this scene names it (the cut slice's animation event finds it).
+            GameObject managers = Object.FindObjectOfType<LevelManager>().gameObject;
+            managers.name = "Dorothy3_Managers";
+
+            GameObject lenador = Object.Instantiate(BossMake.Lenador(), new Vector3(0f, 0f, 18f), Quaternion.identity);
+            lenador.name = "Lenador";
+            Lenador boss = lenador.GetComponent<Lenador>();
+            boss.m_managerProyectiles = managers.GetComponent<ProjectilesManager>();
+            boss.m_arbolArrancable1 = LevelMake.Child(new GameObject("Arboles"), "ArbolArrancable1", new Vector3(-8f, 0f, 16f));
+            boss.m_arbolArrancable2 = LevelMake.Child(boss.m_arbolArrancable1.transform.parent.gameObject, "ArbolArrancable2", new Vector3(8f, 0f, 16f));
+
+            // The tree it cuts: three slices, each a destructible of the level.
+            GameObject tree = Inactive("ArbolTalable");
+            tree.transform.position = new Vector3(-4f, 0f, 22f);
+            ArbolTalable talable = tree.AddComponent<ArbolTalable>();
+            talable.m_lenador = boss;
+            talable.m_rodaja = BossMake.Projectile<RodajaLenador>("RodajaLenador");
+            talable.m_offsetRodaja = new Vector3(0f, 0f, -1f);
+            talable.m_rodajas = new List<DestructibleElement>();
+            for (int i = 0; i < 3; i++)
+            {
+                talable.m_rodajas.Add(GameObject.Find("rodaja_0" + i).GetComponent<DestructibleElement>());
+            }
+            boss.m_arbolTalable = talable;
+            tree.SetActive(true);
+
+            // Its animator: each cut is a state whose exit throws the slice; the states follow
+            // each other at their clips' end, and the last goes back to idle.
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            controller.name = "Lenador";
+            controller.StandInAddState("Idle", AnimationClip.StandInCreate("Idle", 1f));
+            string[] cuts = { "Talar", "Talar2", "Talar3" };
+            float[] lengths = { 1.7f, 1.367f, 1.767f };
+            for (int i = 0; i < cuts.Length; i++)
+            {
+                StateTransition next = ScriptableObject.CreateInstance<StateTransition>();
+                next.m_next = i + 1 < cuts.Length ? cuts[i + 1] : "Idle";
+                controller.StandInAddState(cuts[i], AnimationClip.StandInCreate(cuts[i], lengths[i]), ScriptableObject.CreateInstance<OnTalarRodaja>(), next);
+            }
+            lenador.GetComponent<Animator>().runtimeAnimatorController = controller;
+            Object.FindObjectOfType<EventManager>().m_levelBoss = lenador;
+        }
+
+        /// <summary>The bosses' energy panels ("(boss)EnergyPanel", six points each) under the controller the bosses show them through.</summary>
+        private static void Panels(params string[] bosses)
+        {
+            GameObject root = Inactive("BossesEnergyUI");
+            GameObject layer = Child(root, "Panels");
+            foreach (string boss in bosses)
+            {
+                GameObject go = Child(layer, boss + "EnergyPanel");
+                BossEnergyPanel panel = go.AddComponent<BossEnergyPanel>();
+                panel.m_hideWhenNoMoreEnergy = true;
+                Image[] points = new Image[6];
+                for (int i = 0; i < points.Length; i++)
+                {
+                    points[i] = Child(go, "Point" + i).AddComponent<Image>();
+                    Child(points[i].gameObject, "White").AddComponent<Image>();
+                }
+                GameAssets.Set(panel, "m_energyPoints", points);
+                go.SetActive(false);
+            }
+            UIBossesEnergyController controller = root.AddComponent<UIBossesEnergyController>();
+            controller.m_panelLayerController = layer.AddComponent<UIPanelLayerController>();
+            controller.m_showsScreenOnInit = false;
+            root.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// An animator graph's transition at the state's exit time to the next state: the animator
+    /// stand-in has no graph, so a scene's controller adds this behaviour where a clip leads on.
+    /// </summary>
+    public class StateTransition : StateMachineBehaviour
+    {
+        public string m_next;
+
+        public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            if (stateInfo.normalizedTime >= 1f)
+            {
+                animator.Play(m_next, layerIndex);
+            }
+        }
+    }
+}
