@@ -63,7 +63,8 @@ public class ReinaTorreCollisionVolume : EnemyCollisionVolume
         }
 
         this.m_zone.m_energy -= amount;
-        this.m_reinaEnergyPanel.OnDamageReceived(name, this.m_zone.m_energy, amount, true);
+        // The bar is the queen's own, sized when her next phase shows it: a tower's hit does not lower it.
+        this.m_reinaEnergyPanel.OnDamageReceived(name, this.m_zone.m_energy, amount, false);
 
         // El enemigo muere
         if (this.m_zone.m_energy <= 0)

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Velberen.ZPIW;
+using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Entities.Enemies;
 using Velberen.ZPIW.Utils;
@@ -14,16 +15,27 @@ namespace Example
     public static partial class GameAssets
     {
         public const string LenadorLevelName = "NivelLenador";
+        public const string ReinaLevelName = "NivelReina";
 
         private static LevelSetup s_lenadorLevel;
+        private static LevelSetup s_reinaLevel;
 
         /// <summary>World 1's first phase: the pheasant; wings of 8, head of 6, body of 8.</summary>
         public static GameObject Faisan => Shared("Faisan", BossMake.Faisan);
+
+        /// <summary>World 3's second phase: the queen commanding her card soldiers; a body of 650, then the break dance's 500.</summary>
+        public static GameObject ReinaOrdenando => Shared("ReinaOrdenando", BossMake.ReinaOrdenando);
 
         /// <summary>World 2's boss level: the woodcutter, a scene object its wave's event brings in.</summary>
         public static LevelSetup LenadorLevel
         {
             get { return s_lenadorLevel != null && s_lenadorLevel.Data != null ? s_lenadorLevel : (s_lenadorLevel = BossMake.LenadorLevel()); }
+        }
+
+        /// <summary>World 3's boss level: the queen on her towers, a scene object its wave's event brings in.</summary>
+        public static LevelSetup ReinaLevel
+        {
+            get { return s_reinaLevel != null && s_reinaLevel.Data != null ? s_reinaLevel : (s_reinaLevel = BossMake.Level(ReinaLevelName, 9, null, new EventActionRaw { m_type = "ActivarJefe" })); }
         }
     }
 
@@ -176,6 +188,171 @@ namespace Example
             },
                 new Zone("cuerpo", 800, new Vector3(0f, 1.5f, 0f), volume),
                 new Zone("cabeza", 50, new Vector3(0f, 3.5f, 0f), volume));
+        }
+
+        /// <summary>The queen on her towers (its towers are the scene's): only the particles, sounds and next phase are its own.</summary>
+        internal static GameObject ReinaTorres()
+        {
+            return Boss<ReinaTorres>("ReinaTorres", (go, r) =>
+            {
+                r.m_attackParticles = Effect("ReinaAtaque");
+                r.m_idleParticles = Effect("ReinaIdle");
+                r.m_endIdleParticles = Effect("ReinaFinIdle");
+                r.m_takeOffParticles = Effect("ReinaSalto");
+                r.m_landedParticles = Effect("ReinaAterriza");
+                r.m_fallParticles = Effect("ReinaCae");
+                r.m_impactCoreParticles = Effect("ReinaImpacto");
+                // The queen's place on the middle tower's top, where the particles start and her next phase appears.
+                r.m_fallParticlesOrigin = r.m_attackParticlesOrigin = r.m_idleParticlesOrigin = r.m_takeOffParticlesOrigin = r.m_landedParticlesOrigin
+                    = Child(go, "Corona", new Vector3(0f, 6f, 20f)).transform;
+                r.m_initialTOwerId = 1;
+                r.m_attackZonesCount = 3;
+                r.m_nextEnemy = GameAssets.ReinaOrdenando;
+                foreach (System.Reflection.FieldInfo f in typeof(ReinaTorres).GetFields())
+                {
+                    if (f.FieldType == typeof(Velberen.Plugins.Data.AudioData))
+                    {
+                        f.SetValue(r, GameAssets.Sound(f.Name.Substring(2), 0.5f));
+                    }
+                }
+                r.m_orientationBreakDance = GameAssets.Level1.Data.m_normalCameraOrientation;
+                r.m_towers = new List<QueenTowerData>();
+                go.SetActive(false);
+            });
+        }
+
+        /// <summary>A card soldier: stands until the queen sends it to grab the player or to charge.</summary>
+        private static GameObject Soldier(string name, bool charger)
+        {
+            IAZombieBehaviourData behaviour = new IAZombieBehaviourData
+            {
+                m_puedeAtacar = "false", m_mirarAlJugador = "true", m_frameParaAgarrar = "30", m_distanciaParaAgarrar = "1.2", m_distanciaAgarrando = "0.8",
+                m_numeroDeArremetidas = "1 1", m_distanciaParaEmpezarACorrer = "8", m_frameParaGolpear = "20",
+            };
+            ZonaDeImpactoEnemyData zone = new ZonaDeImpactoEnemyData { m_malla = "cuerpo", m_energia = "3", m_volumenDeColision = "cuerpo", m_isVital = "true" };
+            EnemyData data = GameAssets.Asset<EnemyData>(name, d => d.SetData(new ZombieRawData
+            {
+                m_nombre = name,
+                m_escala = "1",
+                m_puntuacionAlMorir = "100",
+                m_mallas = new MallaZombieData[0],
+                m_zonasDeImpacto = new[] { zone },
+                m_armas = new[] { new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] } },
+                m_ia = charger
+                    ? new ZombiIAData { m_velocidad = "1", m_velocidadAlCorrer = "4", m_detenerseAlRecibirDanyo = "false", m_arremeterBehaviourData = behaviour }
+                    : new ZombiIAData { m_velocidad = "1", m_velocidadAlCorrer = "2", m_detenerseAlRecibirDanyo = "false", m_agarrarBehaviourData = behaviour },
+                m_animaciones = new AnimationsZombie(),
+                m_sonidos = new SonidosZombieRaw(),
+                m_sonidosDeImpacto = new SonidosZombieData[0],
+            }));
+            data.m_ia.m_iniciarIaInmediatamente = true;
+            LevelAssets l = GameAssets.Level;
+            return GameAssets.Prefab(name, go =>
+            {
+                go.layer = LayerMask.NameToLayer("Enemies");
+                go.AddComponent<Animator>();
+                Enemy enemy = go.AddComponent<Enemy>();
+                enemy.m_data = data;
+                enemy.m_currentIaData = data.m_ia;
+                enemy.m_currentState = Asset<ParadoEnemyState>("Parado");
+                enemy.m_enemyDeathEvent = l.EnemyDeath;
+                enemy.m_enemyDestroyedEvent = l.EnemyDestroyed;
+                enemy.m_inCinematicMode = Bool(l.InCinematicMode);
+                enemy.m_isPause = Bool(l.IsPaused);
+                enemy.m_additionalPartsToFade = new Renderer[0];
+                enemy.m_props = new GameObject[0];
+                enemy.m_generador = (SpawnerInstance)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(SpawnerInstance));
+                go.AddComponent<CardSoldierListener>();
+                GameObject body = Child(go, "cuerpo", Vector3.zero);
+                BoxCollider box = body.AddComponent<BoxCollider>();
+                box.center = new Vector3(0f, 1.25f, 0f);
+                box.size = new Vector3(1f, 1.5f, 0.6f);
+                EnemyCollisionVolume volume = body.AddComponent<EnemyCollisionVolume>();
+                volume.m_enemy = enemy;
+                volume.m_zone = new ImpactZoneZombie(zone);
+                volume.m_mesh = Child(body, "Mesh", Vector3.zero);
+                volume.m_mesh.AddComponent<MeshRenderer>();
+                enemy.m_colliders = new Collider[] { box };
+            });
+        }
+
+        internal static GameObject ReinaOrdenando()
+        {
+            return Boss<ReinaOrdenando>("ReinaOrdenando", (go, r) =>
+            {
+                r.m_explosionLayermask = LayerMask.GetMask("Enemies");
+                r.m_commandingPosition = new Vector3(0f, 0f, 16f);
+                r.m_soldiersRowDepthDisplacement = 2f;
+                r.m_chargeSoldiersCount = 2;
+                r.m_grabSoldiersCount = 2;
+                r.m_separationBetweenSoldiers = 2f;
+                r.m_changeStateEvent = "ReinaBreakDance";
+                r.m_grabberRawPositions = new[] { new Vector3(-3f, 0f, 6f), new Vector3(3f, 0f, 6f) };
+                r.m_squareDistanceToDoChargeAnimation = 6f;
+                r.m_squareDistanceToDoChargeDamage = 1.5f;
+                r.m_returnToCommandApparitionPosition = new Vector3(0f, 0f, 24f);
+                r.m_endingPosition = new Vector3(0f, 0f, 16f);
+                r.m_rangeTimeToInvokeSoldiers = new Vector2(2f, 4f);
+                r.m_rangeTimeCommandChargers = new Vector2(3f, 5f);
+                r.m_rangeTimeCommandChasers = new Vector2(3f, 5f);
+                r.m_walkingParticleSystem = Effect("ReinaCamina");
+                r.m_startChargeParticleSystem = Effect("ReinaCarga");
+                r.m_startStateChangeParticleSystem = Effect("ReinaTransicion");
+                r.m_impactWithGroundParticleSystem = Effect("ReinaGolpeSuelo");
+                r.m_music = GameAssets.Sound("ReinaMusica", 30f, true, true);
+                r.m_startChargeSound = GameAssets.Sound("ReinaEmpiezaCarga", 0.5f);
+                r.m_fallInChargeSound = GameAssets.Sound("ReinaCaeCarga", 0.5f);
+                r.m_targetChargeSound = GameAssets.Sound("ReinaGolpeCarga", 0.5f);
+                r.m_changeStateSound = GameAssets.Sound("ReinaCambio", 1f);
+                r.m_agarrarEnemyState = GameAssets.Level.GrabState;
+                r.m_arremeterEnemyState = Asset<ArremeterEnemyState>("Arremeter");
+                r.m_moverAUnPuntoEnemyState = Asset<MovementToTargetEnemyState>("MoverAUnPunto");
+                r.m_grabSoldier = Soldier("SoldadoAgarra", false);
+                r.m_chargeSoldiers = Soldier("SoldadoCarga", true);
+                r.m_gamestats = GameAssets.GameStats;
+                r.m_nextEnemy = ReinaBreakDance();
+                GameObject burst = Child(go.transform.GetChild(0).gameObject, "Reventada", Vector3.zero);
+                burst.AddComponent<MeshRenderer>();
+                burst.SetActive(false);
+                go.GetComponentInChildren<ReinaOrdenandoCollisionVolume>(true).m_meshReventada = burst;
+            }, new Zone("cuerpo", 650, new Vector3(0f, 1f, 0f), body =>
+            {
+                ReinaOrdenandoCollisionVolume v = body.AddComponent<ReinaOrdenandoCollisionVolume>();
+                v.m_enemyreina = body.transform.parent.GetComponent<ReinaOrdenando>();
+                return v;
+            }));
+        }
+
+        private static GameObject ReinaBreakDance()
+        {
+            return Boss<ReinaBreakDance>("ReinaBreakDance", (go, r) =>
+            {
+                r.m_scratchSoundFile = GameAssets.Sound("ReinaScratch", 0.5f);
+                r.m_musicFile = GameAssets.Sound("ReinaBreakMusica", 30f, true, true);
+                r.m_introMusicFile = GameAssets.Sound("ReinaBreakIntro", 2f, true);
+                r.m_kickKingSound = GameAssets.Sound("ReinaPatada", 0.5f);
+                r.m_kickImpactSoundFile = GameAssets.Sound("ReyImpacto", 0.5f);
+                r.m_particulasPatada = Effect("ReinaPatada");
+                r.m_particulasTrayectoriaRey = Effect("ReyTrayectoria");
+                r.m_particulasImpactoRey = Effect("ReyImpacto");
+                r.m_posicionReyBailando = new Vector3(-2f, 0f, 14f);
+                r.m_posicionReinaBailando = new Vector3(2f, 0f, 14f);
+                r.m_frameGolpearAlRey = 15;
+                r.m_maxDancingAnimationTimeScale = 1.5f;
+                r.m_kingGoUpSpeed = 20f;
+                r.m_kingGoDownSpeed = 10f;
+                r.m_kingTimeToAppearOnTarget = 1f;
+                r.m_kingObject = GameAssets.Prefab("ReyBreak", king =>
+                {
+                    king.AddComponent<Animator>();
+                    king.AddComponent<ReyBreak>().m_isPause = Bool(GameAssets.Level.IsPaused);
+                });
+            }, new Zone("cuerpo", 500, new Vector3(0f, 1f, 0f), body =>
+            {
+                ReinaBreakCollisionVolume v = body.AddComponent<ReinaBreakCollisionVolume>();
+                v.m_reina = body.transform.parent.GetComponent<ReinaBreakDance>();
+                return v;
+            }));
         }
 
         private static GameObject Inactive(GameObject go)

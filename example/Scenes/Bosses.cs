@@ -71,6 +71,70 @@ namespace Example
             Object.FindObjectOfType<EventManager>().m_levelBoss = lenador;
         }
 
+        public static void BuildReinaLevel()
+        {
+            LevelScene.Build(GameAssets.ReinaLevel);
+            Panels("Reina");
+            // The level object as this scene names it (the commanding queen finds it).
+            GameObject managers = Object.FindObjectOfType<LevelManager>().gameObject;
+            managers.name = "Alicia3_Managers";
+
+            GameObject queen = Object.Instantiate(BossMake.ReinaTorres());
+            queen.name = "ReinaTorres";
+            ReinaTorres reina = queen.GetComponent<ReinaTorres>();
+            // Three towers, left (0), middle (1) and right (2): each with its hit volume, its
+            // camera, the jumps into it from the other two and an attack on each of the three zones.
+            List<Collider> volumes = new List<Collider>();
+            for (int id = 0; id < 3; id++)
+            {
+                GameObject mesh = Inactive("Torre" + id);
+                mesh.transform.position = new Vector3((id - 1) * 6f, 0f, 20f);
+                GameObject body = LevelMake.Child(mesh, "vol_torre" + id, new Vector3(0f, 3f, 0f), LayerMask.NameToLayer("Enemies"));
+                BoxCollider box = body.AddComponent<BoxCollider>();
+                box.size = new Vector3(2f, 6f, 2f);
+                ReinaTorreCollisionVolume volume = body.AddComponent<ReinaTorreCollisionVolume>();
+                volume.m_reina = reina;
+                volume.m_towerId = id;
+                volume.m_enemy = reina;
+                volume.m_zone = new Velberen.ZPIW.Data.ImpactZoneZombie(new Velberen.ZPIW.Utils.ZonaDeImpactoEnemyData { m_malla = body.name, m_energia = "100", m_volumenDeColision = body.name, m_isVital = "false" });
+                volume.m_mesh = LevelMake.Child(body, "Mesh", Vector3.zero);
+                volume.m_mesh.AddComponent<MeshRenderer>();
+                volume.m_particulasAlSpawnear = LevelMake.Effect("TorreAparece");
+                volume.m_sonidoReventar = GameAssets.Sound("TorreRevienta", 1f);
+                volumes.Add(box);
+                QueenTowerData tower = new QueenTowerData
+                {
+                    m_id = id,
+                    m_volume = volume,
+                    m_mesh = mesh,
+                    m_particulasCaerSuelo = LevelMake.Effect("TorreCae"),
+                    m_camara = "camara_torre_0" + id,
+                    m_eventoAlDestruirse = "TorreDestruida" + id,
+                    m_eventoCambioEstado = "ReinaOrdenando",
+                    m_meshDestruida = LevelMake.Effect("TorreDestruida"),
+                    m_frameParticulasAlCaerAlSuelo = 30f,
+                    m_transiciones = new List<TransicionQueenTower>(),
+                    m_ataques = new List<AtaqueQueenTower>(),
+                };
+                for (int from = 0; from < 3; from++)
+                {
+                    if (from != id)
+                    {
+                        tower.m_transiciones.Add(new TransicionQueenTower
+                        {
+                            m_desde = from, m_frameParticulasSaltar = 20f, m_frameParticulasSaltarAlSerDestruido = 20f, m_tiempoAnimacionCambio = 2f,
+                            m_frameParticulasAterrizar = 80f, m_frameParticulasAterrizarAlSerDestruido = 45f, m_tiempoAnimacionCambioAlSerDestruido = 2.5f,
+                        });
+                    }
+                    tower.m_ataques.Add(new AtaqueQueenTower { m_zona = from, m_frameDeAtaque = 45f, m_particulasDeAtaque = reina.m_attackParticles, m_particulasDeImpacto = reina.m_impactCoreParticles });
+                }
+                reina.m_towers.Add(tower);
+                mesh.SetActive(true);
+            }
+            reina.m_colliders = volumes.ToArray();
+            Object.FindObjectOfType<EventManager>().m_levelBoss = queen;
+        }
+
         /// <summary>The bosses' energy panels ("(boss)EnergyPanel", six points each) under the controller the bosses show them through.</summary>
         private static void Panels(params string[] bosses)
         {

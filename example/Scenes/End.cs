@@ -24,6 +24,7 @@ namespace Example
             SceneManager.StandInRegister(GameAssets.CreditsSceneName, EndScenes.BuildCredits);
             SceneManager.StandInRegister(GameAssets.PerroLevelName, BossScenes.BuildPerroLevel);
             SceneManager.StandInRegister(GameAssets.LenadorLevelName, BossScenes.BuildLenadorLevel);
+            SceneManager.StandInRegister(GameAssets.ReinaLevelName, BossScenes.BuildReinaLevel);
         }
     }
 

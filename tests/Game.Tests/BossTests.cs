@@ -99,5 +99,29 @@ namespace Game.Tests
             Assert.True(HitUntil(body, 2, () => GameAssets.Level.LevelEnded.Value, 60f));
             Assert.Equal(15000, GameAssets.Players[0].Score.Value);
         }
+
+        [Fact(Skip = "Needs the engine stand-in's FindObjectsOfType to count a disabled component whose object is active, as the engine does (the commanding queen disables the spawner, which her soldiers then find).")]
+        public void ReinaLosesHerTowersThenCommandsHerSoldiersThenBreakDancesToHerDeath()
+        {
+            StartBossLevel(GameAssets.ReinaLevelName);
+            EngineLoop.Run(0.5f);
+            ReinaTorres towers = Object.FindObjectOfType<ReinaTorres>();
+            Assert.Same(EventManager.Instance.m_levelBoss, towers.gameObject);
+            foreach (QueenTowerData tower in towers.m_towers.ToArray())
+            {
+                Assert.True(HitUntil(tower.m_volume, 10, () => !tower.m_volume.GetComponent<Collider>().enabled, 30f));
+            }
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<ReinaOrdenando>() != null, 5f));
+            ReinaOrdenando ordenando = Object.FindObjectOfType<ReinaOrdenando>();
+            Assert.True(EngineLoop.RunUntil(() => Points("ReinaEnergyPanel") > 0 && Object.FindObjectsOfType<CardSoldierListener>().Length > 0, 20f));
+            // The towers' hits are not the queen's bar, which her commanding phase sizes and shows full.
+            Assert.Equal(6, Points("ReinaEnergyPanel"));
+            IDamageable queen = ordenando.GetComponentInChildren<ReinaOrdenandoCollisionVolume>();
+            Assert.True(HitUntil(queen, 10, () => Object.FindObjectOfType<ReinaBreakDance>() != null, 30f));
+            Assert.Equal(3, Points("ReinaEnergyPanel"));
+            IDamageable dancer = Object.FindObjectOfType<ReinaBreakDance>().GetComponentInChildren<ReinaBreakCollisionVolume>();
+            Assert.True(HitUntil(dancer, 10, () => GameAssets.Level.LevelEnded.Value, 30f));
+            Assert.Equal(-1, Points("ReinaEnergyPanel"));
+        }
     }
 }
