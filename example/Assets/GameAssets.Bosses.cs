@@ -16,9 +16,11 @@ namespace Example
     {
         public const string LenadorLevelName = "NivelLenador";
         public const string ReinaLevelName = "NivelReina";
+        public const string PrincipeLevelName = "NivelPrincipe";
 
         private static LevelSetup s_lenadorLevel;
         private static LevelSetup s_reinaLevel;
+        private static LevelSetup s_principeLevel;
 
         /// <summary>World 1's first phase: the pheasant; wings of 8, head of 6, body of 8.</summary>
         public static GameObject Faisan => Shared("Faisan", BossMake.Faisan);
@@ -37,10 +39,28 @@ namespace Example
         {
             get { return s_reinaLevel != null && s_reinaLevel.Data != null ? s_reinaLevel : (s_reinaLevel = BossMake.Level(ReinaLevelName, 9, null, new EventActionRaw { m_type = "ActivarJefe" })); }
         }
+
+        /// <summary>World 4's boss level: the prince in three phases, scene objects; its wave's event brings in the first.</summary>
+        public static LevelSetup PrincipeLevel
+        {
+            get { return s_principeLevel != null && s_principeLevel.Data != null ? s_principeLevel : (s_principeLevel = BossMake.PrincipeLevel()); }
+        }
     }
 
     internal static partial class BossMake
     {
+        internal static LevelSetup PrincipeLevel()
+        {
+            LevelSetup setup = Level(GameAssets.PrincipeLevelName, 12, null, new EventActionRaw { m_type = "ActivarJefe" });
+            // The columns the angry prince pulls out (found by name): three to swing, one to roll on.
+            for (int i = 1; i <= 3; i++)
+            {
+                setup.Destructibles.Add(new KeyValuePair<string, Vector3>("columna_0" + i, new Vector3(i * 4f - 8f, 1.5f, 20f)));
+            }
+            setup.Destructibles.Add(new KeyValuePair<string, Vector3>("columna_rodante", new Vector3(0f, 1.5f, 24f)));
+            return setup;
+        }
+
         internal static LevelSetup FaisanLevel()
         {
             LevelSetup setup = Level(GameAssets.PerroLevelName, 3, GameAssets.Faisan);
@@ -221,8 +241,8 @@ namespace Example
             });
         }
 
-        /// <summary>A card soldier: stands until the queen sends it to grab the player or to charge.</summary>
-        private static GameObject Soldier(string name, bool charger)
+        /// <summary>A card soldier (or a dwarf): stands until its boss sends it to grab the player or to charge.</summary>
+        private static GameObject Soldier<TListener>(string name, bool charger) where TListener : MonoBehaviour
         {
             IAZombieBehaviourData behaviour = new IAZombieBehaviourData
             {
@@ -262,7 +282,7 @@ namespace Example
                 enemy.m_additionalPartsToFade = new Renderer[0];
                 enemy.m_props = new GameObject[0];
                 enemy.m_generador = (SpawnerInstance)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(SpawnerInstance));
-                go.AddComponent<CardSoldierListener>();
+                go.AddComponent<TListener>();
                 GameObject body = Child(go, "cuerpo", Vector3.zero);
                 BoxCollider box = body.AddComponent<BoxCollider>();
                 box.center = new Vector3(0f, 1.25f, 0f);
@@ -307,8 +327,8 @@ namespace Example
                 r.m_agarrarEnemyState = GameAssets.Level.GrabState;
                 r.m_arremeterEnemyState = Asset<ArremeterEnemyState>("Arremeter");
                 r.m_moverAUnPuntoEnemyState = Asset<MovementToTargetEnemyState>("MoverAUnPunto");
-                r.m_grabSoldier = Soldier("SoldadoAgarra", false);
-                r.m_chargeSoldiers = Soldier("SoldadoCarga", true);
+                r.m_grabSoldier = Soldier<CardSoldierListener>("SoldadoAgarra", false);
+                r.m_chargeSoldiers = Soldier<CardSoldierListener>("SoldadoCarga", true);
                 r.m_gamestats = GameAssets.GameStats;
                 r.m_nextEnemy = ReinaBreakDance();
                 GameObject burst = Child(go.transform.GetChild(0).gameObject, "Reventada", Vector3.zero);
@@ -346,6 +366,9 @@ namespace Example
                 {
                     king.AddComponent<Animator>();
                     king.AddComponent<ReyBreak>().m_isPause = Bool(GameAssets.Level.IsPaused);
+                    // Hurts the player it lands on.
+                    king.AddComponent<BoxCollider>().isTrigger = true;
+                    king.AddComponent<_ZombiePanicInWonderland.Scripts.Entities.Enemies.KingDamageComponent>();
                 });
             }, new Zone("cuerpo", 500, new Vector3(0f, 1f, 0f), body =>
             {
@@ -353,6 +376,153 @@ namespace Example
                 v.m_reina = body.transform.parent.GetComponent<ReinaBreakDance>();
                 return v;
             }));
+        }
+
+        /// <summary>The prince's first phase (a scene object): celebrates, kisses, kicks the dwarves at the player, throws them from the balconies.</summary>
+        internal static GameObject PrincipeCelebracion()
+        {
+            return Boss<PrincipeCelebracion>("PrincipeCelebracion", (go, p) =>
+            {
+                p.m_explosionMask = LayerMask.GetMask("Enemies");
+                p.m_propBeso = Prop(go, "Beso", new Vector3(0f, 1.5f, -0.5f));
+                p.m_propEnanoManoDerecha = Prop(go, "EnanoManoDerecha", new Vector3(0.6f, 1.5f, 0f));
+                p.m_propEnanoManoIzquierda = Prop(go, "EnanoManoIzquierda", new Vector3(-0.6f, 1.5f, 0f));
+                p.m_particulasAparecer = Effect("PrincipeAparece");
+                p.m_sonidoMuerteDesdeBalcon = GameAssets.Sound("PrincipeCaeBalcon", 1f);
+                p.m_actorChutable = Projectile<EnemyProyectile>("EnanoChutado");
+                p.m_orientacionCamaraInicial = "camara_por_defecto";
+                p.m_balconIzquierdaPosicionx = -6f;
+                p.m_balconDerechaPosicionx = 6f;
+                p.m_globalGameStats = GameAssets.GameStats;
+                GameObject dwarf = Soldier<_ZombiePanicInWonderland.Scripts.Entities.Enemies.Bosses.DwarveListener>("Enano", false);
+                p.m_enanosAlNacer = new List<PrincipeCelebracion.EnanoAlNacerInfo>
+                {
+                    new PrincipeCelebracion.EnanoAlNacerInfo { m_prefab = dwarf, m_position = new Vector3(-4f, 0f, 14f) },
+                    new PrincipeCelebracion.EnanoAlNacerInfo { m_prefab = dwarf, m_position = new Vector3(4f, 0f, 14f) },
+                };
+                go.SetActive(false);
+            }, new Zone("cuerpo", 300, new Vector3(0f, 1f, 0f), body =>
+            {
+                PrincipeCelebracionCollisionVolume v = body.AddComponent<PrincipeCelebracionCollisionVolume>();
+                v.m_principe = body.transform.parent.GetComponent<PrincipeCelebracion>();
+                return v;
+            }));
+        }
+
+        /// <summary>The prince's second phase (a scene object, inactive until the first dies): pulls out three columns and swings them, then rolls on the fourth.</summary>
+        internal static GameObject PrincipeEnfadado()
+        {
+            return Boss<PrincipeEnfadado>("PrincipeEnfadado", (go, p) =>
+            {
+                p.m_columnProp = Inactive(Child(go, "ColumnaEnMano", new Vector3(0f, 1.5f, 0f)));
+                p.m_rollingColumnEnemy = p.m_columnProp.AddComponent<RollingColumnEnemy>();
+                p.m_rollingColumnEnemy.m_principeEnfadado = p;
+                p.m_columnProp.AddComponent<BoxCollider>().isTrigger = true;
+                p.m_volumeColumn = go.transform.GetChild(1).GetComponent<EnemyCollisionVolume>();
+                p.m_volumeColumn.gameObject.SetActive(false);
+                p.m_columns = new List<ColumnData> { null };
+                for (int i = 1; i <= 3; i++)
+                {
+                    p.m_columns.Add(new ColumnData
+                    {
+                        m_position = new Vector3(i * 4f - 8f, 0f, 18f),
+                        m_meshColumnName = "columna_0" + i,
+                        m_takeColumnFrame = 40f,
+                        m_attackHideColumnFrame = 50f,
+                        m_takeColumnEventName = "Enfadado_Coger_Columna_0" + i,
+                        m_meleeAttack = Melee("Columna" + i, 6f),
+                        m_death = new DeathWithColumn { m_frameToHideColumn = 20f, m_particles = Effect("ColumnaRota"), m_sound = GameAssets.Sound("ColumnaRota", 1f) },
+                    });
+                }
+                p.m_rollingColumn = new RollingCollumn
+                {
+                    m_position = new Vector3(0f, 0f, 22f),
+                    m_damageRadius = 2f,
+                    m_takeColumnFrame = 45f,
+                    m_meshName = "columna",
+                    m_rollingParticles = Effect("ColumnaRodando"),
+                    m_rollingSound = GameAssets.Sound("ColumnaRodando", 2f, false, true),
+                    m_meshColumnName = "columna_rodante",
+                    m_takeColumnEventName = "Enfadado_Coger_Columna_Rodante",
+                    m_startRollingForwardsEventName = "Enfadado_Rodar_Adelante",
+                    m_startRollingBackwardsEventName = "Enfadado_Rodar_Atras",
+                    m_minDistanceToDodge = 1f,
+                    m_maxDistanceToDodge = 4f,
+                    m_death = new DeathWithColumn { m_frameToHideColumn = 20f, m_particles = Effect("ColumnaRota"), m_sound = GameAssets.Sound("ColumnaRota", 1f) },
+                };
+                p.m_meleeAttack = Melee("Puñetazo", 4f);
+                p.m_blockingEnemies = new Enemy[0];
+                p.m_meleeLayerMask = LayerMask.GetMask("Player");
+                p.m_besoProp = Prop(go, "Beso", new Vector3(0f, 1.5f, -0.5f));
+                p.m_perfumeProp = Inactive(Child(go, "Perfume", new Vector3(0.5f, 1.5f, 0f)));
+                p.m_dieParticles = Effect("EnfadadoMuere");
+                p.m_dieSound = GameAssets.Sound("EnfadadoMuere", 1f);
+                p.m_attackSoundInstance = GameAssets.Sound("EnfadadoAtaca", 0.5f);
+                go.SetActive(false);
+            }, new Zone("cuerpo", 300, new Vector3(0f, 1f, 0f), Enfadado(true)), new Zone("vol_columna", 250, new Vector3(0f, 1.5f, -1f), Enfadado(false)));
+        }
+
+        private static System.Func<GameObject, EnemyCollisionVolume> Enfadado(bool changesBar)
+        {
+            return body =>
+            {
+                PrincipeEnfadadoCollisionVolume v = body.AddComponent<PrincipeEnfadadoCollisionVolume>();
+                v.m_principe = body.transform.parent.GetComponent<PrincipeEnfadado>();
+                v.m_changesEnergyBar = changesBar;
+                return v;
+            };
+        }
+
+        private static MeleeAttack Melee(string name, float runDistance)
+        {
+            return new MeleeAttack
+            {
+                m_runDistance = runDistance, m_attackDistance = 2f, m_damageRadius = 2.5f, m_attackFrame = 30f, m_attackParticleFrame = 30f,
+                m_attackParticles = Effect("Golpe" + name), m_attackSound = GameAssets.Sound("Golpe" + name, 0.5f),
+                m_startEvent = "Enfadado_Empieza_" + name, m_attackEventName = "Enfadado_Golpea_" + name,
+            };
+        }
+
+        /// <summary>The prince's last phase (a scene object, inactive until the second dies): runs, kisses, throws dwarves like a machine gun and as a ball.</summary>
+        internal static GameObject PrincipePerfume()
+        {
+            return Boss<PrincipePerfume>("PrincipePerfume", (go, p) =>
+            {
+                p.m_perfumeParticles = Effect("Perfume");
+                GameObject marching = Effect("EnanoAmetralladora");
+                p.m_dwarvesForDwarfsMachineGun = new List<MachineGunDwarf>
+                {
+                    new MachineGunDwarf(marching) { m_position = new Vector3(-8f, 0f, 16f) },
+                    new MachineGunDwarf(marching) { m_position = new Vector3(8f, 0f, 16f) },
+                };
+                GameObject ballDwarf = Soldier<EnanoBolaListener>("EnanoBola", false);
+                p.m_dwarvesForDwarfsBall = new List<MachineGunDwarf>
+                {
+                    new MachineGunDwarf(ballDwarf) { m_position = new Vector3(-3f, 0f, 15f) },
+                    new MachineGunDwarf(ballDwarf) { m_position = new Vector3(3f, 0f, 15f) },
+                };
+                p.m_bolaEnanosProp = Prop(go, "BolaEnanos", new Vector3(0f, 2.5f, 0f));
+                p.m_particulasCogiendoProyectil = Effect("CogeBola");
+                p.m_besoProp = Prop(go, "Beso", new Vector3(0f, 1.5f, -0.5f));
+                p.m_enanoProp = Projectile<EnemyProyectile>("EnanoLanzado");
+                p.m_perfumeProp = Inactive(Child(go, "Perfume", new Vector3(0.5f, 1.5f, 0f)));
+                go.SetActive(false);
+            }, new Zone("cuerpo", 400, new Vector3(0f, 1f, 0f), body =>
+            {
+                PrincipePerfumeVOlumeCOllision v = body.AddComponent<PrincipePerfumeVOlumeCOllision>();
+                v.m_principe = body.transform.parent.GetComponent<PrincipePerfume>();
+                return v;
+            }));
+        }
+
+        /// <summary>A prop the boss holds and throws copies of: inactive, a small sphere that hurts the player it reaches.</summary>
+        private static GameObject Prop(GameObject boss, string name, Vector3 position)
+        {
+            GameObject go = Inactive(Child(boss, name, position, 2));
+            go.AddComponent<SphereCollider>().isTrigger = true;
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<EnemyProyectile>();
+            return go;
         }
 
         private static GameObject Inactive(GameObject go)

@@ -135,6 +135,22 @@ namespace Example
             Object.FindObjectOfType<EventManager>().m_levelBoss = queen;
         }
 
+        public static void BuildPrincipeLevel()
+        {
+            LevelScene.Build(GameAssets.PrincipeLevel);
+            Panels("Principe");
+            CameraOrientation camera = Object.FindObjectOfType<CameraOrientation>();
+            // The three phases wait in the scene, each activating the next when it dies.
+            GameObject perfume = Object.Instantiate(BossMake.PrincipePerfume(), new Vector3(0f, 0f, 16f), Quaternion.identity);
+            GameObject enfadado = Object.Instantiate(BossMake.PrincipeEnfadado(), new Vector3(0f, 0f, 16f), Quaternion.identity);
+            GameObject celebracion = Object.Instantiate(BossMake.PrincipeCelebracion(), new Vector3(0f, 0f, 16f), Quaternion.identity);
+            enfadado.GetComponent<PrincipeEnfadado>().m_nextEnemy = perfume;
+            enfadado.GetComponent<PrincipeEnfadado>().m_cameraOrientation = camera;
+            celebracion.GetComponent<PrincipeCelebracion>().m_principeEnfadado = enfadado;
+            celebracion.GetComponent<PrincipeCelebracion>().m_cameraOrientation = camera;
+            Object.FindObjectOfType<EventManager>().m_levelBoss = celebracion;
+        }
+
         /// <summary>The bosses' energy panels ("(boss)EnergyPanel", six points each) under the controller the bosses show them through.</summary>
         private static void Panels(params string[] bosses)
         {

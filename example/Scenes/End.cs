@@ -25,6 +25,7 @@ namespace Example
             SceneManager.StandInRegister(GameAssets.PerroLevelName, BossScenes.BuildPerroLevel);
             SceneManager.StandInRegister(GameAssets.LenadorLevelName, BossScenes.BuildLenadorLevel);
             SceneManager.StandInRegister(GameAssets.ReinaLevelName, BossScenes.BuildReinaLevel);
+            SceneManager.StandInRegister(GameAssets.PrincipeLevelName, BossScenes.BuildPrincipeLevel);
         }
     }
 

@@ -123,5 +123,28 @@ namespace Game.Tests
             Assert.True(HitUntil(dancer, 10, () => GameAssets.Level.LevelEnded.Value, 30f));
             Assert.Equal(-1, Points("ReinaEnergyPanel"));
         }
+
+        [Fact]
+        public void PrincipeCelebratesThenFightsWithColumnsThenWithPerfumeToHisDeath()
+        {
+            StartBossLevel(GameAssets.PrincipeLevelName);
+            EngineLoop.Run(0.5f);
+            PrincipeCelebracion celebracion = Object.FindObjectOfType<PrincipeCelebracion>();
+            Assert.Same(EventManager.Instance.m_levelBoss, celebracion.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => Points("PrincipeEnergyPanel") == 6, 15f));
+            Assert.True(HitUntil(celebracion.GetComponentInChildren<PrincipeCelebracionCollisionVolume>(), 10, () => Object.FindObjectOfType<PrincipeEnfadado>() != null, 30f));
+            // One bar for the three phases (300, 300 and the rolling column's 250, 400): the first is gone.
+            Assert.Equal(5, Points("PrincipeEnergyPanel"));
+
+            PrincipeEnfadado enfadado = Object.FindObjectOfType<PrincipeEnfadado>();
+            // Pulls out the first column and swings it.
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("columna_01") == null, 15f));
+            IDamageable body = enfadado.GetComponentsInChildren<PrincipeEnfadadoCollisionVolume>().First(v => v.m_changesEnergyBar);
+            Assert.True(HitUntil(body, 10, () => Object.FindObjectOfType<PrincipePerfume>() != null, 30f));
+
+            IDamageable perfume = Object.FindObjectOfType<PrincipePerfume>().GetComponentInChildren<PrincipePerfumeVOlumeCOllision>();
+            Assert.True(HitUntil(perfume, 10, () => GameAssets.Level.LevelEnded.Value, 40f));
+            Assert.Equal(20000, GameAssets.Players[0].Score.Value);
+        }
     }
 }
