@@ -170,8 +170,9 @@ namespace Example
         }
 
         /// <summary>
-        /// A boss level on the first level's stage, its one wave "Jefe" (the boss at 1 s, or none when
-        /// the level's event of that name brings the boss in); a boss level starts the player active.
+        /// A boss level on the first level's stage, its one wave "Jefe" (the boss at 1 s, or its escort
+        /// when the level's event of that name brings in the boss the scene holds); a boss level starts
+        /// the player active.
         /// </summary>
         internal static LevelSetup Level(string name, int id, GameObject boss, params EventActionRaw[] onBossWave)
         {
@@ -195,12 +196,15 @@ namespace Example
                 events.Insert(0, new EventData(new EventDataRaw { m_nombre = "Jefe", m_eventActions = onBossWave }, ""));
             }
             setup.Events = GameAssets.Asset<LevelEventsContainer>(name + "Events", e => e.m_eventDatas = events.ToArray());
-            Generador[] spawners = boss == null ? new Generador[0] : new[]
+            // A boss the scene holds comes with an escort: a common enemy at 8 s, back 6 s after each death.
+            GameObject enemy = boss != null ? boss : GameAssets.CommonEnemy;
+            Generador[] spawners =
             {
                 new Generador
                 {
-                    m_nombre = boss.name, m_minuto = "0", m_segundo = "0", m_posicion = "0 0 14", m_tiempoParaVolverAEmpezar = "0",
-                    m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = "1", m_enemigo = "Enemigos/" + boss.name + ".xml" },
+                    m_nombre = boss != null ? boss.name : "Escolta", m_minuto = "0", m_segundo = "0", m_posicion = boss != null ? "0 0 14" : "4 0 12",
+                    m_tiempoParaVolverAEmpezar = boss != null ? "0" : "6",
+                    m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = boss != null ? "1" : "8", m_enemigo = "Enemigos/" + enemy.name + ".xml" },
                 },
             };
             setup.Enemies = GameAssets.Asset<EnemyGenerator>(name + "Waves", g => g.SetData(new GeneradoresData
@@ -210,7 +214,7 @@ namespace Example
             }));
             foreach (SpawnerInstance spawner in setup.Enemies.m_groups[0].m_spawners)
             {
-                spawner.m_enemyPrefab = boss;
+                spawner.m_enemyPrefab = enemy;
                 spawner.m_activadores = spawner.m_activadores ?? new string[0];
                 spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
             }

@@ -48,7 +48,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FaisanBroughtDownTurnsIntoPerroThenMonoWhoseDeathEndsTheLevel()
+        public void FaisanBroughtDownTurnsIntoPerroThenMonoWhoseDeathWinsTheLevelAndWorldOnesAchievement()
         {
             StartBossLevel(GameAssets.PerroLevelName);
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Faisan>() != null, 5f));
@@ -79,6 +79,16 @@ namespace Game.Tests
             monkey.TakeDamage(DamageType.Normal, 6);
             Assert.True(EngineLoop.RunUntil(() => GameAssets.Level.LevelEnded.Value, 2f));
             Assert.Equal(15000, GameAssets.Players[0].Score.Value);
+
+            // Won in story mode: going on from the results unlocks world 1's achievement.
+            GameObject next = GameObject.Find("ResultScreen").transform.Find("ContinueToNextLevel").gameObject;
+            Assert.True(EngineLoop.RunUntil(() => next.activeSelf, 15f));
+            Steamworks.SteamUserStats.GetAchievement("LOGRO_MOMOTARO", out bool before);
+            Assert.False(before);
+            LevelTests.Hold("Confirm", 0.05f);
+            Assert.True(EngineLoop.RunUntil(() => Steamworks.SteamUserStats.GetAchievement("LOGRO_MOMOTARO", out bool won) && won, 2f));
+            Steamworks.SteamUserStats.GetAchievement("LOGRO_DOROTHY", out bool other);
+            Assert.False(other);
         }
 
         [Fact]
