@@ -1,8 +1,9 @@
 // The bosses' assets: world 1's pheasant (Faisan: two wings, head and body; it turns into the dog),
-// and world 2's woodcutter (Lenador), with what their states throw and drop, and their levels.
+// world 2's woodcutter (Lenador), world 3's queen (on her towers, commanding her card soldiers,
+// break-dancing with the king) and world 4's prince (celebrating, angry, perfumed), with what their
+// states throw, drop and summon, and their levels.
 using System.Collections.Generic;
 using UnityEngine;
-using Velberen.ZPIW;
 using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Entities.Enemies;

@@ -1,11 +1,10 @@
-// The end scenes' assets: the game-over sounds, the credits scene's name, and the boss of world 1:
-// the dog (Perro) that turns into the monkey (Mono) when beaten, each with one vital body volume,
-// and the level where it is the one wave.
+// The end scenes' assets: the game-over sounds, the credits scene's name; world 1's later phases,
+// the dog (Perro) that turns into the monkey (Mono) when beaten, each with one vital body volume;
+// and what every boss prefab and boss level is made from (BossMake).
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Velberen.Plugins.Data;
-using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Utils;
@@ -19,7 +18,7 @@ namespace Example
         /// <summary>The credits scene: the story's last entry in the level order.</summary>
         public const string CreditsSceneName = "Credits";
 
-        /// <summary>World 1's boss level: the first level's stage with the dog as its one wave.</summary>
+        /// <summary>World 1's boss level: the first level's stage with the pheasant as its one wave.</summary>
         public const string PerroLevelName = "NivelPerro";
 
         private static LevelSetup s_perroLevel;
@@ -27,10 +26,10 @@ namespace Example
         public static AudioData GameOverClip => Sound("GameOver", 4f);
         public static AudioData PlayerAppearsClip => Sound("JugadorAparece", 2f);
 
-        /// <summary>The monkey, the boss's second phase: throws skulls from one side or jumps sides; 6 energy.</summary>
+        /// <summary>The monkey, the dog's next phase: throws skulls from one side or jumps sides; 6 energy.</summary>
         public static GameObject Mono => Shared("Mono", () => BossMake.Boss<Mono>("Mono", 6, null));
 
-        /// <summary>The dog, the boss's first phase: idles, charges, digs throwing rocks; 6 energy.</summary>
+        /// <summary>The dog, the pheasant's next phase: idles, charges, digs throwing rocks; 6 energy.</summary>
         public static GameObject Perro => Shared("Perro", () => BossMake.Boss<Perro>("Perro", 6, Mono));
 
         /// <summary>World 1's boss level: the pheasant, which turns into the dog and then the monkey.</summary>

@@ -1,10 +1,12 @@
 // The boss levels: each a level scene (LevelScene.Build) with the bosses' energy panels and the
 // scene objects the boss finds or is given: world 1's "NivelPerro" (the pheasant as the one wave,
-// its temple), world 2's "NivelLenador" (the woodcutter waiting in the scene until its wave's event
-// brings it in, its trees).
+// its temple); world 2's "NivelLenador" (the woodcutter, its trees), world 3's "NivelReina" (the
+// queen, her three towers) and world 4's "NivelPrincipe" (the prince's three phases, his columns),
+// each boss waiting in the scene until its wave's event (ActivarJefe) brings it in.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Entities.Enemies;
 using Velberen.ZPIW.Managers;
@@ -96,7 +98,7 @@ namespace Example
                 volume.m_reina = reina;
                 volume.m_towerId = id;
                 volume.m_enemy = reina;
-                volume.m_zone = new Velberen.ZPIW.Data.ImpactZoneZombie(new Velberen.ZPIW.Utils.ZonaDeImpactoEnemyData { m_malla = body.name, m_energia = "100", m_volumenDeColision = body.name, m_isVital = "false" });
+                volume.m_zone = new ImpactZoneZombie(new ZonaDeImpactoEnemyData { m_malla = body.name, m_energia = "100", m_volumenDeColision = body.name, m_isVital = "false" });
                 volume.m_mesh = LevelMake.Child(body, "Mesh", Vector3.zero);
                 volume.m_mesh.AddComponent<MeshRenderer>();
                 volume.m_particulasAlSpawnear = LevelMake.Effect("TorreAparece");

@@ -8,7 +8,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
-using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
 using Velberen.ZPIW.UI.Credits;
