@@ -72,14 +72,12 @@ namespace Example
 
         internal static GameObject Faisan()
         {
-            System.Func<GameObject, EnemyCollisionVolume> volume = body =>
+            System.Func<GameObject, EnemyCollisionVolume> volume = Volume<FaisanCollisionVOlume, Faisan>((v, faisan) =>
             {
-                FaisanCollisionVOlume v = body.AddComponent<FaisanCollisionVOlume>();
-                v.m_faisan = body.transform.parent.GetComponent<Faisan>();
+                v.m_faisan = faisan;
                 v.m_changesEnergyBar = true;
                 v.m_isAlternative = true;
-                return v;
-            };
+            });
             return Boss<Faisan>("Faisan", (go, f) =>
             {
                 FaisanCollisionVOlume[] zones = go.GetComponentsInChildren<FaisanCollisionVOlume>(true);
@@ -101,10 +99,6 @@ namespace Example
                 f.m_posicionesDeDisparo = new[] { new Vector3(-4f, 4f, 14f), new Vector3(4f, 4f, 14f) };
                 f.m_aparecerDesdeArribaDuration = 1f;
                 f.m_gradosInicialesDerrumbe = 135f;
-                f.m_particulasAlChocarContraELSuelo = Effect("FaisanChoque");
-                f.m_particulasPolvoSueloAlVolar = Effect("FaisanPolvo");
-                f.m_particulasAlMutar = Effect("FaisanMutar");
-                f.m_sonidoChocarSuelo = GameAssets.Sound("FaisanChoque", 1f);
                 f.m_bossPerro = GameAssets.Perro;
                 f.m_bolasTemplo = Projectile<LinearEnemyProjectile>("BolaFuego");
                 f.m_originBolaFuego = Child(go, "OrigenBola", new Vector3(0f, 2f, -1f)).transform;
@@ -162,16 +156,13 @@ namespace Example
         /// </summary>
         internal static GameObject Lenador()
         {
-            System.Func<GameObject, EnemyCollisionVolume> volume = body =>
+            System.Func<GameObject, EnemyCollisionVolume> volume = Volume<LenadorCollisionVOlume, Lenador>((v, lenador) =>
             {
-                LenadorCollisionVOlume v = body.AddComponent<LenadorCollisionVOlume>();
-                v.m_lenador = body.transform.parent.GetComponent<Lenador>();
-                v.m_isCabeza = body.name == "cabeza";
+                v.m_lenador = lenador;
+                v.m_isCabeza = v.name == "cabeza";
                 v.m_isCuerpo = !v.m_isCabeza;
                 v.m_changesEnergyBar = true;
-                v.m_sonidoReventar = GameAssets.Sound("LenadorCabeza", 1f);
-                return v;
-            };
+            });
             return Boss<Lenador>("Lenador", (go, l) =>
             {
                 l.m_arbolArrancado = Inactive(Child(go, "ArbolArrancado", new Vector3(0f, 3f, 0f)));
@@ -189,20 +180,7 @@ namespace Example
                 l.m_rangoCantidadDeMisiles = new Vector2(3f, 6f);
                 l.m_posicionesCaminando = new[] { new Vector3(-6f, 0f, 18f), new Vector3(6f, 0f, 18f), new Vector3(0f, 0f, 20f) };
                 l.m_posicionesVolando = new[] { new Vector3(-6f, 5f, 18f), new Vector3(6f, 5f, 18f), new Vector3(0f, 6f, 20f) };
-                l.m_sonidoMorir = GameAssets.Sound("LenadorMorir", 2f);
-                l.m_sonidoDespegar = GameAssets.Sound("LenadorDespegar", 1f);
                 l.m_sonidoVolar = GameAssets.Sound("LenadorVolar", 1f, false, true);
-                l.m_sonidoRugir = GameAssets.Sound("LenadorRugir", 1f);
-                l.m_sonidoAterrizado = GameAssets.Sound("LenadorAterrizado", 0.5f);
-                l.m_sonidoAterrizar = GameAssets.Sound("LenadorAterrizar", 0.5f);
-                l.m_sonidoFinDisparoDeMisiles = GameAssets.Sound("LenadorFinMisiles", 0.5f);
-                l.m_particulasMorir = Effect("LenadorMorir");
-                l.m_particulasArrancarArbol = Effect("ArrancarArbol");
-                l.m_particulasAlCortarArbol = Effect("CortarArbol");
-                l.m_particulasAlAparecerArbol = Effect("AparecerArbol");
-                l.m_particulasAlAterrizar = Effect("LenadorAterrizar");
-                l.m_particulasDelJetPack = Effect("JetPack");
-                l.m_particulasExplotarCuerpo = Effect("LenadorExplotar");
                 l.m_leftJetPackOrientedPoint = Child(go, "JetPackIzquierdo", new Vector3(-0.5f, 2f, -0.5f)).transform;
                 l.m_rightJetPackOrientedPoint = Child(go, "JetPackDerecho", new Vector3(0.5f, 2f, -0.5f)).transform;
                 go.SetActive(false);
@@ -216,33 +194,19 @@ namespace Example
         {
             return Boss<ReinaTorres>("ReinaTorres", (go, r) =>
             {
-                r.m_attackParticles = Effect("ReinaAtaque");
-                r.m_idleParticles = Effect("ReinaIdle");
-                r.m_endIdleParticles = Effect("ReinaFinIdle");
-                r.m_takeOffParticles = Effect("ReinaSalto");
-                r.m_landedParticles = Effect("ReinaAterriza");
-                r.m_fallParticles = Effect("ReinaCae");
-                r.m_impactCoreParticles = Effect("ReinaImpacto");
                 // The queen's place on the middle tower's top, where the particles start and her next phase appears.
                 r.m_fallParticlesOrigin = r.m_attackParticlesOrigin = r.m_idleParticlesOrigin = r.m_takeOffParticlesOrigin = r.m_landedParticlesOrigin
                     = Child(go, "Corona", new Vector3(0f, 6f, 20f)).transform;
                 r.m_initialTOwerId = 1;
                 r.m_attackZonesCount = 3;
                 r.m_nextEnemy = GameAssets.ReinaOrdenando;
-                foreach (System.Reflection.FieldInfo f in typeof(ReinaTorres).GetFields())
-                {
-                    if (f.FieldType == typeof(Velberen.Plugins.Data.AudioData))
-                    {
-                        f.SetValue(r, GameAssets.Sound(f.Name.Substring(2), 0.5f));
-                    }
-                }
                 r.m_orientationBreakDance = GameAssets.Level1.Data.m_normalCameraOrientation;
                 r.m_towers = new List<QueenTowerData>();
                 go.SetActive(false);
             });
         }
 
-        /// <summary>A card soldier (or a dwarf): stands until its boss sends it to grab the player or to charge.</summary>
+        /// <summary>A card soldier (or a dwarf): stands until its boss sends it to grab the player or to charge; 3 energy.</summary>
         private static GameObject Soldier<TListener>(string name, bool charger) where TListener : MonoBehaviour
         {
             IAZombieBehaviourData behaviour = new IAZombieBehaviourData
@@ -250,51 +214,14 @@ namespace Example
                 m_puedeAtacar = "false", m_mirarAlJugador = "true", m_frameParaAgarrar = "30", m_distanciaParaAgarrar = "1.2", m_distanciaAgarrando = "0.8",
                 m_numeroDeArremetidas = "1 1", m_distanciaParaEmpezarACorrer = "8", m_frameParaGolpear = "20",
             };
-            ZonaDeImpactoEnemyData zone = new ZonaDeImpactoEnemyData { m_malla = "cuerpo", m_energia = "3", m_volumenDeColision = "cuerpo", m_isVital = "true" };
-            EnemyData data = GameAssets.Asset<EnemyData>(name, d => d.SetData(new ZombieRawData
+            ZombiIAData ia = charger
+                ? new ZombiIAData { m_velocidad = "1", m_velocidadAlCorrer = "4", m_detenerseAlRecibirDanyo = "false", m_arremeterBehaviourData = behaviour }
+                : new ZombiIAData { m_velocidad = "1", m_velocidadAlCorrer = "2", m_detenerseAlRecibirDanyo = "false", m_agarrarBehaviourData = behaviour };
+            return Boss<Enemy>(name, ia, "100", (go, enemy) =>
             {
-                m_nombre = name,
-                m_escala = "1",
-                m_puntuacionAlMorir = "100",
-                m_mallas = new MallaZombieData[0],
-                m_zonasDeImpacto = new[] { zone },
-                m_armas = new[] { new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] } },
-                m_ia = charger
-                    ? new ZombiIAData { m_velocidad = "1", m_velocidadAlCorrer = "4", m_detenerseAlRecibirDanyo = "false", m_arremeterBehaviourData = behaviour }
-                    : new ZombiIAData { m_velocidad = "1", m_velocidadAlCorrer = "2", m_detenerseAlRecibirDanyo = "false", m_agarrarBehaviourData = behaviour },
-                m_animaciones = new AnimationsZombie(),
-                m_sonidos = new SonidosZombieRaw(),
-                m_sonidosDeImpacto = new SonidosZombieData[0],
-            }));
-            data.m_ia.m_iniciarIaInmediatamente = true;
-            LevelAssets l = GameAssets.Level;
-            return GameAssets.Prefab(name, go =>
-            {
-                go.layer = LayerMask.NameToLayer("Enemies");
-                go.AddComponent<Animator>();
-                Enemy enemy = go.AddComponent<Enemy>();
-                enemy.m_data = data;
-                enemy.m_currentIaData = data.m_ia;
                 enemy.m_currentState = Asset<ParadoEnemyState>("Parado");
-                enemy.m_enemyDeathEvent = l.EnemyDeath;
-                enemy.m_enemyDestroyedEvent = l.EnemyDestroyed;
-                enemy.m_inCinematicMode = Bool(l.InCinematicMode);
-                enemy.m_isPause = Bool(l.IsPaused);
-                enemy.m_additionalPartsToFade = new Renderer[0];
-                enemy.m_props = new GameObject[0];
-                enemy.m_generador = (SpawnerInstance)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(SpawnerInstance));
                 go.AddComponent<TListener>();
-                GameObject body = Child(go, "cuerpo", Vector3.zero);
-                BoxCollider box = body.AddComponent<BoxCollider>();
-                box.center = new Vector3(0f, 1.25f, 0f);
-                box.size = new Vector3(1f, 1.5f, 0.6f);
-                EnemyCollisionVolume volume = body.AddComponent<EnemyCollisionVolume>();
-                volume.m_enemy = enemy;
-                volume.m_zone = new ImpactZoneZombie(zone);
-                volume.m_mesh = Child(body, "Mesh", Vector3.zero);
-                volume.m_mesh.AddComponent<MeshRenderer>();
-                enemy.m_colliders = new Collider[] { box };
-            });
+            }, new Zone("cuerpo", 3, new Vector3(0f, 1f, 0f), body => body.AddComponent<EnemyCollisionVolume>()));
         }
 
         internal static GameObject ReinaOrdenando()
@@ -316,15 +243,7 @@ namespace Example
                 r.m_rangeTimeToInvokeSoldiers = new Vector2(2f, 4f);
                 r.m_rangeTimeCommandChargers = new Vector2(3f, 5f);
                 r.m_rangeTimeCommandChasers = new Vector2(3f, 5f);
-                r.m_walkingParticleSystem = Effect("ReinaCamina");
-                r.m_startChargeParticleSystem = Effect("ReinaCarga");
-                r.m_startStateChangeParticleSystem = Effect("ReinaTransicion");
-                r.m_impactWithGroundParticleSystem = Effect("ReinaGolpeSuelo");
                 r.m_music = GameAssets.Sound("ReinaMusica", 30f, true, true);
-                r.m_startChargeSound = GameAssets.Sound("ReinaEmpiezaCarga", 0.5f);
-                r.m_fallInChargeSound = GameAssets.Sound("ReinaCaeCarga", 0.5f);
-                r.m_targetChargeSound = GameAssets.Sound("ReinaGolpeCarga", 0.5f);
-                r.m_changeStateSound = GameAssets.Sound("ReinaCambio", 1f);
                 r.m_agarrarEnemyState = GameAssets.Level.GrabState;
                 r.m_arremeterEnemyState = Asset<ArremeterEnemyState>("Arremeter");
                 r.m_moverAUnPuntoEnemyState = Asset<MovementToTargetEnemyState>("MoverAUnPunto");
@@ -336,26 +255,15 @@ namespace Example
                 burst.AddComponent<MeshRenderer>();
                 burst.SetActive(false);
                 go.GetComponentInChildren<ReinaOrdenandoCollisionVolume>(true).m_meshReventada = burst;
-            }, new Zone("cuerpo", 650, new Vector3(0f, 1f, 0f), body =>
-            {
-                ReinaOrdenandoCollisionVolume v = body.AddComponent<ReinaOrdenandoCollisionVolume>();
-                v.m_enemyreina = body.transform.parent.GetComponent<ReinaOrdenando>();
-                return v;
-            }));
+            }, new Zone("cuerpo", 650, new Vector3(0f, 1f, 0f), Volume<ReinaOrdenandoCollisionVolume, ReinaOrdenando>((v, reina) => v.m_enemyreina = reina)));
         }
 
         private static GameObject ReinaBreakDance()
         {
             return Boss<ReinaBreakDance>("ReinaBreakDance", (go, r) =>
             {
-                r.m_scratchSoundFile = GameAssets.Sound("ReinaScratch", 0.5f);
                 r.m_musicFile = GameAssets.Sound("ReinaBreakMusica", 30f, true, true);
                 r.m_introMusicFile = GameAssets.Sound("ReinaBreakIntro", 2f, true);
-                r.m_kickKingSound = GameAssets.Sound("ReinaPatada", 0.5f);
-                r.m_kickImpactSoundFile = GameAssets.Sound("ReyImpacto", 0.5f);
-                r.m_particulasPatada = Effect("ReinaPatada");
-                r.m_particulasTrayectoriaRey = Effect("ReyTrayectoria");
-                r.m_particulasImpactoRey = Effect("ReyImpacto");
                 r.m_posicionReyBailando = new Vector3(-2f, 0f, 14f);
                 r.m_posicionReinaBailando = new Vector3(2f, 0f, 14f);
                 r.m_frameGolpearAlRey = 15;
@@ -371,12 +279,7 @@ namespace Example
                     king.AddComponent<BoxCollider>().isTrigger = true;
                     king.AddComponent<_ZombiePanicInWonderland.Scripts.Entities.Enemies.KingDamageComponent>();
                 });
-            }, new Zone("cuerpo", 500, new Vector3(0f, 1f, 0f), body =>
-            {
-                ReinaBreakCollisionVolume v = body.AddComponent<ReinaBreakCollisionVolume>();
-                v.m_reina = body.transform.parent.GetComponent<ReinaBreakDance>();
-                return v;
-            }));
+            }, new Zone("cuerpo", 500, new Vector3(0f, 1f, 0f), Volume<ReinaBreakCollisionVolume, ReinaBreakDance>((v, reina) => v.m_reina = reina)));
         }
 
         /// <summary>The prince's first phase (a scene object): celebrates, kisses, kicks the dwarves at the player, throws them from the balconies.</summary>
@@ -388,8 +291,6 @@ namespace Example
                 p.m_propBeso = Prop(go, "Beso", new Vector3(0f, 1.5f, -0.5f));
                 p.m_propEnanoManoDerecha = Prop(go, "EnanoManoDerecha", new Vector3(0.6f, 1.5f, 0f));
                 p.m_propEnanoManoIzquierda = Prop(go, "EnanoManoIzquierda", new Vector3(-0.6f, 1.5f, 0f));
-                p.m_particulasAparecer = Effect("PrincipeAparece");
-                p.m_sonidoMuerteDesdeBalcon = GameAssets.Sound("PrincipeCaeBalcon", 1f);
                 p.m_actorChutable = Projectile<EnemyProyectile>("EnanoChutado");
                 p.m_orientacionCamaraInicial = "camara_por_defecto";
                 p.m_balconIzquierdaPosicionx = -6f;
@@ -402,12 +303,7 @@ namespace Example
                     new PrincipeCelebracion.EnanoAlNacerInfo { m_prefab = dwarf, m_position = new Vector3(4f, 0f, 14f) },
                 };
                 go.SetActive(false);
-            }, new Zone("cuerpo", 300, new Vector3(0f, 1f, 0f), body =>
-            {
-                PrincipeCelebracionCollisionVolume v = body.AddComponent<PrincipeCelebracionCollisionVolume>();
-                v.m_principe = body.transform.parent.GetComponent<PrincipeCelebracion>();
-                return v;
-            }));
+            }, new Zone("cuerpo", 300, new Vector3(0f, 1f, 0f), Volume<PrincipeCelebracionCollisionVolume, PrincipeCelebracion>((v, principe) => v.m_principe = principe)));
         }
 
         /// <summary>The prince's second phase (a scene object, inactive until the first dies): pulls out three columns and swings them, then rolls on the fourth.</summary>
@@ -456,22 +352,17 @@ namespace Example
                 p.m_meleeLayerMask = LayerMask.GetMask("Player");
                 p.m_besoProp = Prop(go, "Beso", new Vector3(0f, 1.5f, -0.5f));
                 p.m_perfumeProp = Inactive(Child(go, "Perfume", new Vector3(0.5f, 1.5f, 0f)));
-                p.m_dieParticles = Effect("EnfadadoMuere");
-                p.m_dieSound = GameAssets.Sound("EnfadadoMuere", 1f);
-                p.m_attackSoundInstance = GameAssets.Sound("EnfadadoAtaca", 0.5f);
                 go.SetActive(false);
             }, new Zone("cuerpo", 300, new Vector3(0f, 1f, 0f), Enfadado(true)), new Zone("vol_columna", 250, new Vector3(0f, 1.5f, -1f), Enfadado(false)));
         }
 
         private static System.Func<GameObject, EnemyCollisionVolume> Enfadado(bool changesBar)
         {
-            return body =>
+            return Volume<PrincipeEnfadadoCollisionVolume, PrincipeEnfadado>((v, principe) =>
             {
-                PrincipeEnfadadoCollisionVolume v = body.AddComponent<PrincipeEnfadadoCollisionVolume>();
-                v.m_principe = body.transform.parent.GetComponent<PrincipeEnfadado>();
+                v.m_principe = principe;
                 v.m_changesEnergyBar = changesBar;
-                return v;
-            };
+            });
         }
 
         private static MeleeAttack Melee(string name, float runDistance)
@@ -489,7 +380,6 @@ namespace Example
         {
             return Boss<PrincipePerfume>("PrincipePerfume", (go, p) =>
             {
-                p.m_perfumeParticles = Effect("Perfume");
                 GameObject marching = Effect("EnanoAmetralladora");
                 p.m_dwarvesForDwarfsMachineGun = new List<MachineGunDwarf>
                 {
@@ -503,17 +393,11 @@ namespace Example
                     new MachineGunDwarf(ballDwarf) { m_position = new Vector3(3f, 0f, 15f) },
                 };
                 p.m_bolaEnanosProp = Prop(go, "BolaEnanos", new Vector3(0f, 2.5f, 0f));
-                p.m_particulasCogiendoProyectil = Effect("CogeBola");
                 p.m_besoProp = Prop(go, "Beso", new Vector3(0f, 1.5f, -0.5f));
                 p.m_enanoProp = Projectile<EnemyProyectile>("EnanoLanzado");
                 p.m_perfumeProp = Inactive(Child(go, "Perfume", new Vector3(0.5f, 1.5f, 0f)));
                 go.SetActive(false);
-            }, new Zone("cuerpo", 400, new Vector3(0f, 1f, 0f), body =>
-            {
-                PrincipePerfumeVOlumeCOllision v = body.AddComponent<PrincipePerfumeVOlumeCOllision>();
-                v.m_principe = body.transform.parent.GetComponent<PrincipePerfume>();
-                return v;
-            }));
+            }, new Zone("cuerpo", 400, new Vector3(0f, 1f, 0f), Volume<PrincipePerfumeVOlumeCOllision, PrincipePerfume>((v, principe) => v.m_principe = principe)));
         }
 
         /// <summary>A prop the boss holds and throws copies of: inactive, a small sphere that hurts the player it reaches.</summary>

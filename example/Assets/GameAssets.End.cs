@@ -27,10 +27,10 @@ namespace Example
         public static AudioData PlayerAppearsClip => Sound("JugadorAparece", 2f);
 
         /// <summary>The monkey, the dog's next phase: throws skulls from one side or jumps sides; 6 energy.</summary>
-        public static GameObject Mono => Shared("Mono", () => BossMake.Boss<Mono>("Mono", 6, null));
+        public static GameObject Mono => Shared("Mono", BossMake.Mono);
 
         /// <summary>The dog, the pheasant's next phase: idles, charges, digs throwing rocks; 6 energy.</summary>
-        public static GameObject Perro => Shared("Perro", () => BossMake.Boss<Perro>("Perro", 6, Mono));
+        public static GameObject Perro => Shared("Perro", BossMake.Perro);
 
         /// <summary>World 1's boss level: the pheasant, which turns into the dog and then the monkey.</summary>
         public static LevelSetup PerroLevel
@@ -42,51 +42,54 @@ namespace Example
     /// <summary>Makes the boss prefabs and their levels.</summary>
     internal static partial class BossMake
     {
-        /// <summary>A boss with one vital body volume ("cuerpo"): its data, animator, volume and what its phase reads.</summary>
-        internal static GameObject Boss<T>(string name, int energy, GameObject nextPhase) where T : Enemy
+        /// <summary>The dog, the pheasant's next phase: idles, charges, digs throwing rocks; one vital body volume of 6.</summary>
+        internal static GameObject Perro()
         {
-            return Boss<T>(name, (go, boss) =>
+            return Boss<Perro>("Perro", (go, perro) =>
             {
-                if (boss is Perro perro)
-                {
-                    perro.m_mono = nextPhase;
-                    perro.m_meleeLayerMask = LayerMask.GetMask("Player");
-                    perro.m_posicionIzquierdaInicioEstampida = new Vector3(-8f, 0f, 14f);
-                    perro.m_posicionDerechaInicioEstampida = new Vector3(8f, 0f, 14f);
-                    perro.m_posicionIzquierdaVueltaDespuesEstampida = new Vector3(-8f, 0f, 10f);
-                    perro.m_posicionDerechaVueltaDespuesEstampida = new Vector3(8f, 0f, 10f);
-                    perro.m_posicionDeDecision = new Vector3(0f, 0f, 14f);
-                    perro.m_particulasAlCargar = Effect("PerroCarga");
-                    perro.m_particulasPegadasAlModeloAlCargar = Effect("PerroCargaPegada");
-                    perro.m_particulasAlAlcanzarAlJugador = Effect("PerroAlcanza");
-                    perro.m_sonidoAlCargar = GameAssets.Sound("PerroCarga", 1f);
-                    perro.m_roca = Projectile<EnemyProyectile>("Roca");
-                    perro.m_originRoca = Child(go, "OrigenRoca", new Vector3(0f, 1f, -1f)).transform;
-                }
-                else
-                {
-                    Mono mono = (Mono)(Enemy)boss;
-                    mono.m_calavera = Projectile<EnemyProyectile>("Calavera");
-                    mono.m_origenCalvera = Child(go, "Mano", new Vector3(0.5f, 1.5f, 0f)).transform;
-                    mono.m_posicionIzquierda = new Vector3(-6f, 0f, 14f);
-                    mono.m_posicionDerecha = new Vector3(6f, 0f, 14f);
-                    mono.m_rangoTiempoLanzarEscombro = new Vector2(1f, 2f);
-                    mono.m_sonidoMuerte = GameAssets.Sound("MonoMuerte", 2f);
-                }
-            }, new Zone("cuerpo", energy, new Vector3(0f, 1f, 0f), body =>
+                perro.m_mono = GameAssets.Mono;
+                perro.m_meleeLayerMask = LayerMask.GetMask("Player");
+                perro.m_posicionIzquierdaInicioEstampida = new Vector3(-8f, 0f, 14f);
+                perro.m_posicionDerechaInicioEstampida = new Vector3(8f, 0f, 14f);
+                perro.m_posicionIzquierdaVueltaDespuesEstampida = new Vector3(-8f, 0f, 10f);
+                perro.m_posicionDerechaVueltaDespuesEstampida = new Vector3(8f, 0f, 10f);
+                perro.m_posicionDeDecision = new Vector3(0f, 0f, 14f);
+                perro.m_roca = Projectile<EnemyProyectile>("Roca");
+                perro.m_originRoca = Child(go, "OrigenRoca", new Vector3(0f, 1f, -1f)).transform;
+            }, new Zone("cuerpo", 6, new Vector3(0f, 1f, 0f), Volume<PerroCollisionVolume, Perro>((v, perro) =>
             {
-                if (body.transform.parent.GetComponent<Perro>() is Perro perro)
-                {
-                    PerroCollisionVolume v = body.AddComponent<PerroCollisionVolume>();
-                    v.m_perro = perro;
-                    v.m_changesEnergyBar = true;
-                    return v;
-                }
-                MonoCollisionVolume m = body.AddComponent<MonoCollisionVolume>();
-                m.m_mono = body.transform.parent.GetComponent<Mono>();
-                m.m_changesEnergyBar = true;
-                return m;
-            }));
+                v.m_perro = perro;
+                v.m_changesEnergyBar = true;
+            })));
+        }
+
+        /// <summary>The monkey, the dog's next phase: throws skulls from one side or jumps sides; one vital body volume of 6.</summary>
+        internal static GameObject Mono()
+        {
+            return Boss<Mono>("Mono", (go, mono) =>
+            {
+                mono.m_calavera = Projectile<EnemyProyectile>("Calavera");
+                mono.m_origenCalvera = Child(go, "Mano", new Vector3(0.5f, 1.5f, 0f)).transform;
+                mono.m_posicionIzquierda = new Vector3(-6f, 0f, 14f);
+                mono.m_posicionDerecha = new Vector3(6f, 0f, 14f);
+                mono.m_rangoTiempoLanzarEscombro = new Vector2(1f, 2f);
+            }, new Zone("cuerpo", 6, new Vector3(0f, 1f, 0f), Volume<MonoCollisionVolume, Mono>((v, mono) =>
+            {
+                v.m_mono = mono;
+                v.m_changesEnergyBar = true;
+            })));
+        }
+
+        /// <summary>A zone's volume of that kind, given the boss it belongs to (the zone's parent).</summary>
+        internal static System.Func<GameObject, EnemyCollisionVolume> Volume<TVolume, TBoss>(System.Action<TVolume, TBoss> boss)
+            where TVolume : EnemyCollisionVolume where TBoss : Component
+        {
+            return body =>
+            {
+                TVolume volume = body.AddComponent<TVolume>();
+                boss(volume, body.transform.parent.GetComponent<TBoss>());
+                return volume;
+            };
         }
 
         /// <summary>A hit zone: its volume's name, energy, place on the body and the volume component it gets.</summary>
@@ -107,8 +110,14 @@ namespace Example
             }
         }
 
-        /// <summary>A boss prefab: its data (one hit zone a volume), animator, the zones' volumes, then its own fields.</summary>
+        /// <summary>A boss prefab that stands where its states put it (no score of its own).</summary>
         internal static GameObject Boss<T>(string name, System.Action<GameObject, T> fields, params Zone[] zones) where T : Enemy
+        {
+            return Boss(name, new ZombiIAData { m_velocidad = "0", m_paradoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false" } }, "0", fields, zones);
+        }
+
+        /// <summary>An enemy prefab: its data (its behaviour, score, one hit zone a volume), animator, the zones' volumes, then its own fields.</summary>
+        internal static GameObject Boss<T>(string name, ZombiIAData ia, string score, System.Action<GameObject, T> fields, params Zone[] zones) where T : Enemy
         {
             ZonaDeImpactoEnemyData[] raw = System.Array.ConvertAll(zones, z => new ZonaDeImpactoEnemyData
             {
@@ -118,11 +127,11 @@ namespace Example
             {
                 m_nombre = name,
                 m_escala = "2",
-                m_puntuacionAlMorir = "0",
+                m_puntuacionAlMorir = score,
                 m_mallas = new MallaZombieData[0],
                 m_zonasDeImpacto = raw,
                 m_armas = new[] { new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] } },
-                m_ia = new ZombiIAData { m_velocidad = "0", m_paradoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false" } },
+                m_ia = ia,
                 m_animaciones = new AnimationsZombie(),
                 m_sonidos = new SonidosZombieRaw(),
                 m_sonidosDeImpacto = new SonidosZombieData[0],
@@ -165,7 +174,22 @@ namespace Example
                     volume.m_mesh = colliders[i].transform.GetChild(0).gameObject;
                 }
                 fields(go, boss);
+                Blanks(boss);
             });
+        }
+
+        /// <summary>Each sound and particle effect field of the boss's own class left unset gets a blank one named after the field.</summary>
+        private static void Blanks(Enemy boss)
+        {
+            foreach (System.Reflection.FieldInfo f in boss.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                string name = boss.GetType().Name + f.Name.Substring(2);
+                bool effect = f.FieldType == typeof(GameObject) && (f.Name.StartsWith("m_particulas") || f.Name.EndsWith("Particles") || f.Name.EndsWith("ParticleSystem"));
+                if (f.GetValue(boss) == null && (effect || f.FieldType == typeof(AudioData)))
+                {
+                    f.SetValue(boss, effect ? Effect(name) : (object)GameAssets.Sound(name, 0.5f));
+                }
+            }
         }
 
         /// <summary>

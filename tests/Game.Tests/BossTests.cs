@@ -33,6 +33,16 @@ namespace Game.Tests
             Program.Start(scene);
         }
 
+        /// <summary>Starts a level whose boss waits in the scene; its wave's event (ActivarJefe) brings it in.</summary>
+        private static T SceneBoss<T>(string scene) where T : Component
+        {
+            StartBossLevel(scene);
+            EngineLoop.Run(0.5f);
+            T boss = Object.FindObjectOfType<T>();
+            Assert.Same(EventManager.Instance.m_levelBoss, boss.gameObject);
+            return boss;
+        }
+
         /// <summary>Hits the volume every tenth of a second until the condition holds or the time is up.</summary>
         private static bool HitUntil(IDamageable volume, int amount, Func<bool> done, float seconds)
         {
@@ -94,11 +104,7 @@ namespace Game.Tests
         [Fact]
         public void LenadorComesInThroughItsWaveEventAndFightsEveryPhaseToItsDeath()
         {
-            StartBossLevel(GameAssets.LenadorLevelName);
-            EngineLoop.Run(0.5f);
-            // The scene holds it inactive; the event of its wave ("Jefe") activates it.
-            Lenador lenador = Object.FindObjectOfType<Lenador>();
-            Assert.Same(EventManager.Instance.m_levelBoss, lenador.gameObject);
+            Lenador lenador = SceneBoss<Lenador>(GameAssets.LenadorLevelName);
             IDamageable body = lenador.GetComponentsInChildren<LenadorCollisionVOlume>().First(v => v.m_isCuerpo);
 
             // Cuts the tree (slices), throws its axe and trees, shoots missiles walking, then flying.
@@ -113,10 +119,7 @@ namespace Game.Tests
         [Fact(Skip = "Needs the engine stand-in's FindObjectsOfType to count a disabled component whose object is active, as the engine does (the commanding queen disables the spawner, which her soldiers then find).")]
         public void ReinaLosesHerTowersThenCommandsHerSoldiersThenBreakDancesToHerDeath()
         {
-            StartBossLevel(GameAssets.ReinaLevelName);
-            EngineLoop.Run(0.5f);
-            ReinaTorres towers = Object.FindObjectOfType<ReinaTorres>();
-            Assert.Same(EventManager.Instance.m_levelBoss, towers.gameObject);
+            ReinaTorres towers = SceneBoss<ReinaTorres>(GameAssets.ReinaLevelName);
             foreach (QueenTowerData tower in towers.m_towers.ToArray())
             {
                 Assert.True(HitUntil(tower.m_volume, 10, () => !tower.m_volume.GetComponent<Collider>().enabled, 30f));
@@ -137,10 +140,7 @@ namespace Game.Tests
         [Fact]
         public void PrincipeCelebratesThenFightsWithColumnsThenWithPerfumeToHisDeath()
         {
-            StartBossLevel(GameAssets.PrincipeLevelName);
-            EngineLoop.Run(0.5f);
-            PrincipeCelebracion celebracion = Object.FindObjectOfType<PrincipeCelebracion>();
-            Assert.Same(EventManager.Instance.m_levelBoss, celebracion.gameObject);
+            PrincipeCelebracion celebracion = SceneBoss<PrincipeCelebracion>(GameAssets.PrincipeLevelName);
             Assert.True(EngineLoop.RunUntil(() => Points("PrincipeEnergyPanel") == 6, 15f));
             Assert.True(HitUntil(celebracion.GetComponentInChildren<PrincipeCelebracionCollisionVolume>(), 10, () => Object.FindObjectOfType<PrincipeEnfadado>() != null, 30f));
             // One bar for the three phases (300, 300 and the rolling column's 250, 400): the first is gone.
