@@ -76,7 +76,8 @@ namespace Example
             {
                 v.m_faisan = faisan;
                 v.m_changesEnergyBar = true;
-                v.m_isAlternative = true;
+                // The wings fill the bar; the head and body are followed apart (the body adds to it).
+                v.m_isAlternative = !v.name.StartsWith("ala");
             });
             return Boss<Faisan>("Faisan", (go, f) =>
             {

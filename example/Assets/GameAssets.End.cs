@@ -211,6 +211,7 @@ namespace Example
             setup.Data.m_nivelDeJefe = true;
             setup.Data.m_unlocksNewCharacter = false;
             setup.Data.m_objetivoDePuntuacionDeDestruccion = -1f;
+            setup.Data.m_musicFile = GameAssets.Sound("MusicaJefe", 60f, true, true);
             List<LevelStadistics> statistics = GameAssets.PersistentData.m_levelStatistics;
             setup.Statistics = statistics[Mathf.Min(id, statistics.Count) - 1];
             List<EventData> events = new List<EventData>(first.Events.m_eventDatas);
