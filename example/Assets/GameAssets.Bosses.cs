@@ -297,12 +297,16 @@ namespace Example
                 p.m_balconIzquierdaPosicionx = -6f;
                 p.m_balconDerechaPosicionx = 6f;
                 p.m_globalGameStats = GameAssets.GameStats;
-                GameObject dwarf = Soldier<_ZombiePanicInWonderland.Scripts.Entities.Enemies.Bosses.DwarveListener>("Enano", false);
-                p.m_enanosAlNacer = new List<PrincipeCelebracion.EnanoAlNacerInfo>
+                // Two dwarves of their own names (the prince tells them apart by name).
+                p.m_enanosAlNacer = new List<PrincipeCelebracion.EnanoAlNacerInfo>();
+                for (int i = 0; i < 2; i++)
                 {
-                    new PrincipeCelebracion.EnanoAlNacerInfo { m_prefab = dwarf, m_position = new Vector3(-4f, 0f, 14f) },
-                    new PrincipeCelebracion.EnanoAlNacerInfo { m_prefab = dwarf, m_position = new Vector3(4f, 0f, 14f) },
-                };
+                    p.m_enanosAlNacer.Add(new PrincipeCelebracion.EnanoAlNacerInfo
+                    {
+                        m_prefab = Soldier<_ZombiePanicInWonderland.Scripts.Entities.Enemies.Bosses.DwarveListener>("Enano" + (i + 1), false),
+                        m_position = new Vector3(i * 8f - 4f, 0f, 14f),
+                    });
+                }
                 go.SetActive(false);
             }, new Zone("cuerpo", 300, new Vector3(0f, 1f, 0f), Volume<PrincipeCelebracionCollisionVolume, PrincipeCelebracion>((v, principe) => v.m_principe = principe)));
         }
