@@ -205,20 +205,28 @@ namespace Example
     }
 
     /// <summary>
-    /// The screen, for a text the player reads (the countdown, the credits left): prints it on
-    /// standard output when it changes.
+    /// The screen, for a text the player reads (the countdown, the credits left, a score): prints it
+    /// on standard output once it has changed and held for a fifth of a second, as a reader catches
+    /// it (a counting or typing text prints where it stops).
     /// </summary>
     public class ScreenEcho : MonoBehaviour
     {
         private Text m_text;
         private string m_shown;
+        private string m_seen;
+        private float m_seenSince;
 
         private void LateUpdate()
         {
             m_text = m_text ?? GetComponent<Text>();
-            if (m_text.text != m_shown && m_text.text.Length > 0)
+            if (m_text.text != m_seen)
             {
-                m_shown = m_text.text;
+                m_seen = m_text.text;
+                m_seenSince = Time.realtimeSinceStartup;
+            }
+            if (m_seen != m_shown && m_seen.Length > 0 && Time.realtimeSinceStartup - m_seenSince >= 0.2f)
+            {
+                m_shown = m_seen;
                 Console.WriteLine("[screen] " + name + ": " + m_shown);
             }
         }

@@ -116,7 +116,7 @@ namespace Game.Tests
             Assert.Equal(15000, GameAssets.Players[0].Score.Value);
         }
 
-        [Fact(Skip = "Needs the engine stand-in's FindObjectsOfType to count a disabled component whose object is active, as the engine does (the commanding queen disables the spawner, which her soldiers then find).")]
+        [Fact]
         public void ReinaLosesHerTowersThenCommandsHerSoldiersThenBreakDancesToHerDeath()
         {
             ReinaTorres towers = SceneBoss<ReinaTorres>(GameAssets.ReinaLevelName);

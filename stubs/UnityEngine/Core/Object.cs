@@ -173,7 +173,7 @@ namespace UnityEngine
                 }
                 else if (o is Component c)
                 {
-                    if (c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled))
+                    if (c.gameObject.activeInHierarchy)
                     {
                         found.Add(o);
                     }
