@@ -837,13 +837,14 @@ public partial class PrincipeEnfadado : Enemy
         m_haveBeginDie = true;
         m_isDead = true;
 
-        // Any energy still left in each collision volume is reported to the boss panel, so the bar
-        // empties on death. Every collider is expected to carry a PrincipeEnfadadoCollisionVolume.
+        // Any energy still left in each collision volume that changes the bar is reported to the
+        // boss panel, so the bar loses this phase's share on death (a normal column's volume does
+        // not change it). Every collider is expected to carry a PrincipeEnfadadoCollisionVolume.
         foreach (var collider in m_colliders)
         {
             var volumeColumn = collider.GetComponent<PrincipeEnfadadoCollisionVolume>();
             var energy = volumeColumn.m_zone.m_energy;
-            if (energy > 0)
+            if (energy > 0 && volumeColumn.m_changesEnergyBar)
             {
                 energyPanel.OnDamageReceived(string.Empty, energy, energy, true);
             }

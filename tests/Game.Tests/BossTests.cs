@@ -152,6 +152,8 @@ namespace Game.Tests
             IDamageable body = enfadado.GetComponentsInChildren<PrincipeEnfadadoCollisionVolume>().First(v => v.m_changesEnergyBar);
             Assert.True(HitUntil(body, 10, () => Object.FindObjectOfType<PrincipePerfume>() != null, 30f));
 
+            // The angry prince died holding a normal column, whose volume does not change the bar.
+            Assert.True(EngineLoop.RunUntil(() => Points("PrincipeEnergyPanel") > 0, 3f));
             IDamageable perfume = Object.FindObjectOfType<PrincipePerfume>().GetComponentInChildren<PrincipePerfumeVOlumeCOllision>();
             Assert.True(HitUntil(perfume, 10, () => GameAssets.Level.LevelEnded.Value, 40f));
             Assert.Equal(20000, GameAssets.Players[0].Score.Value);
