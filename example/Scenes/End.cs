@@ -175,8 +175,7 @@ namespace Example
                 return;
             }
             PersistentDataManager.Instance = data;
-            AssetBundle.Register(GameAssets.CutSceneBundleName, GameAssets.CutScenes);
-            GameAssets.LoadedBundles.AddBundle(GameAssets.CutSceneBundleName, AssetBundle.LoadFromMemory(System.Text.Encoding.UTF8.GetBytes(GameAssets.CutSceneBundleName)));
+            Scenes.ReadCutSceneBundle();
             if (GameAssets.GameStats.m_player1Character == null)
             {
                 GameAssets.GameStats.m_player1Character = GameAssets.Player1Character;
