@@ -20,14 +20,6 @@ namespace Example
     {
         private static LevelAssets s_level;
         private static PlayerAssets[] s_players;
-        private static GameObject s_player1Character;
-        private static GameObject s_player2Character;
-        private static GameObject s_commonEnemy;
-        private static GameObject s_meleeEnemy;
-        private static GameObject s_throwerEnemy;
-        private static GameObject s_ammoItem;
-        private static GameObject s_lifeItem;
-        private static GameObject s_continueItem;
         private static LevelSetup s_level1;
         private static LevelSetup s_testControls;
         private static readonly Dictionary<int, LevelSetup> s_ordinaryLevels = new Dictionary<int, LevelSetup>();
@@ -46,16 +38,10 @@ namespace Example
         }
 
         /// <summary>Momotaro for player 1 (what the story option puts in GlobalGameStats.m_player1Character).</summary>
-        public static GameObject Player1Character
-        {
-            get { return s_player1Character != null ? s_player1Character : (s_player1Character = LevelMake.PlayerCharacter("MomotaroPlayer1", Players[0])); }
-        }
+        public static GameObject Player1Character => Shared("Player1Character", () => LevelMake.PlayerCharacter("MomotaroPlayer1", Players[0]));
 
         /// <summary>Momotaro for player 2, the one player 2 drops in with.</summary>
-        public static GameObject Player2Character
-        {
-            get { return s_player2Character != null ? s_player2Character : (s_player2Character = LevelMake.PlayerCharacter("MomotaroPlayer2", Players[1])); }
-        }
+        public static GameObject Player2Character => Shared("Player2Character", () => LevelMake.PlayerCharacter("MomotaroPlayer2", Players[1]));
 
         /// <summary>The four characters, in the order of GameAssets.CharacterSuits.</summary>
         public static readonly string[] CharacterNames = { "Momotaro", "Dorothy", "Blancanieves", "Alicia" };
@@ -82,40 +68,22 @@ namespace Example
         }
 
         /// <summary>The common enemy: walks to the player and grabs; one vital body volume of 3 energy.</summary>
-        public static GameObject CommonEnemy
-        {
-            get { return s_commonEnemy != null ? s_commonEnemy : (s_commonEnemy = LevelMake.CommonEnemy()); }
-        }
+        public static GameObject CommonEnemy => Shared("CommonEnemy", LevelMake.CommonEnemy);
 
         /// <summary>The melee enemy: runs up to the player and strikes (CuerpoACuerpo).</summary>
-        public static GameObject MeleeEnemy
-        {
-            get { return s_meleeEnemy != null ? s_meleeEnemy : (s_meleeEnemy = LevelMake.MeleeEnemy()); }
-        }
+        public static GameObject MeleeEnemy => Shared("MeleeEnemy", LevelMake.MeleeEnemy);
 
         /// <summary>The enemy that stands and throws stones at the player.</summary>
-        public static GameObject ThrowerEnemy
-        {
-            get { return s_throwerEnemy != null ? s_throwerEnemy : (s_throwerEnemy = LevelMake.ThrowerEnemy()); }
-        }
+        public static GameObject ThrowerEnemy => Shared("ThrowerEnemy", LevelMake.ThrowerEnemy);
 
         /// <summary>The ammo pick-up the destructible drops (always).</summary>
-        public static GameObject AmmoItem
-        {
-            get { return s_ammoItem != null ? s_ammoItem : (s_ammoItem = LevelMake.AmmoItem()); }
-        }
+        public static GameObject AmmoItem => Shared("AmmoItem", LevelMake.AmmoItem);
 
         /// <summary>The life pick-up: one more life for the player who takes it.</summary>
-        public static GameObject LifeItem
-        {
-            get { return s_lifeItem != null ? s_lifeItem : (s_lifeItem = LevelMake.LifeItem()); }
-        }
+        public static GameObject LifeItem => Shared("LifeItem", LevelMake.LifeItem);
 
         /// <summary>The continue pick-up: one more credit.</summary>
-        public static GameObject ContinueItem
-        {
-            get { return s_continueItem != null ? s_continueItem : (s_continueItem = LevelMake.ContinueItem()); }
-        }
+        public static GameObject ContinueItem => Shared("ContinueItem", LevelMake.ContinueItem);
 
         /// <summary>The first level: two waves (one enemy, then two), three crates (ammo, life, continue), the end events.</summary>
         public static LevelSetup Level1
