@@ -38,7 +38,7 @@ namespace UnityEngine
             {
                 AddComponent(t);
             }
-            RefreshActive(false);
+            RefreshActive();
         }
 
         public Transform transform
@@ -68,7 +68,7 @@ namespace UnityEngine
                 return;
             }
             m_activeSelf = value;
-            RefreshActive(true);
+            RefreshActive();
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace UnityEngine
         /// messages: as in the engine, the whole hierarchy has its new state before any component
         /// is woken or disabled.
         /// </summary>
-        internal void RefreshActive(bool recurse)
+        internal void RefreshActive()
         {
             List<GameObject> changed = new List<GameObject>();
             UpdateActiveInHierarchy(changed);

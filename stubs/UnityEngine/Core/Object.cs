@@ -255,7 +255,7 @@ namespace UnityEngine
                 t.rotation = rotation.Value;
             }
             EngineLoop.Adopt(copyGo);
-            copyGo.RefreshActive(false);
+            copyGo.RefreshActive();
             return original is Component ? map[original] : copyGo;
         }
 

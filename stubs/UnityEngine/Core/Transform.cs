@@ -86,7 +86,7 @@ namespace UnityEngine
                 Vector3 ps = newParent != null ? newParent.lossyScale : Vector3.one;
                 m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
-            gameObject.RefreshActive(true);
+            gameObject.RefreshActive();
         }
 
         private static float Div(float a, float b)
