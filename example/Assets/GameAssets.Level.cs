@@ -1,6 +1,7 @@
 // The level's assets: the variables and events its objects share, each player's set, the player
-// characters, the enemies (the common one, the melee one, the thrower), the destructibles' items
-// and the data of the first level, of the other ordinary levels and of the control-test level.
+// characters, the enemies (the common one, the melee one, the throwers, the tutorial one, the ogre,
+// the explosive one), the destructibles' items and the data of the first level, of the other
+// ordinary levels and of the control-test level.
 // Each set is made on first use and made again once destroyed.
 using System.Collections.Generic;
 using PelvaNix;
@@ -75,6 +76,24 @@ namespace Example
 
         /// <summary>The enemy that stands and throws stones at the player.</summary>
         public static GameObject ThrowerEnemy => Shared("ThrowerEnemy", LevelMake.ThrowerEnemy);
+
+        /// <summary>Level1's first enemy: a common enemy that holds spawning and the clock in story mode while it lives.</summary>
+        public static GameObject TutorialZombie => Shared("TutorialZombie", LevelMake.TutorialZombie);
+
+        /// <summary>The ogre: a common enemy that guards where it is hit while its guard energy lasts.</summary>
+        public static GameObject Ogre => Shared("Ogre", LevelMake.Ogre);
+
+        /// <summary>A common enemy that explodes on death, hurting the enemies and crates around it.</summary>
+        public static GameObject ExplodingEnemy => Shared("ExplodingEnemy", LevelMake.ExplodingEnemy);
+
+        /// <summary>A thrower whose stone circles through the player and back, as a boomerang.</summary>
+        public static GameObject BoomerangThrower => Shared("BoomerangThrower", () => LevelMake.ThrowerEnemy<BoomerangEnemyProjectile>("ZombieBumeran", "boomerang", "1"));
+
+        /// <summary>A thrower whose stone the wind carries sideways on its way to the player.</summary>
+        public static GameObject WindThrower => Shared("WindThrower", () => LevelMake.ThrowerEnemy<WindEffectEnemyProjectile>("ZombieViento", null, "1"));
+
+        /// <summary>A thrower whose stone runs along the ground to the player.</summary>
+        public static GameObject ZigzagThrower => Shared("ZigzagThrower", () => LevelMake.ThrowerEnemy<ZigzagEnemyProjectile>("ZombieZigzag", "zigzag", "4"));
 
         /// <summary>The ammo pick-up the destructible drops (always).</summary>
         public static GameObject AmmoItem => Shared("AmmoItem", LevelMake.AmmoItem);
@@ -601,9 +620,9 @@ namespace Example
         }
 
         /// <summary>The common enemy's data, filled through the game's own XML data types.</summary>
-        private static EnemyData EnemyData()
+        private static EnemyData EnemyData(string name = "ZombieComun")
         {
-            return EnemyData("ZombieComun", new ZombiIAData
+            return EnemyData(name, new ZombiIAData
             {
                 m_velocidad = "1",
                 m_velocidadAlCorrer = "2",
@@ -639,6 +658,39 @@ namespace Example
             return EnemyPrefab(EnemyData(), GameAssets.Level.GrabState);
         }
 
+        /// <summary>The tutorial enemy: the common enemy with TutorialEnemy, fields as Level1's scene sets them.</summary>
+        internal static GameObject TutorialZombie()
+        {
+            LevelAssets l = GameAssets.Level;
+            GameObject go = EnemyPrefab(EnemyData("ZombieTutorial"), l.GrabState);
+            TutorialEnemy tutorial = go.AddComponent<TutorialEnemy>();
+            tutorial.m_globalGameStats = GameAssets.GameStats;
+            tutorial.m_canSpawnEnemies = l.CanSpawnEnemies;
+            tutorial.m_canCountTime = l.CanCountTime;
+            return go;
+        }
+
+        /// <summary>The ogre: walks up and grabs as the common enemy does; its first 10 points of damage only make it guard.</summary>
+        internal static GameObject Ogre()
+        {
+            OgroEnemy ogre = EnemyPrefab<OgroEnemy>(EnemyData("ZombieOgro"), GameAssets.Level.GrabState).GetComponent<OgroEnemy>();
+            ogre.energiaCubrirse = 10;
+            ogre.m_tiempoEntreImpactos = 0.3f;
+            ogre.m_tiempoCubriendose = 1f;
+            return ogre.gameObject;
+        }
+
+        /// <summary>The explosive enemy: walks up and grabs; its death blows up what stands within 2.5 units.</summary>
+        internal static GameObject ExplodingEnemy()
+        {
+            ExplosiveEnemy enemy = EnemyPrefab<ExplosiveEnemy>(EnemyData("ZombieExplosivo"), GameAssets.Level.GrabState).GetComponent<ExplosiveEnemy>();
+            enemy.m_damageAtExplosion = Int(3);
+            enemy.m_explosionRadius = Float(2.5f);
+            enemy.m_explosionCenterOffset = new Vector3Reference { ConstantValue = new Vector3(0f, 1f, 0f) };
+            enemy.m_explosionLayerMask = LayerMask.GetMask("Enemies", "DestructibleEnvironment");
+            return enemy.gameObject;
+        }
+
         /// <summary>The melee enemy: walks up, runs the last stretch, strikes whoever is near, backs off and comes again.</summary>
         internal static GameObject MeleeEnemy()
         {
@@ -669,7 +721,13 @@ namespace Example
         /// <summary>The thrower: stands where it appears and throws a stone at the player every one to two seconds.</summary>
         internal static GameObject ThrowerEnemy()
         {
-            EnemyData data = EnemyData("ZombieLanzador", new ZombiIAData
+            return ThrowerEnemy<EnemyProyectile>("ZombieLanzador", null, "1");
+        }
+
+        /// <summary>A thrower whose stone is that kind of projectile, with the data's movement type and speed.</summary>
+        internal static GameObject ThrowerEnemy<T>(string name, string movement, string speed) where T : EnemyProyectile
+        {
+            EnemyData data = EnemyData(name, new ZombiIAData
             {
                 m_velocidad = "0",
                 m_detenerseAlRecibirDanyo = "false",
@@ -677,7 +735,8 @@ namespace Example
             }, new ArmasZombieData
             {
                 prop = "Piedra",
-                velocidadMovimientoProyectil = "1",
+                tipoDeMovimiento = movement,
+                velocidadMovimientoProyectil = speed,
                 anguloTiro = "20",
                 frameLanzarProp = "0",
                 m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0],
@@ -686,7 +745,7 @@ namespace Example
             data.m_animations.m_launchProjectileDuration = 0.5f;
             GameObject go = EnemyPrefab(data, Asset<ParadoEnemyState>("Parado"));
             RuntimeAnimatorController controller = new RuntimeAnimatorController();
-            controller.name = "ZombieLanzadorController";
+            controller.name = name + "Controller";
             controller.StandInAddState("Idle", AnimationClip.StandInCreate("Idle", 1f));
             controller.StandInAddState("LaunchProjectile", AnimationClip.StandInCreate("Lanzar", 0.5f), Asset<EnemyProjectileLauncher>("Lanzar"));
             go.GetComponent<Animator>().runtimeAnimatorController = controller;
@@ -697,20 +756,25 @@ namespace Example
             sphere.isTrigger = true;
             sphere.radius = 0.3f;
             stone.AddComponent<MeshRenderer>();
-            EnemyProyectile projectile = stone.AddComponent<EnemyProyectile>();
+            EnemyProyectile projectile = stone.AddComponent<T>();
             projectile.m_impactSound = GameAssets.Level.Damage;
             go.GetComponent<Enemy>().m_attackProp = stone;
             return go;
         }
 
-        /// <summary>An enemy prefab from its data and first state, with one vital body volume.</summary>
         internal static GameObject EnemyPrefab(EnemyData data, EnemyState state)
+        {
+            return EnemyPrefab<Enemy>(data, state);
+        }
+
+        /// <summary>An enemy prefab of that kind from its data and first state, with one vital body volume.</summary>
+        internal static GameObject EnemyPrefab<T>(EnemyData data, EnemyState state) where T : Enemy
         {
             LevelAssets l = GameAssets.Level;
             GameObject go = Prefab(data.name, 11);
             go.AddComponent<Animator>();
             go.AddComponent<AudioSource>();
-            Enemy enemy = go.AddComponent<Enemy>();
+            Enemy enemy = go.AddComponent<T>();
             enemy.m_debug = true;
             enemy.m_data = data;
             enemy.m_currentIaData = data.m_ia;
@@ -824,7 +888,13 @@ namespace Example
                 foreach (SpawnerInstance spawner in group.m_spawners)
                 {
                     spawner.m_enemyPrefab = spawner.m_enemyData == "ZombieGolpeador" ? GameAssets.MeleeEnemy
-                        : spawner.m_enemyData == "ZombieLanzador" ? GameAssets.ThrowerEnemy : GameAssets.CommonEnemy;
+                        : spawner.m_enemyData == "ZombieLanzador" ? GameAssets.ThrowerEnemy
+                        : spawner.m_enemyData == "ZombieTutorial" ? GameAssets.TutorialZombie
+                        : spawner.m_enemyData == "ZombieOgro" ? GameAssets.Ogre
+                        : spawner.m_enemyData == "ZombieExplosivo" ? GameAssets.ExplodingEnemy
+                        : spawner.m_enemyData == "ZombieBumeran" ? GameAssets.BoomerangThrower
+                        : spawner.m_enemyData == "ZombieViento" ? GameAssets.WindThrower
+                        : spawner.m_enemyData == "ZombieZigzag" ? GameAssets.ZigzagThrower : GameAssets.CommonEnemy;
                     spawner.m_activadores = spawner.m_activadores ?? new string[0];
                     spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
                 }
@@ -880,24 +950,42 @@ namespace Example
         internal static LevelSetup Level1()
         {
             LevelSetup setup = Stage("Level1", 1, 3f, Waves("Level1Waves",
-                new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Zombi1", 1f, 0f) } },
+                new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Zombi1", 1f, 0f, "ZombieTutorial") } },
                 new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi2", 0.5f, 0f), Spawner("Zombi3", 3f, 0f) } }));
             setup.Data.m_unlocksNewCharacter = true;
             setup.Data.m_characterSuitsState = GameAssets.PersistentData.m_charactersSuitsStates[1];
             return setup;
         }
 
-        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each.</summary>
+        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each, then the level's own kinds.</summary>
         internal static LevelSetup Ordinary(int id)
         {
             string name = "Level" + id;
-            LevelSetup setup = Stage(name, id, 4f, Waves(name + "Waves",
+            Generador[] kinds = Kinds(id);
+            // Five kills by the third wave's end reach a target of 4 (the level ends) but not one above 5.
+            LevelSetup setup = Stage(name, id, kinds.Length == 0 ? 4f : 5f + kinds.Length, Waves(name + "Waves",
                 new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Golpeador1", 3f, -1f, "ZombieGolpeador"), Spawner("Lanzador1", 3.5f, 4f, "ZombieLanzador") } },
                 new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi1", 1f, 0f) } },
-                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } }));
+                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } },
+                new Grupo { m_nombre = "Oleada4", m_generadores = kinds }));
             setup.Events.m_eventDatas = OrdinaryEvents(name);
             setup.PlayFirstEventAtStart = true;
             return setup;
+        }
+
+        /// <summary>The enemy kinds an ordinary level brings in its fourth wave (Level2 none: it ends after the third).</summary>
+        internal static Generador[] Kinds(int id)
+        {
+            switch (id)
+            {
+                case 4: return new[] { Spawner("Ogro1", 1f, 0f, "ZombieOgro") };
+                case 5: return new[] { Spawner("Bumeran1", 1f, 3f, "ZombieBumeran") };
+                case 7: return new[] { Spawner("Explosivo1", 1f, 0f, "ZombieExplosivo"), Spawner("Zombi3", 1.5f, 1.5f) };
+                case 8: return new[] { Spawner("Viento1", 1f, 3f, "ZombieViento") };
+                case 10: return new[] { Spawner("Zigzag1", 1f, 3f, "ZombieZigzag") };
+                case 11: return new[] { Spawner("Ogro1", 1f, -2f, "ZombieOgro"), Spawner("Explosivo1", 2f, 2f, "ZombieExplosivo") };
+                default: return new Generador[0];
+            }
         }
 
         internal static LevelSetup TestControls()

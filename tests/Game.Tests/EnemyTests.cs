@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using Example;
 using UnityEngine;
+using Velberen.Plugins.Utils;
 using Velberen.ZPIW;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Managers;
@@ -79,6 +80,45 @@ namespace Game.Tests
             Assert.True(enemy.m_isBurning);
             Assert.True(EngineLoop.RunUntil(() => volume.m_zone.m_energy == 1, 1.5f));
             Assert.False(enemy.m_haveBeginDie);
+        }
+
+        /// <summary>Level1's tutorial enemy holds the clock and spawning; each ordinary level's own kind comes after the
+        /// other waves (killed at once here), attacks the player and falls to shots on its volume.</summary>
+        [Fact]
+        public void TheLevelsOwnEnemyKindsComeAttackAndAreShotDown()
+        {
+            LevelTests.StartLevel();
+            Assert.True(EngineLoop.RunUntil(() => Enemies().Length == 1, 1.5f));
+            float timer = GameAssets.Level.CurrentTimer.Value;
+            EngineLoop.Run(0.5f);
+            Assert.Equal((timer, false), (GameAssets.Level.CurrentTimer.Value, GameAssets.Level.CanSpawnEnemies.Value));
+            Enemies()[0].BeginDie("Die");
+            EngineLoop.Run(0.1f);
+            Assert.True(GameAssets.Level.CurrentTimer.Value < timer);
+
+            foreach ((string level, string name) in new[] { ("Level4", "ZombieOgro"), ("Level5", "ZombieBumeran"), ("Level7", "ZombieExplosivo"), ("Level8", "ZombieViento"), ("Level10", "ZombieZigzag") })
+            {
+                EngineLoop.Reset();
+                Program.Start(level);
+                Enemy kind = null;
+                Assert.True(EngineLoop.RunUntil(() =>
+                {
+                    kind = Enemies().FirstOrDefault(e => e.m_data.name == name);
+                    Array.ForEach(Enemies(), e => { if (e != kind) e.BeginDie("Die"); });
+                    return kind != null;
+                }, 30f), level);
+                IntVariable lives = GameAssets.Players[0].Lives;
+                int before = lives.Value;
+                Assert.True(EngineLoop.RunUntil(() => GameAssets.Players[0].IsCaught.Value || lives.Value < before, 20f), level);
+                IDamageable volume = kind.m_colliders[0].GetComponent<EnemyCollisionVolume>();
+                int hits = 0;
+                for (; hits < 20 && !kind.m_haveBeginDie; hits++)
+                {
+                    volume.TakeDamage(DamageType.Normal, 1);
+                }
+                // The ogre's guard takes its first 10 points.
+                Assert.Equal((level, name == "ZombieOgro" ? 13 : 3), (level, hits));
+            }
         }
     }
 }
