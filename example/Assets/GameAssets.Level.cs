@@ -619,7 +619,7 @@ namespace Example
             return go;
         }
 
-        /// <summary>The common enemy's data, filled through the game's own XML data types.</summary>
+        /// <summary>The common enemy's data (or, under another name, that of a kind built on it), filled through the game's own XML data types.</summary>
         private static EnemyData EnemyData(string name = "ZombieComun")
         {
             return EnemyData(name, new ZombiIAData
@@ -762,12 +762,13 @@ namespace Example
             return go;
         }
 
+        /// <summary>An enemy prefab from its data and first state, with one vital body volume.</summary>
         internal static GameObject EnemyPrefab(EnemyData data, EnemyState state)
         {
             return EnemyPrefab<Enemy>(data, state);
         }
 
-        /// <summary>An enemy prefab of that kind from its data and first state, with one vital body volume.</summary>
+        /// <summary>The same, with that kind of Enemy component.</summary>
         internal static GameObject EnemyPrefab<T>(EnemyData data, EnemyState state) where T : Enemy
         {
             LevelAssets l = GameAssets.Level;
