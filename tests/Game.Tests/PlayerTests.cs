@@ -1,7 +1,10 @@
 // J14 aim and shoot, J15 break free: the player's fire rate and grab, in the example's first level.
+using System.Collections.Generic;
 using System.Linq;
 using Example;
+using Rewired;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Velberen.ZPIW.Entities;
 using Xunit;
 
@@ -45,6 +48,20 @@ namespace Game.Tests
 
             // The grab's 30 frames are half a second before a press counts.
             Assert.InRange(BreakFree(), 5, 7);
+        }
+
+        [Fact]
+        public void ShootHeldWhileTheLevelReloadsReachesTheNewPlayersStartedWeapon()
+        {
+            LevelTests.StartLevel();
+            List<LogType> log = new List<LogType>();
+            Application.logMessageReceived += (text, stack, type) => log.Add(type);
+            ReInput.StandInPress(0, "Shoot");
+            SceneManager.LoadScene(GameAssets.LevelSceneName);
+            EngineLoop.Run(0.2f);
+            ReInput.StandInRelease(0, "Shoot");
+
+            Assert.DoesNotContain(LogType.Exception, log);
         }
     }
 }

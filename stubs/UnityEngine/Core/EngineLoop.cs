@@ -93,8 +93,8 @@ namespace UnityEngine
                 ResumeRoutines(Phase.Fixed);
                 AfterFixedUpdate?.Invoke();
             }
-            BeforeUpdate?.Invoke();
             RunStarts();
+            BeforeUpdate?.Invoke();
             CallOnAll("Update");
             RunInvokes();
             ResumeRoutines(Phase.Update);
