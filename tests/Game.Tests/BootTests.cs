@@ -96,5 +96,34 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == GameAssets.LevelSceneName, 15f));
             Assert.True(Time.realtimeSinceStartup - started > length);
         }
+
+        [Fact]
+        public void StoryCutScenePlaysEachObjectAffectorTrackOnItsPictures()
+        {
+            PlayableDirector director = StartStoryCutScene();
+            Transform canvas = GameObject.FindGameObjectWithTag("CinematicaCanvas").transform;
+            Transform zombie = canvas.Find("Zombi");
+            GameObject picture = canvas.Find("Imagen").gameObject;
+            void At(double time) => Assert.True(EngineLoop.RunUntil(() => director.time >= time, 10f));
+
+            At(2.3);
+            Assert.True(zombie.gameObject.activeSelf);
+            Assert.InRange(zombie.GetChild(0).GetComponent<SpriteRenderer>().color.a, 0.2f, 0.9f);
+            Assert.Equal(-1f, zombie.localPosition.z);
+            At(3.1);
+            Assert.True(zombie.localPosition.y < -0.1f);
+            Assert.NotEqual(Vector3.zero, picture.transform.localPosition);
+            At(4.9);
+            Assert.True(zombie.localScale.x > 1.05f && zombie.localEulerAngles.z > 5f);
+            At(5.6);
+            Assert.True(zombie.localEulerAngles.z > 300f);
+            At(6.05);
+            Assert.False(picture.activeSelf);
+            At(7.2);
+            Assert.False(zombie.gameObject.activeSelf);
+            Assert.True(picture.activeSelf);
+            At(7.6);
+            Assert.False(picture.activeSelf);
+        }
     }
 }
