@@ -669,12 +669,18 @@ namespace Example
         /// <summary>The thrower: stands where it appears and throws a stone at the player every one to two seconds.</summary>
         internal static GameObject ThrowerEnemy()
         {
-            EnemyData data = EnemyData("ZombieLanzador", new ZombiIAData
+            return StoneThrower("ZombieLanzador", new ZombiIAData
             {
                 m_velocidad = "0",
                 m_detenerseAlRecibirDanyo = "false",
                 m_paradoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "true", m_mirarAlJugador = "true", m_rangoDeTiempoParaAtacar = "1 2" },
-            }, new ArmasZombieData
+            }, Asset<ParadoEnemyState>("Parado"));
+        }
+
+        /// <summary>An enemy that throws stones at the player: its animator's throw state launches the stone it holds.</summary>
+        internal static GameObject StoneThrower(string name, ZombiIAData ia, EnemyState state)
+        {
+            EnemyData data = EnemyData(name, ia, new ArmasZombieData
             {
                 prop = "Piedra",
                 velocidadMovimientoProyectil = "1",
@@ -684,7 +690,7 @@ namespace Example
             });
             // The throw's animation length, which the clip would give.
             data.m_animations.m_launchProjectileDuration = 0.5f;
-            GameObject go = EnemyPrefab(data, Asset<ParadoEnemyState>("Parado"));
+            GameObject go = EnemyPrefab(data, state);
             RuntimeAnimatorController controller = new RuntimeAnimatorController();
             controller.name = "ZombieLanzadorController";
             controller.StandInAddState("Idle", AnimationClip.StandInCreate("Idle", 1f));
@@ -701,6 +707,96 @@ namespace Example
             projectile.m_impactSound = GameAssets.Level.Damage;
             go.GetComponent<Enemy>().m_attackProp = stone;
             return go;
+        }
+
+        /// <summary>The advancer (Avanzar): walks 6 m toward the player with short pauses, stops there and throws stones.</summary>
+        internal static GameObject AdvancingEnemy()
+        {
+            return StoneThrower("ZombieAvanzador", new ZombiIAData
+            {
+                m_velocidad = "1.5",
+                m_detenerseAlRecibirDanyo = "false",
+                m_avanzarBehaviourData = new IAZombieBehaviourData
+                {
+                    m_desplazamientoDeDestinoEnZ = "6", m_pararAlLlegarAlDestino = "true", m_puedePararse = "true",
+                    m_rangoDeTiempoParaPararse = "1 2", m_rangoDeTiempoDeEstarParado = "0.5 1", m_rangoDeTiempoParaAtacar = "2 3",
+                },
+            }, Asset<AvanzarEnemyState>("Avanzar"));
+        }
+
+        /// <summary>The crosser (Cruzar): walks from side to side with short pauses, throwing stones, and leaves after three crossings.</summary>
+        internal static GameObject CrossingEnemy()
+        {
+            return StoneThrower("ZombieCruzador", new ZombiIAData
+            {
+                m_velocidad = "2",
+                m_detenerseAlRecibirDanyo = "false",
+                m_cruzarBehaviourData = new IAZombieBehaviourData
+                {
+                    m_numeroDeVueltas = "3", m_limiteIzquierdaEnX = "4", m_limiteDerechaEnX = "4", m_puedePararse = "true",
+                    m_rangoDeTiempoParaPararse = "1.5 2.5", m_rangoDeTiempoDeEstarParado = "0.5 1", m_rangoDeTiempoParaAtacar = "2 3",
+                },
+            }, Asset<CruzarEnemyState>("Cruzar"));
+        }
+
+        /// <summary>The zigzagger (Zigzaguear): moves to a new spot near where it came, mounts, throws two stones, dismounts, and again.</summary>
+        internal static GameObject ZigzaggingEnemy()
+        {
+            GameObject go = StoneThrower("ZombieZigzagueante", new ZombiIAData
+            {
+                m_velocidad = "3",
+                m_detenerseAlRecibirDanyo = "false",
+                m_zigzaguearBehaviourData = new IAZombieBehaviourData
+                {
+                    m_tiempoDesmontado = "1", m_radio = "3", m_tiempoDePie = "1.5", m_numeroDeAtaquesDePie = "2", m_rangoDeTiempoParaAtacar = "0.5 1",
+                },
+            }, Asset<ZigzaguearEnemyState>("Zigzaguear"));
+            // The mounting animation's length, which the clip would give.
+            go.GetComponent<Enemy>().m_data.m_animations.m_mountDuration = 0.5f;
+            return go;
+        }
+
+        /// <summary>The crow (Cuervo): flies at the player and swoops, circles back over the stage, swoops once more and flies off.</summary>
+        internal static GameObject CrowEnemy()
+        {
+            EnemyData data = EnemyData("ZombieCuervo", new ZombiIAData
+            {
+                m_velocidad = "4", m_velocidadAlCorrer = "5", m_detenerseAlRecibirDanyo = "false",
+                m_cuervoBehaviourData = new IAZombieBehaviourData
+                {
+                    m_puedeAtacar = "false", m_altura = "1.5", m_distanciaParaAtacar = "2.5", m_numeroDeAtaques = "2", m_frameParaGolpear = "15", m_radioDeDanyo = "3",
+                },
+            }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
+            // The swoop's animation length, which the clip would give.
+            data.m_animations.m_chargeDuration = 1f;
+            return EnemyPrefab(data, GameAssets.Asset<CuervoEnemyState>("Cuervo", s => s.m_layerMask = LayerMask.GetMask("Player")));
+        }
+
+        /// <summary>The suicide runner (Suicide): runs at the player and explodes on reaching them; its fuse (EnemyAutodestroyer) kills it after 7 s.</summary>
+        internal static GameObject SuicideEnemy()
+        {
+            EnemyData data = EnemyData("ZombieSuicida", new ZombiIAData
+            {
+                m_velocidadAlCorrer = "2", m_detenerseAlRecibirDanyo = "false",
+                m_arremeterBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_mirarAlJugador = "true", m_explota = "true" },
+            }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
+            SuicideEnemyState state = Asset<SuicideEnemyState>("Suicide");
+            state.m_particulasExplosion = Effect("ExplosionSuicida");
+            state.m_sonidoExplosion = GameAssets.Level.GrenadeBlast;
+            GameObject go = EnemyPrefab(data, state);
+            go.AddComponent<EnemyAutodestroyer>().m_timeToDestroy = 7f;
+            return go;
+        }
+
+        /// <summary>The scared one (Asustado): walks up in front of the player, then runs about madly for 6 s and runs off.</summary>
+        internal static GameObject ScaredEnemy()
+        {
+            EnemyData data = EnemyData("ZombieAsustado", new ZombiIAData
+            {
+                m_velocidad = "1.5", m_velocidadAlCorrer = "4", m_detenerseAlRecibirDanyo = "false",
+                m_asustadoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_tiempoParaIrse = "6" },
+            }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
+            return EnemyPrefab(data, GameAssets.Asset<AsustadoEnemyState>("Asustado", s => s.m_layerMask = LayerMask.GetMask("Player")));
         }
 
         /// <summary>An enemy prefab from its data and first state, with one vital body volume.</summary>
@@ -824,6 +920,12 @@ namespace Example
                 foreach (SpawnerInstance spawner in group.m_spawners)
                 {
                     spawner.m_enemyPrefab = spawner.m_enemyData == "ZombieGolpeador" ? GameAssets.MeleeEnemy
+                        : spawner.m_enemyData == "ZombieAvanzador" ? GameAssets.Shared("ZombieAvanzador", AdvancingEnemy)
+                        : spawner.m_enemyData == "ZombieCruzador" ? GameAssets.Shared("ZombieCruzador", CrossingEnemy)
+                        : spawner.m_enemyData == "ZombieZigzagueante" ? GameAssets.Shared("ZombieZigzagueante", ZigzaggingEnemy)
+                        : spawner.m_enemyData == "ZombieCuervo" ? GameAssets.Shared("ZombieCuervo", CrowEnemy)
+                        : spawner.m_enemyData == "ZombieSuicida" ? GameAssets.Shared("ZombieSuicida", SuicideEnemy)
+                        : spawner.m_enemyData == "ZombieAsustado" ? GameAssets.Shared("ZombieAsustado", ScaredEnemy)
                         : spawner.m_enemyData == "ZombieLanzador" ? GameAssets.ThrowerEnemy : GameAssets.CommonEnemy;
                     spawner.m_activadores = spawner.m_activadores ?? new string[0];
                     spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
@@ -891,13 +993,30 @@ namespace Example
         internal static LevelSetup Ordinary(int id)
         {
             string name = "Level" + id;
-            LevelSetup setup = Stage(name, id, 4f, Waves(name + "Waves",
+            LevelSetup setup = Stage(name, id, s_levelKinds.ContainsKey(id) ? 6f : 4f, Waves(name + "Waves", KindWave(id,
                 new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Golpeador1", 3f, -1f, "ZombieGolpeador"), Spawner("Lanzador1", 3.5f, 4f, "ZombieLanzador") } },
                 new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi1", 1f, 0f) } },
-                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } }));
+                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } })));
             setup.Events.m_eventDatas = OrdinaryEvents(name);
             setup.PlayFirstEventAtStart = true;
             return setup;
+        }
+
+        /// <summary>The kind of enemy, by its state asset, that each ordinary level but Level2 brings in a fourth wave.</summary>
+        private static readonly Dictionary<int, string> s_levelKinds = new Dictionary<int, string>
+        {
+            { 4, "ZombieAvanzador" }, { 5, "ZombieCruzador" }, { 7, "ZombieZigzagueante" }, { 8, "ZombieCuervo" }, { 10, "ZombieSuicida" }, { 11, "ZombieAsustado" },
+        };
+
+        /// <summary>A level's waves, then a fourth with two enemies of the kind s_levelKinds gives the level, if any.</summary>
+        private static Grupo[] KindWave(int id, params Grupo[] waves)
+        {
+            if (!s_levelKinds.TryGetValue(id, out string kind))
+            {
+                return waves;
+            }
+            Grupo wave = new Grupo { m_nombre = "Oleada4", m_generadores = new[] { Spawner(kind + "1", 1f, 3f, kind), Spawner(kind + "2", 2.5f, -3f, kind) } };
+            return new List<Grupo>(waves) { wave }.ToArray();
         }
 
         internal static LevelSetup TestControls()

@@ -66,6 +66,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Level10sSuicideRunnersComeLastExplodeOnThePlayerAndTheLevelEnds()
+        {
+            Program.Start("Level10");
+            // The first three waves fall as soon as they can be hurt.
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                foreach (Enemy e in Enemies().Where(e => !e.m_isInmune && !e.name.StartsWith("ZombieSuicida")))
+                {
+                    e.BeginDie("Die");
+                }
+                return Enemies().Any(e => e.m_currentState is SuicideEnemyState);
+            }, 20f));
+            PlayerHealthManager health = LevelTests.Player1.GetComponent<PlayerHealthManager>();
+            int lives = health.m_playerCurrentHealth.Value;
+
+            Assert.True(EngineLoop.RunUntil(() => GameAssets.Level.LevelEnded.Value, 10f));
+            Assert.True(health.m_playerCurrentHealth.Value < lives);
+        }
+
+        [Fact]
         public void FireDamageOnTheCollisionVolumeLowersTheEnemysHealthAndBurnsIt()
         {
             LevelTests.StartLevel();

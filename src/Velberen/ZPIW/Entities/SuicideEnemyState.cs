@@ -51,7 +51,7 @@ namespace Velberen.ZPIW.Entities
                 // Needs an IDamageable on the player's transform. If the player has none,
                 // GetComponent returns null and the call throws.
                 e.m_mainPlayerTransform.GetComponent<IDamageable>().TakeDamage(DamageType.Normal, 1);
-                Destroy(e.gameObject);
+                e.KillEnemy();
             }
         }
     }
