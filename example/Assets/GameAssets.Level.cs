@@ -989,7 +989,7 @@ namespace Example
             return setup;
         }
 
-        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each.</summary>
+        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each, then (but in Level2) its KindWave.</summary>
         internal static LevelSetup Ordinary(int id)
         {
             string name = "Level" + id;
