@@ -1,5 +1,5 @@
 // J16 enemy waves: the first level's spawner, the common enemy's grab state, its attack and death,
-// and the damage path through its collision volume.
+// the damage path through its collision volume, and Level10's suicide runners exploding on the player.
 using System;
 using System.Linq;
 using Example;
@@ -64,6 +64,26 @@ namespace Game.Tests
             enemy.m_currentState.InitializeState(enemy);
 
             Assert.True(EngineLoop.RunUntil(() => enemy.m_currentRunningParticles != null, 0.5f));
+        }
+
+        [Fact]
+        public void Level10sSuicideRunnersComeLastExplodeOnThePlayerAndTheLevelEnds()
+        {
+            Program.Start("Level10");
+            // The first three waves fall as soon as they can be hurt.
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                foreach (Enemy e in Enemies().Where(e => !e.m_isInmune && !e.name.StartsWith("ZombieSuicida")))
+                {
+                    e.BeginDie("Die");
+                }
+                return Enemies().Any(e => e.m_currentState is SuicideEnemyState);
+            }, 20f));
+            PlayerHealthManager health = LevelTests.Player1.GetComponent<PlayerHealthManager>();
+            int lives = health.m_playerCurrentHealth.Value;
+
+            Assert.True(EngineLoop.RunUntil(() => GameAssets.Level.LevelEnded.Value, 10f));
+            Assert.True(health.m_playerCurrentHealth.Value < lives);
         }
 
         [Fact]
