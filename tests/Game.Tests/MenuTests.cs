@@ -167,6 +167,9 @@ namespace Game.Tests
             ToWaitForTheSecondPad();
             Assert.Same(GameAssets.Player1Character, GameAssets.GameStats.m_player1Character);
 
+            ReInput.StandInConnectJoystick("Pad 1");
+            EngineLoop.Run(0.2f);
+            Assert.True(Shown("WaitToSecondPlayerDialog"));
             ReInput.StandInConnectJoystick("Pad 2");
             EngineLoop.Run(0.2f);
             Assert.True(Shown("SelectCharacter2Dialog"));

@@ -57,9 +57,9 @@ namespace Velberen.ZPIW.UI
             base.OnControllerConnected(args);
             if(!IsFocused) return;
 
-            // More than one Rewired player is taken as a second player present, which switches to
+            // Once player 2 plays (PCInputHandler has given it the second pad), switches to
             // multiplayer and opens the second character selection.
-            if (Rewired.ReInput.players.playerCount > 1)
+            if (Rewired.ReInput.players.GetPlayer(1).isPlaying)
             {
                 m_globalGameStats.m_inMultiplayerMode.Value = true;
                 Hide();
