@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Data;
+using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Managers;
 using Velberen.ZPIW.UI;
 using Velberen.ZPIW.UI.Credits;
@@ -158,6 +159,14 @@ namespace Example
             option.m_globalGameStats = stats;
             option.m_fade = Hidden(Child(root, "Fade").AddComponent<Image>());
             option.m_fade.gameObject.SetActive(false);
+            for (int i = 0; i < 3; i++)
+            {
+                EnanosCreditos dwarf = Child(root, "Enano" + (i + 1)).AddComponent<EnanosCreditos>();
+                dwarf.m_heightMax = 1.1f;
+                dwarf.m_widthMax = 1.15f;
+                dwarf.m_maxDuration = 0.8f;
+                dwarf.m_interval = 0.2f * i;
+            }
             root.SetActive(true);
         }
 

@@ -57,7 +57,15 @@ namespace Example
             GameObject updates = Inactive("UpdateManager");
             updates.AddComponent<UpdateManager>().m_callbackLayers = new[] { Layer("Enem", 11), Layer("Proj", 2), Layer("Player", 9), Layer("Manag", 0) };
             updates.SetActive(true);
-            Inactive("ObjectPoolingManager").AddComponent<ObjectPoolingManager>().gameObject.SetActive(true);
+            GameObject pooling = Inactive("ObjectPoolingManager");
+            pooling.AddComponent<ObjectPoolingManager>();
+            CommonProjectile bullet = GameAssets.Player1Character.GetComponentInChildren<MachinegunWeapon>(true).m_stats.m_projectile.GetComponent<CommonProjectile>();
+            pooling.AddComponent<ObjectPoolInitializer>().m_objectsToPool = new[]
+            {
+                new ObjectPoolInitializer.ObjectToPool { m_gameObject = bullet.m_scenarioImpactEffect, m_initialPoolSize = 10, m_maxPoolSize = 50 },
+                new ObjectPoolInitializer.ObjectToPool { m_gameObject = bullet.m_enemyImpactEffect, m_initialPoolSize = 10, m_maxPoolSize = 50 },
+            };
+            pooling.SetActive(true);
 
             CameraRig(setup);
 
@@ -241,6 +249,7 @@ namespace Example
             level.AddComponent<ProjectilesManager>();
             if (setup.InfiniteAmmo)
             {
+                ControlIcons(hud, players[0]);
                 level.AddComponent<ControlTestManager>().m_playerAmmo = new[]
                 {
                     players[0].HeavyMachinegunAmmo, players[0].FlamethrowerAmmo, players[0].GrenadeAmmo,
@@ -427,6 +436,21 @@ namespace Example
             InformativeMarkManager manager = go.AddComponent<InformativeMarkManager>();
             manager.m_crosshairInformativeMark = mark;
             return manager;
+        }
+
+        /// <summary>The control test's icons of the buttons: the normal set, or the simplified one while that control is on.</summary>
+        private static void ControlIcons(GameObject hud, PlayerAssets player)
+        {
+            GameObject go = Inactive("ControlIcons");
+            go.transform.SetParent(hud.transform, false);
+            TestControlIcons icons = go.AddComponent<TestControlIcons>();
+            icons.m_simplifiedControlActive = player.SimplifiedControlActive;
+            icons.m_normalIconsTransform = Child(go, "Normal").AddComponent<RectTransform>();
+            icons.m_simplifiedIconsTransform = Child(go, "Simplified").AddComponent<RectTransform>();
+            icons.m_normalIcons = icons.m_normalIconsTransform.gameObject;
+            icons.m_simplifiedIcons = icons.m_simplifiedIconsTransform.gameObject;
+            icons.m_simplifiedIcons.SetActive(false);
+            go.SetActive(true);
         }
 
         private static GameObject Popup(string name)

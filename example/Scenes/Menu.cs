@@ -77,6 +77,9 @@ namespace Example
             GameAssets.Set(title, "m_pressToStart", Ui(title.transform, "PressToStart").AddComponent<CanvasGroup>());
             title.m_onPressedAnySound = GameAssets.MenuPressStart;
             title.m_options = new AUIOption[0];
+            ZPIWLogoBehaviour logo = Ui(title.transform, "Logo").AddComponent<Image>().gameObject.AddComponent<ZPIWLogoBehaviour>();
+            logo.m_japaneseLogo = new Sprite { name = "LogoJapanese" };
+            logo.m_currentLanguage = GameAssets.CurrentLanguage;
 
             MainDialog main = MainDialog(m);
             ArcadeDialog arcade = Arcade(m);
@@ -329,6 +332,9 @@ namespace Example
 
             Transform shown = Ui(world.transform, "World").transform;
             Transform camera = Ui(world.transform, "Camera").transform;
+            LevelSelectionAnimation clouds = Ui(world.transform, "Clouds").AddComponent<LevelSelectionAnimation>();
+            clouds.m_turnsPerSecond = 0.01f;
+            clouds.m_radius = 1f;
             AUIOption[] levels = new AUIOption[GameAssets.LevelCount];
             for (int id = 1; id <= levels.Length; id++)
             {
@@ -475,7 +481,28 @@ namespace Example
             }
             GameAssets.Set(gallery, "m_characters", characters);
             GameAssets.Set(gallery, "m_characterSuitsStates", GameAssets.CharacterSuits);
-            gallery.m_options = new AUIOption[0];
+            gallery.m_options = new AUIOption[]
+            {
+                GalleryPointer<GaleriaChangeCharacterOption>(gallery, "ChangeCharacterLeft", "m_changesToLeft", true),
+                GalleryPointer<GaleriaChangeCharacterOption>(gallery, "ChangeCharacterRight", "m_changesToLeft", false),
+                GalleryPointer<GaleriaZoomOption>(gallery, "ZoomIn", "m_zoomsIn", true),
+                GalleryPointer<GaleriaZoomOption>(gallery, "ZoomOut", "m_zoomsIn", false),
+                GalleryPointer<GaleriaSetToOriginOption>(gallery, "SetToOrigin", null, false),
+            };
+        }
+
+        /// <summary>A button of the gallery for the pointer: touchable, left out of the controller's navigation.</summary>
+        private static T GalleryPointer<T>(GaleriaDialog gallery, string name, string flag, bool value) where T : SimpleOption
+        {
+            T option = Option<T>(gallery, name);
+            option.m_isTouchable = true;
+            option.m_isNavigable = flag == null;
+            if (flag != null)
+            {
+                GameAssets.Set(option, "m_galeriaDialog", gallery);
+                GameAssets.Set(option, flag, value);
+            }
+            return option;
         }
 
         // ---- the cinematic viewer ----

@@ -336,6 +336,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GalleryPointerButtonsChangeTheCharacterZoomAndSetTheViewBack()
+        {
+            GameAssets.CharacterSuits[1].UnlockSuit("Historia");
+            ToMainDialog();
+            Press("Down", "Down", "Confirm");
+            EngineLoop.Run(0.6f);
+            Transform camera = GameObject.Find("GalleryCamera").transform;
+            float z = camera.position.z;
+
+            Tap("ZoomIn", 0.5f);
+            Assert.InRange(camera.position.z - z, 0.9f, 1.1f);
+            Tap("SetToOrigin", 0.1f);
+            EngineLoop.Run(0.5f);
+            Assert.Equal(z, camera.position.z, 3);
+            Tap("ChangeCharacterRight", 0.1f);
+            Assert.NotNull(GameObject.Find("Dorothy_Historia"));
+        }
+
+        /// <summary>A pointer held on a gallery button for that long, then lifted.</summary>
+        private static void Tap(string button, float hold)
+        {
+            AUIOption option = Screen("GaleriaDialog").transform.Find(button).GetComponent<AUIOption>();
+            option.OnPointerDown(new UnityEngine.EventSystems.PointerEventData());
+            EngineLoop.Run(hold);
+            option.OnPointerUp(new UnityEngine.EventSystems.PointerEventData());
+            EngineLoop.Run(0.1f);
+        }
+
+        [Fact]
         public void CinematicViewerPlaysTheChosenCutSceneAndComesBack()
         {
             List<string> scenes = new List<string>();

@@ -154,7 +154,7 @@ namespace Velberen.ZPIW.UI
 			this.m_currentCharacter = m_characters[CurrentCharacterIndex].CurrentSuit;
 		}
 
-		private void SetToOrigin([Optional] InputActionEventData data)
+		public void SetToOrigin([Optional] InputActionEventData data)
 		{
 			if (this.IsFocused)
 			{

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace Velberen.ZPIW.UI
 {
 /// <summary>
-/// Option on the gallery screen; selecting it does nothing here.
+/// Option on the gallery screen; selecting it turns the character and the camera back to the start.
 /// </summary>
 public class GaleriaSetToOriginOption :SimpleOption {
 	private GaleriaDialog m_galeriaDialog;
@@ -25,7 +25,7 @@ public class GaleriaSetToOriginOption :SimpleOption {
 	
 	protected override void DoSelect(int playerId = 0)
 	{
-
+		m_galeriaDialog.SetToOrigin();
 	}
 
 }
