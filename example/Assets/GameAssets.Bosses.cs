@@ -118,7 +118,7 @@ namespace Example
                 new Zone("cuerpo", 8, new Vector3(0f, 1.5f, 0f), volume));
         }
 
-        /// <summary>The egg the pheasant drops: it can be shot; when its time is up it opens (a blank hatchling).</summary>
+        /// <summary>The egg the pheasant drops: it can be shot; when its time is up it opens and a chick comes out.</summary>
         private static GameObject Huevo()
         {
             return GameAssets.Prefab("HuevoFaisan", go =>
@@ -136,8 +136,23 @@ namespace Example
                 egg.m_particulasMorir = Effect("HuevoMorir");
                 egg.m_sonidoMuerte = GameAssets.Sound("HuevoRomper", 0.5f);
                 egg.m_sonidoAterrizaje = GameAssets.Sound("HuevoCaer", 0.5f);
-                egg.m_enemyToSpawnGameObject = Effect("Pollito");
+                egg.m_enemyToSpawnGameObject = Pollito();
             });
+        }
+
+        /// <summary>The chick an egg hatches: walks up and grabs the player; one hit kills it, for 100 points.</summary>
+        private static GameObject Pollito()
+        {
+            ZombiIAData ia = new ZombiIAData
+            {
+                m_velocidad = "2", m_velocidadAlCorrer = "3", m_detenerseAlRecibirDanyo = "false",
+                m_agarrarBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_mirarAlJugador = "true", m_frameParaAgarrar = "30", m_distanciaParaAgarrar = "1.2", m_distanciaAgarrando = "0.8" },
+            };
+            return Boss<Enemy>("Pollito", ia, "100", (go, chick) =>
+            {
+                chick.m_currentState = GameAssets.Level.GrabState;
+                chick.m_data.m_sounds.m_sonidoMuerte = GameAssets.Sound("PollitoMuerte", 0.5f);
+            }, new Zone("cuerpo", 1, new Vector3(0f, 0.5f, 0f), Volume<PollitoCollisionVolume, Enemy>((v, chick) => v.m_particulasMorir = Effect("PollitoMorir"))));
         }
 
         internal static LevelSetup LenadorLevel()
@@ -207,9 +222,13 @@ namespace Example
             });
         }
 
-        /// <summary>A card soldier (or a dwarf): stands until its boss sends it to grab the player or to charge; 3 energy.</summary>
+        /// <summary>A card soldier (or a dwarf, see Enano): stands until its boss sends it to grab the player or to charge; 3 energy.</summary>
         private static GameObject Soldier<TListener>(string name, bool charger) where TListener : MonoBehaviour
         {
+            if (typeof(TListener) != typeof(CardSoldierListener))
+            {
+                return Enano<TListener>(name);
+            }
             IAZombieBehaviourData behaviour = new IAZombieBehaviourData
             {
                 m_puedeAtacar = "false", m_mirarAlJugador = "true", m_frameParaAgarrar = "30", m_distanciaParaAgarrar = "1.2", m_distanciaAgarrando = "0.8",
@@ -223,6 +242,26 @@ namespace Example
                 enemy.m_currentState = Asset<ParadoEnemyState>("Parado");
                 go.AddComponent<TListener>();
             }, new Zone("cuerpo", 3, new Vector3(0f, 1f, 0f), body => body.AddComponent<EnemyCollisionVolume>()));
+        }
+
+        /// <summary>
+        /// The prince's dwarf: scared (Asustado), it walks up, runs about and leaves; shot down (3 energy), it plays its
+        /// death and gets up again, three times.
+        /// </summary>
+        private static GameObject Enano<TListener>(string name) where TListener : MonoBehaviour
+        {
+            ZombiIAData ia = new ZombiIAData
+            {
+                m_velocidad = "1", m_velocidadAlCorrer = "3", m_detenerseAlRecibirDanyo = "false",
+                m_asustadoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_numeroDeVecesALevantarse = "3", m_tiempoParaIrse = "20" },
+            };
+            return Boss<EnemyEnano>(name, ia, "100", (go, enano) =>
+            {
+                AsustadoEnemyState scared = Asset<AsustadoEnemyState>("Asustado");
+                scared.m_layerMask = LayerMask.GetMask("Player");
+                enano.m_currentState = scared;
+                go.AddComponent<TListener>();
+            }, new Zone("cuerpo", 3, new Vector3(0f, 1f, 0f), body => body.AddComponent<EnanoCollisionVolume>()));
         }
 
         internal static GameObject ReinaOrdenando()
@@ -352,6 +391,7 @@ namespace Example
                     m_maxDistanceToDodge = 4f,
                     m_death = new DeathWithColumn { m_frameToHideColumn = 20f, m_particles = Effect("ColumnaRota"), m_sound = GameAssets.Sound("ColumnaRota", 1f) },
                 };
+                go.GetComponent<Animator>().runtimeAnimatorController = EnfadadoController();
                 p.m_meleeAttack = Melee("Puñetazo", 4f);
                 p.m_blockingEnemies = new Enemy[0];
                 p.m_meleeLayerMask = LayerMask.GetMask("Player");
@@ -359,6 +399,30 @@ namespace Example
                 p.m_perfumeProp = Inactive(Child(go, "Perfume", new Vector3(0.5f, 1.5f, 0f)));
                 go.SetActive(false);
             }, new Zone("cuerpo", 300, new Vector3(0f, 1f, 0f), Enfadado(true)), new Zone("vol_columna", 250, new Vector3(0f, 1.5f, -1f), Enfadado(false)));
+        }
+
+        /// <summary>
+        /// The angry prince's rolling states: pulling out the fourth column ("Arrancar" with CurrentColumn 4), he climbs it
+        /// and, leaving the climb, turns to roll along it (PrinceRollingAnimationBehaviour); then he rolls.
+        /// </summary>
+        private static RuntimeAnimatorController EnfadadoController()
+        {
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            controller.name = "PrincipeEnfadado";
+            controller.StandInAddState("Parar", AnimationClip.StandInCreate("Parar", 1f));
+            StateTransition climb = Asset<StateTransition>("SubirColumna");
+            climb.m_next = "SubirColumna";
+            climb.m_exitTime = 0f;
+            climb.m_parameter = "CurrentColumn";
+            climb.m_value = 4;
+            controller.StandInAddState("Arrancar", AnimationClip.StandInCreate("Arrancar", 2.667f), climb);
+            StateTransition roll = Asset<StateTransition>("Rodar");
+            roll.m_next = "Rodar";
+            PrinceRollingAnimationBehaviour turn = Asset<PrinceRollingAnimationBehaviour>("GirarAlSubir");
+            turn.m_atExit = true;
+            controller.StandInAddState("SubirColumna", AnimationClip.StandInCreate("SubirColumna", 3.17f), turn, roll);
+            controller.StandInAddState("Rodar", AnimationClip.StandInCreate("Rodar", 1f), Asset<PrinceRollingAnimationBehaviour>("Rodando"));
+            return controller;
         }
 
         private static System.Func<GameObject, EnemyCollisionVolume> Enfadado(bool changesBar)
@@ -433,9 +497,9 @@ namespace Example
                 drop.m_speed = 10f;
                 drop.m_sonidoImpactoProyectil = GameAssets.Sound("CagadaImpacto", 0.5f);
                 drop.m_particulasProyectil = Effect("CagadaTrayecto");
+                // It bursts through its explosion's object, which hurts the player within a metre; its own blast covers no layer.
                 drop.m_particulasProyectilDestruido = Effect("CagadaExplota");
-                drop.m_radioDeExplosion = 1f;
-                drop.m_layermask = LayerMask.GetMask("Player");
+                drop.m_particulasProyectilDestruido.AddComponent<CagadaFaisanExplosion>().m_layer = LayerMask.GetMask("Player");
             });
         }
     }

@@ -187,9 +187,16 @@ namespace Example
     {
         public string m_next;
 
+        /// <summary>When the state is left: 1 at its clip's end, 0 at once.</summary>
+        public float m_exitTime = 1f;
+
+        /// <summary>The transition's condition, if any: the integer parameter that must hold m_value.</summary>
+        public string m_parameter;
+        public int m_value;
+
         public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
-            if (stateInfo.normalizedTime >= 1f)
+            if (stateInfo.normalizedTime >= m_exitTime && (m_parameter == null || animator.GetInteger(m_parameter) == m_value))
             {
                 animator.Play(m_next, layerIndex);
             }

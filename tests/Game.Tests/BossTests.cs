@@ -158,5 +158,35 @@ namespace Game.Tests
             Assert.True(HitUntil(perfume, 10, () => GameAssets.Level.LevelEnded.Value, 40f));
             Assert.Equal(20000, GameAssets.Players[0].Score.Value);
         }
+            [Fact]
+        public void PheasantsDroppingsBlastAndEggsHatchChicksThePrincesDwarvesGetUpAndHeTurnsOnHisRollingColumn()
+        {
+            StartBossLevel(GameAssets.PerroLevelName);
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Faisan>() != null, 5f));
+            Faisan faisan = Object.FindObjectOfType<Faisan>();
+            int lives = GameAssets.Players[0].Lives.Value;
+            // A dropping lands a metre beside the player: out of its own reach, in its blast's.
+            Object.Instantiate(faisan.m_particulasBombardeoCagada, new Vector3(0.9f, 3f, 2f), Quaternion.identity).GetComponent<CagadaFaisan>().Launch(faisan.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<CagadaFaisanExplosion>() != null, 1f));
+            Assert.Equal(lives - 1, GameAssets.Players[0].Lives.Value);
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PollitoCollisionVolume>() != null, 45f));
+            PollitoCollisionVolume chick = Object.FindObjectOfType<PollitoCollisionVolume>();
+            int score = GameAssets.Players[0].Score.Value;
+            Assert.True(HitUntil(chick, 1, () => chick == null, 3f));
+            Assert.Equal(score + 100, GameAssets.Players[0].Score.Value);
+
+            PrincipeCelebracion celebracion = SceneBoss<PrincipeCelebracion>(GameAssets.PrincipeLevelName);
+            EnemyEnano dwarf = Object.FindObjectOfType<EnemyEnano>();
+            Assert.Equal(BehaviourType.Asustado, dwarf.m_currentBehaviour.m_type);
+            ((IDamageable)dwarf.GetComponentInChildren<EnanoCollisionVolume>()).TakeDamage(DamageType.Normal, 3);
+            Assert.True(dwarf.m_isDead);
+            Assert.True(EngineLoop.RunUntil(() => !dwarf.m_isDead, 3f));
+            Assert.True(HitUntil(celebracion.GetComponentInChildren<PrincipeCelebracionCollisionVolume>(), 10, () => Object.FindObjectOfType<PrincipeEnfadado>() != null, 30f));
+            // After his three columns he climbs the fourth, turning sideways as the climb ends, and rolls.
+            PrincipeEnfadado enfadado = Object.FindObjectOfType<PrincipeEnfadado>();
+            Assert.True(EngineLoop.RunUntil(() => enfadado.m_rollingColumnEnemy.m_isRolling, 60f));
+            EngineLoop.Run(0.2f);
+            Assert.Equal(270f, enfadado.transform.rotation.eulerAngles.y, 2);
+        }
     }
 }

@@ -80,6 +80,12 @@ namespace UnityEngine
             m_ints[name] = value;
         }
 
+        public int GetInteger(string name)
+        {
+            int value;
+            return m_ints.TryGetValue(name, out value) ? value : 0;
+        }
+
         /// <summary>Kept until the next animator update, which consumes the triggers set and makes the state named by the last one current on layer 0.</summary>
         public void SetTrigger(string name)
         {
