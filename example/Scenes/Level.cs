@@ -41,7 +41,14 @@ namespace Example
 
         public static void Build(LevelSetup setup)
         {
-            Scenes.PersistentServices();
+            if (Scenes.PersistentServices() != null)
+            {
+                // As the editor starting at this level: the cut-scene bundle read and the level order
+                // past this level, as a run from Logos leaves them.
+                Scenes.ReadCutSceneBundle();
+                string scene = SceneManager.GetActiveScene().name;
+                GameAssets.LevelsOrder.NextLevelToLoad = GameAssets.LevelsOrder.m_levelsInfo.FindIndex(o => o.m_levelName == scene) + 1;
+            }
             LevelAssets l = GameAssets.Level;
             PlayerAssets[] players = GameAssets.Players;
             GlobalGameStats stats = GameAssets.GameStats;
@@ -351,6 +358,8 @@ namespace Example
             CameraResultScreenBehaviour results = rig.AddComponent<CameraResultScreenBehaviour>();
             results.m_postProcessing = rig.AddComponent<PostProcessVolume>();
             results.m_environmentCamera = Child(rig, "EnvironmentCamera").AddComponent<Camera>();
+            // The main one once the results have switched the main camera off.
+            results.m_environmentCamera.gameObject.tag = "MainCamera";
             results.m_playerCamera = Child(rig, "PlayerCamera").AddComponent<Camera>();
             results.m_resultScreenPlane = Child(rig, "ResultPlane").AddComponent<SpriteRenderer>();
             GameObject main = Child(rig, "Main Camera");

@@ -58,6 +58,20 @@ namespace Game.Tests
             Assert.Equal(2, GameAssets.Players[0].Lives.Value);
         }
 
+        /// <summary>A level started directly holds its place in the level order: lost in story mode and
+        /// continued, it is loaded again through its cut-scene.</summary>
+        [Fact]
+        public void ALevelStartedDirectlyComesBackThroughItsCutSceneOnContinue()
+        {
+            GameAssets.GameStats.m_currentGameMode = GlobalGameStats.GameMode.Historia;
+            GameAssets.Level1.Data.m_tiempo = 1f;
+            Start(GameAssets.LevelSceneName);
+            Assert.True(EngineLoop.RunUntil(() => Active == "GameOver", 15f));
+            EngineLoop.Run(2f);
+            Press("Confirm");
+            Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UnityEngine.Playables.PlayableDirector>() != null, 10f));
+        }
+
         /// <summary>Story: No saves a halfway run with two credits; the countdown running out saves one
         /// credit fewer; arcade without credits skips the dialog. Each ends in the menu.</summary>
         [Theory]
