@@ -129,6 +129,8 @@ namespace Example
         public List<KeyValuePair<string, Vector3>> Destructibles = new List<KeyValuePair<string, Vector3>>();
         /// <summary>The item a crate drops instead of the ammo item, by the crate's name.</summary>
         public Dictionary<string, GameObject> DestructibleItems = new Dictionary<string, GameObject>();
+        /// <summary>The ordinary levels' scenery (LevelScene.Scenery): the barrel, the crates it shields, the balloon.</summary>
+        public bool Scenery;
     }
 
     /// <summary>The level's shared variables and events.</summary>
@@ -897,6 +899,7 @@ namespace Example
                 new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } }));
             setup.Events.m_eventDatas = OrdinaryEvents(name);
             setup.PlayFirstEventAtStart = true;
+            setup.Scenery = true;
             return setup;
         }
 

@@ -132,6 +132,10 @@ namespace Example
                 setup.DestructibleItems.TryGetValue(element.Key, out GameObject item);
                 Destructible(destructibles, element.Key, element.Value, item ?? GameAssets.AmmoItem);
             }
+            if (setup.Scenery)
+            {
+                Scenery(destructibles);
+            }
             destructibles.SetActive(true);
 
             // The level object: LevelManager brings the event manager, spawner, timer and particle
@@ -519,6 +523,56 @@ namespace Example
             leave.m_options = new AUIOption[0];
             leave.m_playersListened = UINavigationScreen.PlayersList.All;
             dialog.SetActive(false);
+        }
+
+        /// <summary>
+        /// The ordinary levels' scenery, right of the enemies' way: a barrel that blinks when shot and
+        /// explodes on the enemies round it, shielding two crates that no shot breaks until it has
+        /// gone; a balloon the wind sways, gone after a while, whose pack drops its item by chance.
+        /// </summary>
+        private static void Scenery(GameObject destructibles)
+        {
+            GameObject scenery = Inactive("Scenery");
+            GameObject barrel = LevelMake.Child(scenery, "Barril", new Vector3(6f, 0f, 14f), LayerMask.NameToLayer("DestructibleEnvironment"));
+            BoxCollider box = barrel.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 0.6f, 0f);
+            box.size = new Vector3(1f, 1.2f, 1f);
+            ExplosionBarrel explosive = barrel.AddComponent<ExplosionBarrel>();
+            explosive.m_renderer = barrel.AddComponent<MeshRenderer>();
+            explosive.m_renderer.sharedMaterials = new[] { new Material((Shader)null) { name = "BarrilFlash" } };
+            explosive.m_energy = 5;
+            explosive.m_explosionFX = LevelMake.Effect("BarrilExplosion");
+            explosive.m_layerMask = LayerMask.GetMask("Enemies");
+            explosive.m_enemy = GameAssets.CommonEnemy.GetComponent<Enemy>();
+            MakeVulnarableInOtherDisable shield = barrel.AddComponent<MakeVulnarableInOtherDisable>();
+            shield.m_elementsToMakeVulnerableOnDeath = new DestructibleElement[2];
+            for (int i = 0; i < 2; i++)
+            {
+                Destructible(destructibles, "CajaTrasBarril" + (i + 1), new Vector3(7f, 0.75f + 1.5f * i, 17f), GameAssets.AmmoItem);
+                shield.m_elementsToMakeVulnerableOnDeath[i] = destructibles.transform.Find("CajaTrasBarril" + (i + 1)).GetComponent<DestructibleElement>();
+                shield.m_elementsToMakeVulnerableOnDeath[i].m_parameters.m_indestructible = true;
+            }
+
+            GameObject balloon = LevelMake.Child(scenery, "Globo", new Vector3(-7f, 5f, 12f));
+            balloon.AddComponent<MeshRenderer>();
+            WindAnimation wind = balloon.AddComponent<WindAnimation>();
+            wind.m_isPaused = GameAssets.Level.IsPaused;
+            wind.m_randomStartDelay = new BoolReference { ConstantValue = true };
+            wind.m_maxDelay = LevelMake.Float(1f);
+            wind.m_xAxisMinDegrees = LevelMake.Float(-4f);
+            wind.m_xAxisMaxDegrees = LevelMake.Float(4f);
+            wind.m_xAxisDuration = LevelMake.Float(2f);
+            wind.m_yAxisMinDegrees = LevelMake.Float(0f);
+            wind.m_yAxisMaxDegrees = LevelMake.Float(0f);
+            wind.m_yAxisDuration = LevelMake.Float(0f);
+            wind.m_zAxisMinDegrees = LevelMake.Float(-8f);
+            wind.m_zAxisMaxDegrees = LevelMake.Float(8f);
+            wind.m_zAxisDuration = LevelMake.Float(1.5f);
+            TimedDeactivator flight = balloon.AddComponent<TimedDeactivator>();
+            flight.m_timeToDeactivate = LevelMake.Float(8f);
+            flight.m_isPaused = GameAssets.Level.IsPaused;
+            balloon.AddComponent<ItemSpawner>().m_item = GameAssets.AmmoItem.GetComponent<Item>();
+            scenery.SetActive(true);
         }
 
         /// <summary>A destructible crate that always drops its item.</summary>

@@ -29,11 +29,11 @@ namespace Velberen.ZPIW.Entities
 
         private float m_blinkAmount;
 
-        private float m_blinkMaxAmount;
+        private float m_blinkMaxAmount = 0.35f;
 
-        private float m_blinkDuration;
+        private float m_blinkDuration = 0.05f;
 
-        private int m_blinkLoops;
+        private int m_blinkLoops = 4;
 
         private bool m_isBlinking;
 
