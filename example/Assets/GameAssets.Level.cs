@@ -435,6 +435,7 @@ namespace Example
             body.center = new Vector3(0f, 1f, 0f);
             body.size = new Vector3(0.6f, 2f, 0.6f);
             Transform chest = Child(go, "Chest", new Vector3(0f, 1.3f, 0f)).transform;
+            Shadow(go, chest);
 
             PlayerStateManager state = Get<PlayerStateManager>(go);
             state.m_playerNumber = Int(p.Number);
@@ -545,6 +546,14 @@ namespace Example
             weapons.m_weapons = new Weapon[] { machinegun, heavy, flamethrower };
             weapons.m_ammoErrorSound = l.AmmoError;
             return go;
+        }
+
+        /// <summary>The player's shadow on the ground, under the chest wherever the player goes.</summary>
+        private static void Shadow(GameObject player, Transform chest)
+        {
+            GameObject shadow = Child(player, "Shadow", new Vector3(0f, 0.02f, 0f));
+            shadow.AddComponent<SpriteRenderer>();
+            shadow.AddComponent<PlayerShadow>().m_transformToFollow = chest;
         }
 
         private static GameObject Bullet()

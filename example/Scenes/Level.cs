@@ -89,6 +89,7 @@ namespace Example
                 multiplierText.gameObject.AddComponent<ScreenEcho>();
                 GameAssets.Set(multipliers[i], "m_scoreMultiplierText", multiplierText);
                 GameAssets.Set(multipliers[i], "m_currentScoreMultiplier", players[i].Multiplier);
+                PlayerPanel(hud, players[i]);
             }
             TimerCounterUI timer = Child(Child(hud, "Timer"), "TimerText").AddComponent<TimerCounterUI>();
             timer.m_currentTimer = l.CurrentTimer;
@@ -371,6 +372,44 @@ namespace Example
             main.AddComponent<Camera>();
             main.AddComponent<AudioListener>();
             rig.SetActive(true);
+        }
+
+        /// <summary>
+        /// A player's panel on the HUD: the portrait and the health counter, which shakes on a loss.
+        /// Player 1's fades while Shoot is held; player 2's shows the blinking join prompt while
+        /// player 2 may drop in, and the portrait of the character being chosen.
+        /// </summary>
+        private static void PlayerPanel(GameObject hud, PlayerAssets p)
+        {
+            LevelAssets l = GameAssets.Level;
+            GameObject panel = Child(hud, "PlayerP" + (p.Number + 1));
+            panel.AddComponent<CanvasGroup>();
+            PlayerPortraitUI portrait = Child(panel, "PortraitP" + (p.Number + 1)).AddComponent<Image>().gameObject.AddComponent<PlayerPortraitUI>();
+            GameAssets.Set(portrait, "m_portrait", p.Number == 0 ? GameAssets.Player1Portrait : l.Player2Portrait);
+            Text count = Child(panel, "HealthP" + (p.Number + 1)).AddComponent<Text>();
+            count.gameObject.AddComponent<ScreenEcho>();
+            PlayerHealthUI health = count.gameObject.AddComponent<PlayerHealthUI>();
+            health.m_text = count;
+            health.m_currentPlayerHealth = LevelMake.Int(p.Lives);
+            Listen(panel, p.Damaged, health.SetHealthValue);
+            Listen(panel, p.HealthAdded, health.SetHealthValue);
+            if (p.Number == 0)
+            {
+                PlayerUIAlphaManager fade = panel.AddComponent<PlayerUIAlphaManager>();
+                fade.m_fadeAlpha = LevelMake.Float(0.3f);
+                fade.m_fadeDuration = LevelMake.Float(0.2f);
+                fade.m_cinematicMode = LevelMake.Bool(l.InCinematicMode);
+                return;
+            }
+            Listen(panel, l.MultiplayerSelectionUpdated, portrait.ChangePortrait);
+            Text press = Child(panel, "Player2Press").AddComponent<Text>();
+            press.text = "2P: press Pause";
+            press.gameObject.AddComponent<ScreenEcho>();
+            press.gameObject.AddComponent<Player2PressUI>();
+            press.gameObject.SetActive(false);
+            Listen(panel, l.AllowMultiplayer, () => press.gameObject.SetActive(true));
+            Listen(panel, l.DisallowMultiplayer, () => press.gameObject.SetActive(false));
+            Listen(panel, l.EnableMultiplayer, () => press.gameObject.SetActive(false));
         }
 
         /// <summary>A player's crosshair: an image on the canvas that the aim axes move.</summary>

@@ -2,8 +2,11 @@
 // player's input: the cameras the results leave, the scenery and the HUD.
 using System.Collections.Generic;
 using Example;
+using Rewired;
 using UnityEngine;
+using UnityEngine.UI;
 using Velberen.ZPIW;
+using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
 using Xunit;
 
@@ -46,6 +49,33 @@ namespace Game.Tests
             Assert.False(crate.m_parameters.m_indestructible);
             Assert.True(EngineLoop.RunUntil(() => !balloon.activeSelf, 8f));
             Assert.NotNull(Object.FindObjectOfType<AmmoItem>());
+        }
+
+        /// <summary>The HUD: player 1's health counter follows the hits and the panel fades while Shoot is
+        /// held; in arcade by level player 2's join prompt shows until player 2 drops in, with the
+        /// portrait of the character chosen; the players' shadows go with them.</summary>
+        [Fact]
+        public void TheHudCountsHealthFadesWhileShootingAndPromptsPlayerTwoToDropIn()
+        {
+            LevelTests.StartLevel(GlobalGameStats.GameMode.ArcadeByLevel);
+            Transform p1 = GameObject.Find("PlayerP1").transform, p2 = GameObject.Find("PlayerP2").transform;
+            GameObject press = p2.Find("Player2Press").gameObject;
+            Assert.True(press.activeSelf);
+            LevelTests.Player1.GetComponent<PlayerHealthManager>().TakeDamage(DamageType.Normal, 1);
+            ReInput.StandInPress(0, "Shoot");
+            EngineLoop.Run(0.5f);
+            Assert.Equal("1", p1.Find("HealthP1").GetComponent<Text>().text);
+            Assert.Equal(0.3f, p1.GetComponent<CanvasGroup>().alpha, 3);
+            ReInput.StandInRelease(0, "Shoot");
+            EngineLoop.Run(0.5f);
+            Assert.Equal(1f, p1.GetComponent<CanvasGroup>().alpha, 3);
+
+            LevelTests.Hold("Pause", 0.05f, 1);
+            Assert.Equal(GameAssets.Level.Player2Portrait.Value, p2.Find("PortraitP2").GetComponent<Image>().sprite);
+            LevelTests.Hold("Pause", 0.05f, 1);
+            Assert.False(press.activeSelf);
+            GameObject player2 = Velberen.ZPIW.Managers.LevelManager.Instance.m_player2;
+            Assert.Equal(new Vector3(player2.transform.position.x, 0.02f, 2f), player2.GetComponentInChildren<PlayerShadow>().transform.position);
         }
     }
 }
