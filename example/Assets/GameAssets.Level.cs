@@ -148,6 +148,8 @@ namespace Example
         public List<KeyValuePair<string, Vector3>> Destructibles = new List<KeyValuePair<string, Vector3>>();
         /// <summary>The item a crate drops instead of the ammo item, by the crate's name.</summary>
         public Dictionary<string, GameObject> DestructibleItems = new Dictionary<string, GameObject>();
+        /// <summary>The ordinary levels' scenery (LevelScene.Scenery): the barrel, the crates it shields, the balloon.</summary>
+        public bool Scenery;
     }
 
     /// <summary>The level's shared variables and events.</summary>
@@ -452,6 +454,7 @@ namespace Example
             body.center = new Vector3(0f, 1f, 0f);
             body.size = new Vector3(0.6f, 2f, 0.6f);
             Transform chest = Child(go, "Chest", new Vector3(0f, 1.3f, 0f)).transform;
+            Shadow(go, chest);
 
             PlayerStateManager state = Get<PlayerStateManager>(go);
             state.m_playerNumber = Int(p.Number);
@@ -562,6 +565,14 @@ namespace Example
             weapons.m_weapons = new Weapon[] { machinegun, heavy, flamethrower };
             weapons.m_ammoErrorSound = l.AmmoError;
             return go;
+        }
+
+        /// <summary>The player's shadow on the ground, under the chest wherever the player goes.</summary>
+        private static void Shadow(GameObject player, Transform chest)
+        {
+            GameObject shadow = Child(player, "Shadow", new Vector3(0f, 0.02f, 0f));
+            shadow.AddComponent<SpriteRenderer>();
+            shadow.AddComponent<PlayerShadow>().m_transformToFollow = chest;
         }
 
         private static GameObject Bullet()
@@ -1074,6 +1085,7 @@ namespace Example
                 new Grupo { m_nombre = "Oleada4", m_generadores = kinds })));
             setup.Events.m_eventDatas = OrdinaryEvents(name);
             setup.PlayFirstEventAtStart = true;
+            setup.Scenery = true;
             return setup;
         }
 

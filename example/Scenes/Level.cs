@@ -41,7 +41,14 @@ namespace Example
 
         public static void Build(LevelSetup setup)
         {
-            Scenes.PersistentServices();
+            if (Scenes.PersistentServices() != null)
+            {
+                // As the editor starting at this level: the cut-scene bundle read and the level order
+                // past this level, as a run from Logos leaves them.
+                Scenes.ReadCutSceneBundle();
+                string scene = SceneManager.GetActiveScene().name;
+                GameAssets.LevelsOrder.NextLevelToLoad = GameAssets.LevelsOrder.m_levelsInfo.FindIndex(o => o.m_levelName == scene) + 1;
+            }
             LevelAssets l = GameAssets.Level;
             PlayerAssets[] players = GameAssets.Players;
             GlobalGameStats stats = GameAssets.GameStats;
@@ -90,6 +97,7 @@ namespace Example
                 multiplierText.gameObject.AddComponent<ScreenEcho>();
                 GameAssets.Set(multipliers[i], "m_scoreMultiplierText", multiplierText);
                 GameAssets.Set(multipliers[i], "m_currentScoreMultiplier", players[i].Multiplier);
+                PlayerPanel(hud, players[i]);
             }
             TimerCounterUI timer = Child(Child(hud, "Timer"), "TimerText").AddComponent<TimerCounterUI>();
             timer.m_currentTimer = l.CurrentTimer;
@@ -132,6 +140,10 @@ namespace Example
             {
                 setup.DestructibleItems.TryGetValue(element.Key, out GameObject item);
                 Destructible(destructibles, element.Key, element.Value, item ?? GameAssets.AmmoItem);
+            }
+            if (setup.Scenery)
+            {
+                Scenery(destructibles);
             }
             destructibles.SetActive(true);
 
@@ -360,6 +372,8 @@ namespace Example
             CameraResultScreenBehaviour results = rig.AddComponent<CameraResultScreenBehaviour>();
             results.m_postProcessing = rig.AddComponent<PostProcessVolume>();
             results.m_environmentCamera = Child(rig, "EnvironmentCamera").AddComponent<Camera>();
+            // The main one once the results have switched the main camera off.
+            results.m_environmentCamera.gameObject.tag = "MainCamera";
             results.m_playerCamera = Child(rig, "PlayerCamera").AddComponent<Camera>();
             results.m_resultScreenPlane = Child(rig, "ResultPlane").AddComponent<SpriteRenderer>();
             GameObject main = Child(rig, "Main Camera");
@@ -367,6 +381,44 @@ namespace Example
             main.AddComponent<Camera>();
             main.AddComponent<AudioListener>();
             rig.SetActive(true);
+        }
+
+        /// <summary>
+        /// A player's panel on the HUD: the portrait and the health counter, which shakes on a loss.
+        /// Player 1's fades while Shoot is held; player 2's shows the blinking join prompt while
+        /// player 2 may drop in, and the portrait of the character being chosen.
+        /// </summary>
+        private static void PlayerPanel(GameObject hud, PlayerAssets p)
+        {
+            LevelAssets l = GameAssets.Level;
+            GameObject panel = Child(hud, "PlayerP" + (p.Number + 1));
+            panel.AddComponent<CanvasGroup>();
+            PlayerPortraitUI portrait = Child(panel, "PortraitP" + (p.Number + 1)).AddComponent<Image>().gameObject.AddComponent<PlayerPortraitUI>();
+            GameAssets.Set(portrait, "m_portrait", p.Number == 0 ? GameAssets.Player1Portrait : l.Player2Portrait);
+            Text count = Child(panel, "HealthP" + (p.Number + 1)).AddComponent<Text>();
+            count.gameObject.AddComponent<ScreenEcho>();
+            PlayerHealthUI health = count.gameObject.AddComponent<PlayerHealthUI>();
+            health.m_text = count;
+            health.m_currentPlayerHealth = LevelMake.Int(p.Lives);
+            Listen(panel, p.Damaged, health.SetHealthValue);
+            Listen(panel, p.HealthAdded, health.SetHealthValue);
+            if (p.Number == 0)
+            {
+                PlayerUIAlphaManager fade = panel.AddComponent<PlayerUIAlphaManager>();
+                fade.m_fadeAlpha = LevelMake.Float(0.3f);
+                fade.m_fadeDuration = LevelMake.Float(0.2f);
+                fade.m_cinematicMode = LevelMake.Bool(l.InCinematicMode);
+                return;
+            }
+            Listen(panel, l.MultiplayerSelectionUpdated, portrait.ChangePortrait);
+            Text press = Child(panel, "Player2Press").AddComponent<Text>();
+            press.text = "2P: press Pause";
+            press.gameObject.AddComponent<ScreenEcho>();
+            press.gameObject.AddComponent<Player2PressUI>();
+            press.gameObject.SetActive(false);
+            Listen(panel, l.AllowMultiplayer, () => press.gameObject.SetActive(true));
+            Listen(panel, l.DisallowMultiplayer, () => press.gameObject.SetActive(false));
+            Listen(panel, l.EnableMultiplayer, () => press.gameObject.SetActive(false));
         }
 
         /// <summary>A player's crosshair: an image on the canvas that the aim axes move.</summary>
@@ -534,6 +586,56 @@ namespace Example
             leave.m_options = new AUIOption[0];
             leave.m_playersListened = UINavigationScreen.PlayersList.All;
             dialog.SetActive(false);
+        }
+
+        /// <summary>
+        /// The ordinary levels' scenery, right of the enemies' way: a barrel that blinks when shot and
+        /// explodes on the enemies round it, shielding two crates that no shot breaks until it has
+        /// gone; a balloon the wind sways, gone after a while, whose pack drops its item by chance.
+        /// </summary>
+        private static void Scenery(GameObject destructibles)
+        {
+            GameObject scenery = Inactive("Scenery");
+            GameObject barrel = LevelMake.Child(scenery, "Barril", new Vector3(6f, 0f, 14f), LayerMask.NameToLayer("DestructibleEnvironment"));
+            BoxCollider box = barrel.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 0.6f, 0f);
+            box.size = new Vector3(1f, 1.2f, 1f);
+            ExplosionBarrel explosive = barrel.AddComponent<ExplosionBarrel>();
+            explosive.m_renderer = barrel.AddComponent<MeshRenderer>();
+            explosive.m_renderer.sharedMaterials = new[] { new Material((Shader)null) { name = "BarrilFlash" } };
+            explosive.m_energy = 5;
+            explosive.m_explosionFX = LevelMake.Effect("BarrilExplosion");
+            explosive.m_layerMask = LayerMask.GetMask("Enemies");
+            explosive.m_enemy = GameAssets.CommonEnemy.GetComponent<Enemy>();
+            MakeVulnarableInOtherDisable shield = barrel.AddComponent<MakeVulnarableInOtherDisable>();
+            shield.m_elementsToMakeVulnerableOnDeath = new DestructibleElement[2];
+            for (int i = 0; i < 2; i++)
+            {
+                Destructible(destructibles, "CajaTrasBarril" + (i + 1), new Vector3(7f, 0.75f + 1.5f * i, 17f), GameAssets.AmmoItem);
+                shield.m_elementsToMakeVulnerableOnDeath[i] = destructibles.transform.Find("CajaTrasBarril" + (i + 1)).GetComponent<DestructibleElement>();
+                shield.m_elementsToMakeVulnerableOnDeath[i].m_parameters.m_indestructible = true;
+            }
+
+            GameObject balloon = LevelMake.Child(scenery, "Globo", new Vector3(-7f, 5f, 12f));
+            balloon.AddComponent<MeshRenderer>();
+            WindAnimation wind = balloon.AddComponent<WindAnimation>();
+            wind.m_isPaused = GameAssets.Level.IsPaused;
+            wind.m_randomStartDelay = new BoolReference { ConstantValue = true };
+            wind.m_maxDelay = LevelMake.Float(1f);
+            wind.m_xAxisMinDegrees = LevelMake.Float(-4f);
+            wind.m_xAxisMaxDegrees = LevelMake.Float(4f);
+            wind.m_xAxisDuration = LevelMake.Float(2f);
+            wind.m_yAxisMinDegrees = LevelMake.Float(0f);
+            wind.m_yAxisMaxDegrees = LevelMake.Float(0f);
+            wind.m_yAxisDuration = LevelMake.Float(0f);
+            wind.m_zAxisMinDegrees = LevelMake.Float(-8f);
+            wind.m_zAxisMaxDegrees = LevelMake.Float(8f);
+            wind.m_zAxisDuration = LevelMake.Float(1.5f);
+            TimedDeactivator flight = balloon.AddComponent<TimedDeactivator>();
+            flight.m_timeToDeactivate = LevelMake.Float(8f);
+            flight.m_isPaused = GameAssets.Level.IsPaused;
+            balloon.AddComponent<ItemSpawner>().m_item = GameAssets.AmmoItem.GetComponent<Item>();
+            scenery.SetActive(true);
         }
 
         /// <summary>A destructible crate that always drops its item.</summary>
