@@ -55,12 +55,13 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
+            // As the engine: equal to the same object, destroyed or not, and to null once destroyed.
             Object o = other as Object;
-            if (o == null && other != null)
+            if (ReferenceEquals(o, null))
             {
-                return false;
+                return other == null && m_destroyed;
             }
-            return this == o;
+            return ReferenceEquals(this, o);
         }
 
         public override int GetHashCode()
