@@ -838,13 +838,15 @@ public partial class PrincipeEnfadado : Enemy
         m_isDead = true;
 
         // Any energy still left in each collision volume that changes the bar is reported to the
-        // boss panel, so the bar loses this phase's share on death (a normal column's volume does
-        // not change it). Every collider is expected to carry a PrincipeEnfadadoCollisionVolume.
+        // boss panel, so the bar loses this phase's share on death; a volume that does not change
+        // it is the column before it rolls (a normal column's volume holds 5000), whose rolling
+        // share of 250 is still on the bar. Every collider is expected to carry a
+        // PrincipeEnfadadoCollisionVolume.
         foreach (var collider in m_colliders)
         {
             var volumeColumn = collider.GetComponent<PrincipeEnfadadoCollisionVolume>();
-            var energy = volumeColumn.m_zone.m_energy;
-            if (energy > 0 && volumeColumn.m_changesEnergyBar)
+            var energy = volumeColumn.m_changesEnergyBar ? volumeColumn.m_zone.m_energy : 250;
+            if (energy > 0)
             {
                 energyPanel.OnDamageReceived(string.Empty, energy, energy, true);
             }

@@ -392,6 +392,7 @@ namespace Example
                     new MachineGunDwarf(marching) { m_position = new Vector3(8f, 0f, 16f) },
                 };
                 GameObject ballDwarf = Soldier<EnanoBolaListener>("EnanoBola", false);
+                ballDwarf.GetComponent<EnanoBolaListener>().m_enemy = ballDwarf.GetComponent<Enemy>();
                 p.m_dwarvesForDwarfsBall = new List<MachineGunDwarf>
                 {
                     new MachineGunDwarf(ballDwarf) { m_position = new Vector3(-3f, 0f, 15f) },

@@ -310,8 +310,8 @@ namespace Example
 
         /// <summary>
         /// The player's animator states. The animator stand-in has no transitions, so each action
-        /// state sets the "Idle" trigger on entry (leaving a frame later) and raises on entry and exit
-        /// the events its clip's animation events and the state graph would give.
+        /// state goes back to "Idle" at its clip's end through the example's StateTransition, and
+        /// raises on entry and exit the events its clip's animation events and the state graph would give.
         /// </summary>
         internal static RuntimeAnimatorController Controller(PlayerAssets p)
         {
@@ -329,12 +329,9 @@ namespace Example
 
         private static StateMachineBehaviour Leave()
         {
-            AutomaticAnimationParameterSetter setter = Asset<AutomaticAnimationParameterSetter>("Leave");
-            setter.m_setAtStateEnter = true;
-            setter.m_parameterState = true;
-            setter.m_boolParameters = new string[0];
-            setter.m_triggerParameters = new[] { "Idle" };
-            return setter;
+            StateTransition leave = Asset<StateTransition>("Leave");
+            leave.m_next = "Idle";
+            return leave;
         }
 
         private static StateMachineBehaviour Raise(GameEvent[] enter, GameEvent[] exit)

@@ -157,6 +157,7 @@ namespace Game.Tests
             IDamageable perfume = Object.FindObjectOfType<PrincipePerfume>().GetComponentInChildren<PrincipePerfumeVOlumeCOllision>();
             Assert.True(HitUntil(perfume, 10, () => GameAssets.Level.LevelEnded.Value, 40f));
             Assert.Equal(20000, GameAssets.Players[0].Score.Value);
+            Assert.Equal(-1, Points("PrincipeEnergyPanel"));
         }
     }
 }

@@ -97,7 +97,9 @@ namespace Game.Tests
             Assert.False(health.m_vulnerable);
             Assert.False(p.CanReact.Value);
             ReInput.StandInRelease(0, "Esquiva");
-            EngineLoop.Run(0.1f);
+            EngineLoop.Run(0.5f);
+            Assert.False(health.m_vulnerable);
+            EngineLoop.Run(0.15f);
             Assert.True(health.m_vulnerable);
             Assert.True(p.CanReact.Value);
 
@@ -116,7 +118,7 @@ namespace Game.Tests
             Enemy captor = UnityEngine.Object.FindObjectsOfType<Enemy>().Single(e => e.m_isAgarrando);
             EngineLoop.Run(0.2f);
             PlayerTests.BreakFree();
-            EngineLoop.Run(0.1f);
+            EngineLoop.Run(0.9f);
             Assert.False(p.IsCaught.Value);
             Assert.True(captor.m_haveBeginDie);
             Assert.True(p.CanMove.Value);
