@@ -230,6 +230,13 @@ namespace Example
                     m_tiempoParaVolverAEmpezar = boss != null ? "0" : "6",
                     m_generaEn = new GeneraEn { m_minuto = "0", m_segundo = boss != null ? "1" : "8", m_enemigo = "Enemigos/" + enemy.name + ".xml" },
                 },
+                // The wave's last spawner comes later than the level lasts, so the wave never ends
+                // and the level's event "Jefe" runs once, not again after each escort or the boss.
+                new Generador
+                {
+                    m_nombre = "FinDeOleada", m_minuto = "0", m_segundo = "0", m_posicion = "0 0 14", m_tiempoParaVolverAEmpezar = "0",
+                    m_generaEn = new GeneraEn { m_minuto = "99", m_segundo = "0", m_enemigo = "Enemigos/" + enemy.name + ".xml" },
+                },
             };
             setup.Enemies = GameAssets.Asset<EnemyGenerator>(name + "Waves", g => g.SetData(new GeneradoresData
             {

@@ -142,6 +142,11 @@ namespace Example
             LevelScene.Build(GameAssets.PrincipeLevel);
             Panels("Principe");
             CameraOrientation camera = Object.FindObjectOfType<CameraOrientation>();
+            // The columns stand indestructible until the angry prince pulls each out.
+            foreach (string column in new[] { "columna_01", "columna_02", "columna_03", "columna_rodante" })
+            {
+                GameObject.Find(column).GetComponent<DestructibleElement>().m_parameters.m_indestructible = true;
+            }
             // The three phases wait in the scene, each activating the next when it dies.
             GameObject perfume = Object.Instantiate(BossMake.PrincipePerfume(), new Vector3(0f, 0f, 16f), Quaternion.identity);
             GameObject enfadado = Object.Instantiate(BossMake.PrincipeEnfadado(), new Vector3(0f, 0f, 16f), Quaternion.identity);

@@ -117,6 +117,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABossWaveStaysOpenPastItsEscortsDeathAndTheLevelsEnd()
+        {
+            SceneBoss<Lenador>(GameAssets.LenadorLevelName);
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<Enemy>().Length > 1, 10f));
+            Object.FindObjectsOfType<Enemy>().First(e => !(e is Lenador)).KillEnemy(false);
+            EngineLoop.Run(1f);
+            // As the boss's death ends it; no new wave comes once the results have the cameras.
+            EventManager.Instance.EndLevel();
+            int errors = 0;
+            Application.LogCallback count = (text, stack, type) => errors += type == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += count;
+            EngineLoop.Run(20f);
+            Application.logMessageReceived -= count;
+            Assert.Equal(0, errors);
+        }
+
+        [Fact]
         public void ReinaLosesHerTowersThenCommandsHerSoldiersThenBreakDancesToHerDeath()
         {
             ReinaTorres towers = SceneBoss<ReinaTorres>(GameAssets.ReinaLevelName);
@@ -147,8 +164,10 @@ namespace Game.Tests
             Assert.Equal(5, Points("PrincipeEnergyPanel"));
 
             PrincipeEnfadado enfadado = Object.FindObjectOfType<PrincipeEnfadado>();
-            // Pulls out the first column and swings it.
+            // A stray shot leaves standing a column he has not pulled out; he pulls out the first and swings it.
+            GameObject.Find("columna_02").GetComponent<DestructibleElement>().TakeDamage(DamageType.Normal, 50);
             Assert.True(EngineLoop.RunUntil(() => GameObject.Find("columna_01") == null, 15f));
+            Assert.NotNull(GameObject.Find("columna_02"));
             IDamageable body = enfadado.GetComponentsInChildren<PrincipeEnfadadoCollisionVolume>().First(v => v.m_changesEnergyBar);
             Assert.True(HitUntil(body, 10, () => Object.FindObjectOfType<PrincipePerfume>() != null, 30f));
 

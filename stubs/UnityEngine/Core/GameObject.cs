@@ -189,9 +189,10 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
 
+        /// <summary>The object itself is always searched, active or not; only inactive children are left out unless asked for.</summary>
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
-            return SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+            return GetComponent(type) ?? SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         }
 
         public T[] GetComponentsInChildren<T>()
