@@ -1,6 +1,7 @@
 // The level's assets: the variables and events its objects share, each player's set, the player
-// characters, the enemies (the common one, the melee one, the thrower), the destructibles' items
-// and the data of the first level, of the other ordinary levels and of the control-test level.
+// characters, the enemies (the common one, the melee one, the throwers, the tutorial one, the ogre,
+// the explosive one), the destructibles' items and the data of the first level, of the other
+// ordinary levels and of the control-test level.
 // Each set is made on first use and made again once destroyed.
 using System.Collections.Generic;
 using PelvaNix;
@@ -76,6 +77,24 @@ namespace Example
         /// <summary>The enemy that stands and throws stones at the player.</summary>
         public static GameObject ThrowerEnemy => Shared("ThrowerEnemy", LevelMake.ThrowerEnemy);
 
+        /// <summary>Level1's first enemy: a common enemy that holds spawning and the clock in story mode while it lives.</summary>
+        public static GameObject TutorialZombie => Shared("TutorialZombie", LevelMake.TutorialZombie);
+
+        /// <summary>The ogre: a common enemy that guards where it is hit while its guard energy lasts.</summary>
+        public static GameObject Ogre => Shared("Ogre", LevelMake.Ogre);
+
+        /// <summary>A common enemy that explodes on death, hurting the enemies and crates around it.</summary>
+        public static GameObject ExplodingEnemy => Shared("ExplodingEnemy", LevelMake.ExplodingEnemy);
+
+        /// <summary>A thrower whose stone circles through the player and back, as a boomerang.</summary>
+        public static GameObject BoomerangThrower => Shared("BoomerangThrower", () => LevelMake.ThrowerEnemy<BoomerangEnemyProjectile>("ZombieBumeran", "boomerang", "1"));
+
+        /// <summary>A thrower whose stone the wind carries sideways on its way to the player.</summary>
+        public static GameObject WindThrower => Shared("WindThrower", () => LevelMake.ThrowerEnemy<WindEffectEnemyProjectile>("ZombieViento", null, "1"));
+
+        /// <summary>A thrower whose stone runs along the ground to the player.</summary>
+        public static GameObject ZigzagThrower => Shared("ZigzagThrower", () => LevelMake.ThrowerEnemy<ZigzagEnemyProjectile>("ZombieZigzag", "zigzag", "4"));
+
         /// <summary>The ammo pick-up the destructible drops (always).</summary>
         public static GameObject AmmoItem => Shared("AmmoItem", LevelMake.AmmoItem);
 
@@ -129,6 +148,8 @@ namespace Example
         public List<KeyValuePair<string, Vector3>> Destructibles = new List<KeyValuePair<string, Vector3>>();
         /// <summary>The item a crate drops instead of the ammo item, by the crate's name.</summary>
         public Dictionary<string, GameObject> DestructibleItems = new Dictionary<string, GameObject>();
+        /// <summary>The ordinary levels' scenery (LevelScene.Scenery): the barrel, the crates it shields, the balloon.</summary>
+        public bool Scenery;
     }
 
     /// <summary>The level's shared variables and events.</summary>
@@ -430,6 +451,7 @@ namespace Example
             body.center = new Vector3(0f, 1f, 0f);
             body.size = new Vector3(0.6f, 2f, 0.6f);
             Transform chest = Child(go, "Chest", new Vector3(0f, 1.3f, 0f)).transform;
+            Shadow(go, chest);
 
             PlayerStateManager state = Get<PlayerStateManager>(go);
             state.m_playerNumber = Int(p.Number);
@@ -542,6 +564,14 @@ namespace Example
             return go;
         }
 
+        /// <summary>The player's shadow on the ground, under the chest wherever the player goes.</summary>
+        private static void Shadow(GameObject player, Transform chest)
+        {
+            GameObject shadow = Child(player, "Shadow", new Vector3(0f, 0.02f, 0f));
+            shadow.AddComponent<SpriteRenderer>();
+            shadow.AddComponent<PlayerShadow>().m_transformToFollow = chest;
+        }
+
         private static GameObject Bullet()
         {
             GameObject go = Prefab("Bullet", 2);
@@ -597,10 +627,10 @@ namespace Example
             return go;
         }
 
-        /// <summary>The common enemy's data, filled through the game's own XML data types.</summary>
-        private static EnemyData EnemyData()
+        /// <summary>The common enemy's data (or, under another name, that of a kind built on it), filled through the game's own XML data types.</summary>
+        private static EnemyData EnemyData(string name = "ZombieComun")
         {
-            return EnemyData("ZombieComun", new ZombiIAData
+            return EnemyData(name, new ZombiIAData
             {
                 m_velocidad = "1",
                 m_velocidadAlCorrer = "2",
@@ -636,6 +666,39 @@ namespace Example
             return EnemyPrefab(EnemyData(), GameAssets.Level.GrabState);
         }
 
+        /// <summary>The tutorial enemy: the common enemy with TutorialEnemy, fields as Level1's scene sets them.</summary>
+        internal static GameObject TutorialZombie()
+        {
+            LevelAssets l = GameAssets.Level;
+            GameObject go = EnemyPrefab(EnemyData("ZombieTutorial"), l.GrabState);
+            TutorialEnemy tutorial = go.AddComponent<TutorialEnemy>();
+            tutorial.m_globalGameStats = GameAssets.GameStats;
+            tutorial.m_canSpawnEnemies = l.CanSpawnEnemies;
+            tutorial.m_canCountTime = l.CanCountTime;
+            return go;
+        }
+
+        /// <summary>The ogre: walks up and grabs as the common enemy does; its first 10 points of damage only make it guard.</summary>
+        internal static GameObject Ogre()
+        {
+            OgroEnemy ogre = EnemyPrefab<OgroEnemy>(EnemyData("ZombieOgro"), GameAssets.Level.GrabState).GetComponent<OgroEnemy>();
+            ogre.energiaCubrirse = 10;
+            ogre.m_tiempoEntreImpactos = 0.3f;
+            ogre.m_tiempoCubriendose = 1f;
+            return ogre.gameObject;
+        }
+
+        /// <summary>The explosive enemy: walks up and grabs; its death blows up what stands within 2.5 units.</summary>
+        internal static GameObject ExplodingEnemy()
+        {
+            ExplosiveEnemy enemy = EnemyPrefab<ExplosiveEnemy>(EnemyData("ZombieExplosivo"), GameAssets.Level.GrabState).GetComponent<ExplosiveEnemy>();
+            enemy.m_damageAtExplosion = Int(3);
+            enemy.m_explosionRadius = Float(2.5f);
+            enemy.m_explosionCenterOffset = new Vector3Reference { ConstantValue = new Vector3(0f, 1f, 0f) };
+            enemy.m_explosionLayerMask = LayerMask.GetMask("Enemies", "DestructibleEnvironment");
+            return enemy.gameObject;
+        }
+
         /// <summary>The melee enemy: walks up, runs the last stretch, strikes whoever is near, backs off and comes again.</summary>
         internal static GameObject MeleeEnemy()
         {
@@ -666,24 +729,37 @@ namespace Example
         /// <summary>The thrower: stands where it appears and throws a stone at the player every one to two seconds.</summary>
         internal static GameObject ThrowerEnemy()
         {
-            EnemyData data = EnemyData("ZombieLanzador", new ZombiIAData
+            return ThrowerEnemy<EnemyProyectile>("ZombieLanzador", null, "1");
+        }
+
+        /// <summary>A thrower whose stone is that kind of projectile, with the data's movement type and speed.</summary>
+        internal static GameObject ThrowerEnemy<T>(string name, string movement, string speed) where T : EnemyProyectile
+        {
+            return StoneThrower<T>(name, new ZombiIAData
             {
                 m_velocidad = "0",
                 m_detenerseAlRecibirDanyo = "false",
                 m_paradoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "true", m_mirarAlJugador = "true", m_rangoDeTiempoParaAtacar = "1 2" },
-            }, new ArmasZombieData
+            }, Asset<ParadoEnemyState>("Parado"), movement, speed);
+        }
+
+        /// <summary>An enemy that throws stones at the player: its animator's throw state launches the stone it holds.</summary>
+        internal static GameObject StoneThrower<T>(string name, ZombiIAData ia, EnemyState state, string movement = null, string speed = "1") where T : EnemyProyectile
+        {
+            EnemyData data = EnemyData(name, ia, new ArmasZombieData
             {
                 prop = "Piedra",
-                velocidadMovimientoProyectil = "1",
+                tipoDeMovimiento = movement,
+                velocidadMovimientoProyectil = speed,
                 anguloTiro = "20",
                 frameLanzarProp = "0",
                 m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0],
             });
             // The throw's animation length, which the clip would give.
             data.m_animations.m_launchProjectileDuration = 0.5f;
-            GameObject go = EnemyPrefab(data, Asset<ParadoEnemyState>("Parado"));
+            GameObject go = EnemyPrefab(data, state);
             RuntimeAnimatorController controller = new RuntimeAnimatorController();
-            controller.name = "ZombieLanzadorController";
+            controller.name = name + "Controller";
             controller.StandInAddState("Idle", AnimationClip.StandInCreate("Idle", 1f));
             controller.StandInAddState("LaunchProjectile", AnimationClip.StandInCreate("Lanzar", 0.5f), Asset<EnemyProjectileLauncher>("Lanzar"));
             go.GetComponent<Animator>().runtimeAnimatorController = controller;
@@ -694,20 +770,116 @@ namespace Example
             sphere.isTrigger = true;
             sphere.radius = 0.3f;
             stone.AddComponent<MeshRenderer>();
-            EnemyProyectile projectile = stone.AddComponent<EnemyProyectile>();
+            EnemyProyectile projectile = stone.AddComponent<T>();
             projectile.m_impactSound = GameAssets.Level.Damage;
             go.GetComponent<Enemy>().m_attackProp = stone;
             return go;
         }
 
+        /// <summary>The advancer (Avanzar): walks 6 m toward the player with short pauses, stops there and throws stones.</summary>
+        internal static GameObject AdvancingEnemy()
+        {
+            return StoneThrower<EnemyProyectile>("ZombieAvanzador", new ZombiIAData
+            {
+                m_velocidad = "1.5",
+                m_detenerseAlRecibirDanyo = "false",
+                m_avanzarBehaviourData = new IAZombieBehaviourData
+                {
+                    m_desplazamientoDeDestinoEnZ = "6", m_pararAlLlegarAlDestino = "true", m_puedePararse = "true",
+                    m_rangoDeTiempoParaPararse = "1 2", m_rangoDeTiempoDeEstarParado = "0.5 1", m_rangoDeTiempoParaAtacar = "2 3",
+                },
+            }, Asset<AvanzarEnemyState>("Avanzar"));
+        }
+
+        /// <summary>The crosser (Cruzar): walks from side to side with short pauses, throwing stones, and leaves after three crossings.</summary>
+        internal static GameObject CrossingEnemy()
+        {
+            return StoneThrower<EnemyProyectile>("ZombieCruzador", new ZombiIAData
+            {
+                m_velocidad = "2",
+                m_detenerseAlRecibirDanyo = "false",
+                m_cruzarBehaviourData = new IAZombieBehaviourData
+                {
+                    m_numeroDeVueltas = "3", m_limiteIzquierdaEnX = "4", m_limiteDerechaEnX = "4", m_puedePararse = "true",
+                    m_rangoDeTiempoParaPararse = "1.5 2.5", m_rangoDeTiempoDeEstarParado = "0.5 1", m_rangoDeTiempoParaAtacar = "2 3",
+                },
+            }, Asset<CruzarEnemyState>("Cruzar"));
+        }
+
+        /// <summary>The zigzagger (Zigzaguear): moves to a new spot near where it came, mounts, throws two stones, dismounts, and again.</summary>
+        internal static GameObject ZigzaggingEnemy()
+        {
+            GameObject go = StoneThrower<EnemyProyectile>("ZombieZigzagueante", new ZombiIAData
+            {
+                m_velocidad = "3",
+                m_detenerseAlRecibirDanyo = "false",
+                m_zigzaguearBehaviourData = new IAZombieBehaviourData
+                {
+                    m_tiempoDesmontado = "1", m_radio = "3", m_tiempoDePie = "1.5", m_numeroDeAtaquesDePie = "2", m_rangoDeTiempoParaAtacar = "0.5 1",
+                },
+            }, Asset<ZigzaguearEnemyState>("Zigzaguear"));
+            // The mounting animation's length, which the clip would give.
+            go.GetComponent<Enemy>().m_data.m_animations.m_mountDuration = 0.5f;
+            return go;
+        }
+
+        /// <summary>The crow (Cuervo): flies at the player and swoops, circles back over the stage, swoops once more and flies off.</summary>
+        internal static GameObject CrowEnemy()
+        {
+            EnemyData data = EnemyData("ZombieCuervo", new ZombiIAData
+            {
+                m_velocidad = "4", m_velocidadAlCorrer = "5", m_detenerseAlRecibirDanyo = "false",
+                m_cuervoBehaviourData = new IAZombieBehaviourData
+                {
+                    m_puedeAtacar = "false", m_altura = "1.5", m_distanciaParaAtacar = "2.5", m_numeroDeAtaques = "2", m_frameParaGolpear = "15", m_radioDeDanyo = "3",
+                },
+            }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
+            // The swoop's animation length, which the clip would give.
+            data.m_animations.m_chargeDuration = 1f;
+            return EnemyPrefab(data, GameAssets.Asset<CuervoEnemyState>("Cuervo", s => s.m_layerMask = LayerMask.GetMask("Player")));
+        }
+
+        /// <summary>The suicide runner (Suicide): runs at the player and explodes on reaching them; its fuse (EnemyAutodestroyer) kills it after 7 s.</summary>
+        internal static GameObject SuicideEnemy()
+        {
+            EnemyData data = EnemyData("ZombieSuicida", new ZombiIAData
+            {
+                m_velocidadAlCorrer = "2", m_detenerseAlRecibirDanyo = "false",
+                m_arremeterBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_mirarAlJugador = "true", m_explota = "true" },
+            }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
+            SuicideEnemyState state = Asset<SuicideEnemyState>("Suicide");
+            state.m_particulasExplosion = Effect("ExplosionSuicida");
+            state.m_sonidoExplosion = GameAssets.Level.GrenadeBlast;
+            GameObject go = EnemyPrefab(data, state);
+            go.AddComponent<EnemyAutodestroyer>().m_timeToDestroy = 7f;
+            return go;
+        }
+
+        /// <summary>The scared one (Asustado): walks up in front of the player, then runs about madly for 6 s and runs off.</summary>
+        internal static GameObject ScaredEnemy()
+        {
+            EnemyData data = EnemyData("ZombieAsustado", new ZombiIAData
+            {
+                m_velocidad = "1.5", m_velocidadAlCorrer = "4", m_detenerseAlRecibirDanyo = "false",
+                m_asustadoBehaviourData = new IAZombieBehaviourData { m_puedeAtacar = "false", m_tiempoParaIrse = "6" },
+            }, new ArmasZombieData { m_zonasDeImpactoNecesariasParaDisparar = new ZonaDeImpactoNEcesariaParaDisparar[0] });
+            return EnemyPrefab(data, GameAssets.Asset<AsustadoEnemyState>("Asustado", s => s.m_layerMask = LayerMask.GetMask("Player")));
+        }
+
         /// <summary>An enemy prefab from its data and first state, with one vital body volume.</summary>
         internal static GameObject EnemyPrefab(EnemyData data, EnemyState state)
+        {
+            return EnemyPrefab<Enemy>(data, state);
+        }
+
+        /// <summary>The same, with that kind of Enemy component.</summary>
+        internal static GameObject EnemyPrefab<T>(EnemyData data, EnemyState state) where T : Enemy
         {
             LevelAssets l = GameAssets.Level;
             GameObject go = Prefab(data.name, 11);
             go.AddComponent<Animator>();
             go.AddComponent<AudioSource>();
-            Enemy enemy = go.AddComponent<Enemy>();
+            Enemy enemy = go.AddComponent<T>();
             enemy.m_debug = true;
             enemy.m_data = data;
             enemy.m_currentIaData = data.m_ia;
@@ -821,7 +993,19 @@ namespace Example
                 foreach (SpawnerInstance spawner in group.m_spawners)
                 {
                     spawner.m_enemyPrefab = spawner.m_enemyData == "ZombieGolpeador" ? GameAssets.MeleeEnemy
-                        : spawner.m_enemyData == "ZombieLanzador" ? GameAssets.ThrowerEnemy : GameAssets.CommonEnemy;
+                        : spawner.m_enemyData == "ZombieLanzador" ? GameAssets.ThrowerEnemy
+                        : spawner.m_enemyData == "ZombieTutorial" ? GameAssets.TutorialZombie
+                        : spawner.m_enemyData == "ZombieOgro" ? GameAssets.Ogre
+                        : spawner.m_enemyData == "ZombieExplosivo" ? GameAssets.ExplodingEnemy
+                        : spawner.m_enemyData == "ZombieBumeran" ? GameAssets.BoomerangThrower
+                        : spawner.m_enemyData == "ZombieViento" ? GameAssets.WindThrower
+                        : spawner.m_enemyData == "ZombieAvanzador" ? GameAssets.Shared("ZombieAvanzador", AdvancingEnemy)
+                        : spawner.m_enemyData == "ZombieCruzador" ? GameAssets.Shared("ZombieCruzador", CrossingEnemy)
+                        : spawner.m_enemyData == "ZombieZigzagueante" ? GameAssets.Shared("ZombieZigzagueante", ZigzaggingEnemy)
+                        : spawner.m_enemyData == "ZombieCuervo" ? GameAssets.Shared("ZombieCuervo", CrowEnemy)
+                        : spawner.m_enemyData == "ZombieSuicida" ? GameAssets.Shared("ZombieSuicida", SuicideEnemy)
+                        : spawner.m_enemyData == "ZombieAsustado" ? GameAssets.Shared("ZombieAsustado", ScaredEnemy)
+                        : spawner.m_enemyData == "ZombieZigzag" ? GameAssets.ZigzagThrower : GameAssets.CommonEnemy;
                     spawner.m_activadores = spawner.m_activadores ?? new string[0];
                     spawner.m_desactivadores = spawner.m_desactivadores ?? new string[0];
                 }
@@ -877,24 +1061,61 @@ namespace Example
         internal static LevelSetup Level1()
         {
             LevelSetup setup = Stage("Level1", 1, 3f, Waves("Level1Waves",
-                new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Zombi1", 1f, 0f) } },
+                new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Zombi1", 1f, 0f, "ZombieTutorial") } },
                 new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi2", 0.5f, 0f), Spawner("Zombi3", 3f, 0f) } }));
             setup.Data.m_unlocksNewCharacter = true;
             setup.Data.m_characterSuitsState = GameAssets.PersistentData.m_charactersSuitsStates[1];
             return setup;
         }
 
-        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each.</summary>
+        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each, then (but in Level2) the level's own kinds and its KindWave.</summary>
         internal static LevelSetup Ordinary(int id)
         {
             string name = "Level" + id;
-            LevelSetup setup = Stage(name, id, 4f, Waves(name + "Waves",
+            Generador[] kinds = Kinds(id);
+            // Five kills by the third wave's end reach a target of 4 (the level ends); above them the
+            // kinds' wave and then the KindWave come.
+            LevelSetup setup = Stage(name, id, kinds.Length == 0 ? 4f : 6f + kinds.Length, Waves(name + "Waves", KindWave(id,
                 new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Golpeador1", 3f, -1f, "ZombieGolpeador"), Spawner("Lanzador1", 3.5f, 4f, "ZombieLanzador") } },
                 new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi1", 1f, 0f) } },
-                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } }));
+                new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } },
+                new Grupo { m_nombre = "Oleada4", m_generadores = kinds })));
             setup.Events.m_eventDatas = OrdinaryEvents(name);
             setup.PlayFirstEventAtStart = true;
+            setup.Scenery = true;
             return setup;
+        }
+
+        /// <summary>The enemy kinds an ordinary level brings in its fourth wave (Level2 none: it ends after the third).</summary>
+        internal static Generador[] Kinds(int id)
+        {
+            switch (id)
+            {
+                case 4: return new[] { Spawner("Ogro1", 1f, 0f, "ZombieOgro") };
+                case 5: return new[] { Spawner("Bumeran1", 1f, 3f, "ZombieBumeran") };
+                case 7: return new[] { Spawner("Explosivo1", 1f, 0f, "ZombieExplosivo"), Spawner("Zombi3", 1.5f, 1.5f) };
+                case 8: return new[] { Spawner("Viento1", 1f, 3f, "ZombieViento") };
+                case 10: return new[] { Spawner("Zigzag1", 1f, 3f, "ZombieZigzag") };
+                case 11: return new[] { Spawner("Ogro1", 1f, -2f, "ZombieOgro"), Spawner("Explosivo1", 2f, 2f, "ZombieExplosivo") };
+                default: return new Generador[0];
+            }
+        }
+
+        /// <summary>The kind of enemy, by its state asset, that each ordinary level but Level2 brings in a wave after its Kinds.</summary>
+        private static readonly Dictionary<int, string> s_levelKinds = new Dictionary<int, string>
+        {
+            { 4, "ZombieAvanzador" }, { 5, "ZombieCruzador" }, { 7, "ZombieZigzagueante" }, { 8, "ZombieCuervo" }, { 10, "ZombieSuicida" }, { 11, "ZombieAsustado" },
+        };
+
+        /// <summary>A level's waves, then one more with two enemies of the kind s_levelKinds gives the level, if any.</summary>
+        private static Grupo[] KindWave(int id, params Grupo[] waves)
+        {
+            if (!s_levelKinds.TryGetValue(id, out string kind))
+            {
+                return waves;
+            }
+            Grupo wave = new Grupo { m_nombre = "Oleada5", m_generadores = new[] { Spawner(kind + "1", 1f, 3f, kind), Spawner(kind + "2", 2.5f, -3f, kind) } };
+            return new List<Grupo>(waves) { wave }.ToArray();
         }
 
         internal static LevelSetup TestControls()
