@@ -82,6 +82,7 @@ namespace Example
             logo.m_currentLanguage = GameAssets.CurrentLanguage;
 
             MainDialog main = MainDialog(m);
+            SuitsAnnouncement(m, main);
             ArcadeDialog arcade = Arcade(m);
             SelectCharacterDialog first = CharacterChoice(m, 1, arcade);
             SelectCharacterDialog second = CharacterChoice(m, 2, arcade);
@@ -141,6 +142,22 @@ namespace Example
                 Option<ExitGameOption>(main, "Salir"),
             };
             return main;
+        }
+
+        /// <summary>
+        /// "SuitsUnlockedAnnouncementPanel": the news of newly unlocked suits, shown by the main dialog's
+        /// SuitsUnlockmentChecker as the main dialog first opens; Confirm goes on to the main dialog.
+        /// </summary>
+        private static void SuitsAnnouncement(Menu m, MainDialog main)
+        {
+            GaleriaViewPanel panel = Dialog<GaleriaViewPanel>(m.Dialogs, "SuitsUnlockedAnnouncementPanel", Players.All);
+            panel.m_restartOnEnable = true;
+            Ui(panel.transform, "Message").AddComponent<Image>();
+            panel.m_options = new AUIOption[] { Navigates(Option<SimpleOption>(panel, "Aceptar"), "MainDialog") };
+
+            SuitsUnlockmentChecker checker = main.gameObject.AddComponent<SuitsUnlockmentChecker>();
+            GameAssets.Set(checker, "m_characterSuitsStates", GameAssets.CharacterSuits);
+            GameAssets.Set(checker, "m_levelStadistics", GameAssets.PersistentData.m_levelStatistics.ToArray());
         }
 
         /// <summary>"ConfirmHistoriaPanel": asks to go on with the saved story run (Confirm) or start anew (Back).</summary>

@@ -249,6 +249,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SuitsALevelUnlockedAreAnnouncedOnceAsTheMainDialogOpens()
+        {
+            LevelTests.StartLevel();
+            LevelTests.Hold("Pause", 0.05f);
+            LevelTests.Hold("Back", 0.05f);
+            Assert.True(EngineLoop.RunUntil(() => IsScene("MainMenu"), 4f));
+            EngineLoop.Run(0.5f);
+            Press("Back");
+            Assert.True(EngineLoop.RunUntil(() => Shown("SuitsUnlockedAnnouncementPanel"), 1.5f));
+            Press("Confirm");
+            Assert.True(Shown("MainDialog"));
+
+            ToMainDialog();
+            EngineLoop.Run(0.3f);
+            Assert.False(Shown("SuitsUnlockedAnnouncementPanel"));
+        }
+
+        [Fact]
         public void SettingsChangedInTheMenuAreSavedOnLeaving()
         {
             ToMainDialog();

@@ -12,6 +12,11 @@ namespace Velberen.ZPIW.UI
         [SerializeField] CharacterSuitsState[] m_characterSuitsStates;
         [SerializeField] LevelStadistics[] m_levelStadistics;
 
+        void Start()
+        {
+            AdvertiseIfNewSuitsUnlocked(GetComponentInParent<UIMainController>());
+        }
+
         void UnlockSuitsIfNecessary()
         {
             // A flag stays true only if the hero was earned on every level; with no levels listed,
