@@ -148,6 +148,8 @@ namespace Example
         public List<KeyValuePair<string, Vector3>> Destructibles = new List<KeyValuePair<string, Vector3>>();
         /// <summary>The item a crate drops instead of the ammo item, by the crate's name.</summary>
         public Dictionary<string, GameObject> DestructibleItems = new Dictionary<string, GameObject>();
+        /// <summary>The crates with a DestructibleActivator as ActivatorsAssigner leaves it: by the crate's name, the spawner it deactivates.</summary>
+        public Dictionary<string, string> Deactivators = new Dictionary<string, string>();
     }
 
     /// <summary>The level's shared variables and events.</summary>
@@ -688,6 +690,7 @@ namespace Example
             enemy.m_explosionRadius = Float(2.5f);
             enemy.m_explosionCenterOffset = new Vector3Reference { ConstantValue = new Vector3(0f, 1f, 0f) };
             enemy.m_explosionLayerMask = LayerMask.GetMask("Enemies", "DestructibleEnvironment");
+            enemy.m_destructibleADesactivar = Barricade;
             return enemy.gameObject;
         }
 
@@ -1074,6 +1077,11 @@ namespace Example
                 new Grupo { m_nombre = "Oleada4", m_generadores = kinds })));
             setup.Events.m_eventDatas = OrdinaryEvents(name);
             setup.PlayFirstEventAtStart = true;
+            if (id == 7)
+            {
+                setup.Destructibles.Add(new KeyValuePair<string, Vector3>(Barricade, new Vector3(6f, 1.5f, 8f)));
+                setup.Deactivators[Barricade] = "Zombi3";
+            }
             return setup;
         }
 
@@ -1084,12 +1092,23 @@ namespace Example
             {
                 case 4: return new[] { Spawner("Ogro1", 1f, 0f, "ZombieOgro") };
                 case 5: return new[] { Spawner("Bumeran1", 1f, 3f, "ZombieBumeran") };
-                case 7: return new[] { Spawner("Explosivo1", 1f, 0f, "ZombieExplosivo"), Spawner("Zombi3", 1.5f, 1.5f) };
+                case 7: return new[] { Spawner("Explosivo1", 1f, 0f, "ZombieExplosivo"), DeactivatedBy(Spawner("Zombi3", 1.5f, 1.5f), Barricade) };
                 case 8: return new[] { Spawner("Viento1", 1f, 3f, "ZombieViento") };
                 case 10: return new[] { Spawner("Zigzag1", 1f, 3f, "ZombieZigzag") };
                 case 11: return new[] { Spawner("Ogro1", 1f, -2f, "ZombieOgro"), Spawner("Explosivo1", 2f, 2f, "ZombieExplosivo") };
                 default: return new Generador[0];
             }
+        }
+
+        /// <summary>Level7's crate that deactivates the common enemy beside the explosive one, which names it.</summary>
+        internal const string Barricade = "Barricada";
+
+        /// <summary>A spawner that a destructible deactivates: it comes only while that one stands, and its enemy falls with it.</summary>
+        private static Generador DeactivatedBy(Generador spawner, string destructible)
+        {
+            spawner.m_activador = "";
+            spawner.m_desactivador = destructible;
+            return spawner;
         }
 
         /// <summary>The kind of enemy, by its state asset, that each ordinary level but Level2 brings in a wave after its Kinds.</summary>

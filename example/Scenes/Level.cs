@@ -133,6 +133,11 @@ namespace Example
                 setup.DestructibleItems.TryGetValue(element.Key, out GameObject item);
                 Destructible(destructibles, element.Key, element.Value, item ?? GameAssets.AmmoItem);
             }
+            foreach (System.Collections.Generic.KeyValuePair<string, string> deactivator in setup.Deactivators)
+            {
+                DestructibleActivator activator = destructibles.transform.Find(deactivator.Key).gameObject.AddComponent<DestructibleActivator>();
+                activator.m_spawnersToDesActivate = new System.Collections.Generic.List<string> { deactivator.Value };
+            }
             destructibles.SetActive(true);
 
             // The level object: LevelManager brings the event manager, spawner, timer and particle
@@ -176,6 +181,10 @@ namespace Example
             spawner.m_newEnemyGroup = l.NewEnemyGroup;
             spawner.m_updateCleanUpUI = l.CleanUpUpdated;
             spawner.m_destructibleActivators = new System.Collections.Generic.List<DestructibleActivator>();
+            foreach (DestructibleActivator activator in destructibles.GetComponentsInChildren<DestructibleActivator>())
+            {
+                activator.m_enemySpawner = spawner;
+            }
 
             TimerManager timerManager = level.GetComponent<TimerManager>();
             timerManager.m_currentTimer = l.CurrentTimer;

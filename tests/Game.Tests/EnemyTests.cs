@@ -138,6 +138,8 @@ namespace Game.Tests
                 }
                 // The ogre's guard takes its first 10 points.
                 Assert.Equal((level, name == "ZombieOgro" ? 13 : 3), (level, hits));
+                // Level7's explosive enemy notifies the crate it names, which tells the spawner to deactivate.
+                Assert.Equal((level, level == "Level7"), (level, UnityEngine.Object.FindObjectsOfType<DestructibleActivator>().Any(a => a.m_alreadyDeactivate)));
             }
         }
     }
