@@ -222,13 +222,9 @@ namespace Example
             });
         }
 
-        /// <summary>A card soldier (or a dwarf, see Enano): stands until its boss sends it to grab the player or to charge; 3 energy.</summary>
+        /// <summary>A card soldier: stands until its boss sends it to grab the player or to charge; 3 energy.</summary>
         private static GameObject Soldier<TListener>(string name, bool charger) where TListener : MonoBehaviour
         {
-            if (typeof(TListener) != typeof(CardSoldierListener))
-            {
-                return Enano<TListener>(name);
-            }
             IAZombieBehaviourData behaviour = new IAZombieBehaviourData
             {
                 m_puedeAtacar = "false", m_mirarAlJugador = "true", m_frameParaAgarrar = "30", m_distanciaParaAgarrar = "1.2", m_distanciaAgarrando = "0.8",
@@ -342,7 +338,7 @@ namespace Example
                 {
                     p.m_enanosAlNacer.Add(new PrincipeCelebracion.EnanoAlNacerInfo
                     {
-                        m_prefab = Soldier<_ZombiePanicInWonderland.Scripts.Entities.Enemies.Bosses.DwarveListener>("Enano" + (i + 1), false),
+                        m_prefab = Enano<_ZombiePanicInWonderland.Scripts.Entities.Enemies.Bosses.DwarveListener>("Enano" + (i + 1)),
                         m_position = new Vector3(i * 8f - 4f, 0f, 14f),
                     });
                 }
@@ -455,7 +451,7 @@ namespace Example
                     new MachineGunDwarf(marching) { m_position = new Vector3(-8f, 0f, 16f) },
                     new MachineGunDwarf(marching) { m_position = new Vector3(8f, 0f, 16f) },
                 };
-                GameObject ballDwarf = Soldier<EnanoBolaListener>("EnanoBola", false);
+                GameObject ballDwarf = Enano<EnanoBolaListener>("EnanoBola");
                 ballDwarf.GetComponent<EnanoBolaListener>().m_enemy = ballDwarf.GetComponent<Enemy>();
                 p.m_dwarvesForDwarfsBall = new List<MachineGunDwarf>
                 {
