@@ -1071,18 +1071,19 @@ namespace Example
             return setup;
         }
 
-        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each, then (but in Level2) the level's own kinds and its KindWave.</summary>
+        /// <summary>An ordinary level: a melee enemy with a thrower, then a common enemy, then one of each, then (but in Level2) the level's own kinds and its state kind.</summary>
         internal static LevelSetup Ordinary(int id)
         {
             string name = "Level" + id;
             Generador[] kinds = Kinds(id);
             // Five kills by the third wave's end reach a target of 4 (the level ends); above them the
-            // kinds' wave and then the KindWave come.
-            LevelSetup setup = Stage(name, id, kinds.Length == 0 ? 4f : 6f + kinds.Length, Waves(name + "Waves", KindWave(id,
+            // kinds' wave and then the state kind's wave come.
+            LevelSetup setup = Stage(name, id, kinds.Length == 0 ? 4f : 6f + kinds.Length, Waves(name + "Waves",
                 new Grupo { m_nombre = "Oleada1", m_generadores = new[] { Spawner("Golpeador1", 3f, -1f, "ZombieGolpeador"), Spawner("Lanzador1", 3.5f, 4f, "ZombieLanzador") } },
                 new Grupo { m_nombre = "Oleada2", m_generadores = new[] { Spawner("Zombi1", 1f, 0f) } },
                 new Grupo { m_nombre = "Oleada3", m_generadores = new[] { Spawner("Zombi2", 0.5f, 2f), Spawner("Golpeador2", 2.5f, -2f, "ZombieGolpeador") } },
-                new Grupo { m_nombre = "Oleada4", m_generadores = kinds })));
+                new Grupo { m_nombre = "Oleada4", m_generadores = kinds },
+                new Grupo { m_nombre = "Oleada5", m_generadores = StateKinds(id) }));
             setup.Events.m_eventDatas = OrdinaryEvents(name);
             setup.PlayFirstEventAtStart = true;
             setup.Scenery = true;
@@ -1126,15 +1127,14 @@ namespace Example
             { 4, "ZombieAvanzador" }, { 5, "ZombieCruzador" }, { 7, "ZombieZigzagueante" }, { 8, "ZombieCuervo" }, { 10, "ZombieSuicida" }, { 11, "ZombieAsustado" },
         };
 
-        /// <summary>A level's waves, then one more with two enemies of the kind s_levelKinds gives the level, if any.</summary>
-        private static Grupo[] KindWave(int id, params Grupo[] waves)
+        /// <summary>Two enemies of the kind s_levelKinds gives the level, if any.</summary>
+        private static Generador[] StateKinds(int id)
         {
             if (!s_levelKinds.TryGetValue(id, out string kind))
             {
-                return waves;
+                return new Generador[0];
             }
-            Grupo wave = new Grupo { m_nombre = "Oleada5", m_generadores = new[] { Spawner(kind + "1", 1f, 3f, kind), Spawner(kind + "2", 2.5f, -3f, kind) } };
-            return new List<Grupo>(waves) { wave }.ToArray();
+            return new[] { Spawner(kind + "1", 1f, 3f, kind), Spawner(kind + "2", 2.5f, -3f, kind) };
         }
 
         internal static LevelSetup TestControls()
