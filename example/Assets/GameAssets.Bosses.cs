@@ -93,7 +93,7 @@ namespace Example
                 f.m_posicionParaEmpezarBombardeo = new Vector3(0f, 6f, 30f);
                 f.m_posicionFinalBombardeo = new Vector3(0f, 4f, -10f);
                 f.m_proyectilesDeBombardeoPorSegundo = 4f;
-                f.m_rangoZParaLanzarProyectiles = new Vector2(2f, 14f);
+                f.m_rangoZParaLanzarProyectiles = new Vector2(2f, 13.2f);
                 f.m_posicionIzquierdaLanzamientoHuevos = new Vector3(-20f, 6f, 12f);
                 f.m_posicionDerechaLanzamientoHuevos = new Vector3(20f, 6f, 12f);
                 f.m_speedRotationToBombardear = 60f;

@@ -103,7 +103,8 @@ namespace Game.Tests
         }
 
         /// <summary>Level1's tutorial enemy holds the clock and spawning; each ordinary level's own kind comes after the
-        /// other waves (killed at once here), attacks the player and falls to shots on its volume.</summary>
+        /// other waves (killed at once here), attacks the player and falls to shots on its volume; Level7's explosive enemy
+        /// takes its crate's common enemy with it.</summary>
         [Fact]
         public void TheLevelsOwnEnemyKindsComeAttackAndAreShotDown()
         {
@@ -138,9 +139,26 @@ namespace Game.Tests
                 }
                 // The ogre's guard takes its first 10 points.
                 Assert.Equal((level, name == "ZombieOgro" ? 13 : 3), (level, hits));
-                // Level7's explosive enemy notifies the crate it names, which tells the spawner to deactivate.
-                Assert.Equal((level, level == "Level7"), (level, UnityEngine.Object.FindObjectsOfType<DestructibleActivator>().Any(a => a.m_alreadyDeactivate)));
             }
+
+            // Level7's explosive enemy, shot down before Zombi3 is due, takes the crate Barricada out of the spawner's
+            // list: Zombi3's common enemy never comes.
+            EngineLoop.Reset();
+            Program.Start("Level7");
+            Enemy explosive = null;
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                explosive = Enemies().FirstOrDefault(e => e.m_data.name == "ZombieExplosivo");
+                Array.ForEach(Enemies(), e => { if (e != explosive) e.BeginDie("Die"); });
+                return explosive != null;
+            }, 30f));
+            IDamageable explosiveVolume = explosive.m_colliders[0].GetComponent<EnemyCollisionVolume>();
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                explosiveVolume.TakeDamage(DamageType.Normal, 1);
+                return explosive.m_haveBeginDie;
+            }, 0.4f));
+            Assert.False(EngineLoop.RunUntil(() => Enemies().Any(e => e.m_data.name == "ZombieComun"), 3f));
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Velberen.ZPIW.Entities
                 GameObject g = GameObject.Find(m_destructibleADesactivar);
                 if(g != null)
                 {
-                    g.GetComponent<DestructibleActivator>().CheckDesActivators();
+                    g.GetComponent<DestructibleActivator>().SetActivators();
                     
                     Debug.Log("Se desactiva " + g.name);
                 }
