@@ -102,6 +102,21 @@ namespace Game.Tests
             Assert.False(enemy.m_haveBeginDie);
         }
 
+        /// <summary>Starts the level and kills every enemy that comes until one of the named kind does.</summary>
+        private static Enemy StartLevelUntil(string level, string name)
+        {
+            EngineLoop.Reset();
+            Program.Start(level);
+            Enemy kind = null;
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                kind = Enemies().FirstOrDefault(e => e.m_data.name == name);
+                Array.ForEach(Enemies(), e => { if (e != kind) e.BeginDie("Die"); });
+                return kind != null;
+            }, 30f), level);
+            return kind;
+        }
+
         /// <summary>Level1's tutorial enemy holds the clock and spawning; each ordinary level's own kind comes after the
         /// other waves (killed at once here), attacks the player and falls to shots on its volume; Level7's explosive enemy
         /// takes its crate's common enemy with it.</summary>
@@ -119,15 +134,7 @@ namespace Game.Tests
 
             foreach ((string level, string name) in new[] { ("Level4", "ZombieOgro"), ("Level5", "ZombieBumeran"), ("Level7", "ZombieExplosivo"), ("Level8", "ZombieViento"), ("Level10", "ZombieZigzag") })
             {
-                EngineLoop.Reset();
-                Program.Start(level);
-                Enemy kind = null;
-                Assert.True(EngineLoop.RunUntil(() =>
-                {
-                    kind = Enemies().FirstOrDefault(e => e.m_data.name == name);
-                    Array.ForEach(Enemies(), e => { if (e != kind) e.BeginDie("Die"); });
-                    return kind != null;
-                }, 30f), level);
+                Enemy kind = StartLevelUntil(level, name);
                 IntVariable lives = GameAssets.Players[0].Lives;
                 int before = lives.Value;
                 Assert.True(EngineLoop.RunUntil(() => GameAssets.Players[0].IsCaught.Value || lives.Value < before, 20f), level);
@@ -143,15 +150,7 @@ namespace Game.Tests
 
             // Level7's explosive enemy, shot down before Zombi3 is due, takes the crate Barricada out of the spawner's
             // list: Zombi3's common enemy never comes.
-            EngineLoop.Reset();
-            Program.Start("Level7");
-            Enemy explosive = null;
-            Assert.True(EngineLoop.RunUntil(() =>
-            {
-                explosive = Enemies().FirstOrDefault(e => e.m_data.name == "ZombieExplosivo");
-                Array.ForEach(Enemies(), e => { if (e != explosive) e.BeginDie("Die"); });
-                return explosive != null;
-            }, 30f));
+            Enemy explosive = StartLevelUntil("Level7", "ZombieExplosivo");
             IDamageable explosiveVolume = explosive.m_colliders[0].GetComponent<EnemyCollisionVolume>();
             Assert.True(EngineLoop.RunUntil(() =>
             {
