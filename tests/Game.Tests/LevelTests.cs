@@ -62,6 +62,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWavesStartingSecondHoldsBackTheFirstEnemy()
+        {
+            EnemyGenerator waves = GameAssets.Level1.Enemies;
+            waves.m_segundoInicial = 3f;
+            try
+            {
+                StartLevel();
+                Assert.False(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Enemy>().Length > 0, 2.5f));
+                Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Enemy>().Length == 1, 2f));
+            }
+            finally
+            {
+                waves.m_segundoInicial = 0f;
+            }
+        }
+
+        [Fact]
         public void AimAxesMoveTheCrosshairAndShootingThroughItKillsTheEnemy()
         {
             StartLevel();

@@ -179,9 +179,6 @@ namespace PelvaNix.Managers
             m_listOfInactives = new List<SpawnerInstance>();
             m_groupHasEnded = false;
             m_canRespawnLoopingEnemies = true;
-            // The timer starts negative so the group's first spawner waits out the data's starting
-            // delay. PassNextGroup below sets it back to 0 whenever it accepts a new group.
-            m_currentTime = -m_spawnerData.m_segundoInicial;
             m_isInRandomessGroup = false;
             // Starts one before the chosen group, so the increment in PassNextLinealGroup lands
             // exactly on m_startingGroup. PassNextGroup also compares against this value to tell
@@ -204,6 +201,9 @@ namespace PelvaNix.Managers
             // Loads the first group before m_spawnerInitialized is set. Update stays idle until
             // both have happened.
             PassNextGroup();
+            // The timer starts negative so the group's first spawner waits out the data's starting
+            // delay. It is set after PassNextGroup, which resets it to 0 when it accepts a group.
+            m_currentTime = -m_spawnerData.m_segundoInicial;
             m_spawnerInitialized = true;
         }
 
