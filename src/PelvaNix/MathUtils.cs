@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 namespace PelvaNix
 {
@@ -61,7 +62,7 @@ namespace PelvaNix
             {
                 return 0;
             }
-            return float.Parse(text);
+            return float.Parse(text, CultureInfo.InvariantCulture);
         }
 
         public static int ParseTextInt(string text)
@@ -72,7 +73,7 @@ namespace PelvaNix
             }
             if (text.Contains("."))
             {
-                return (int)float.Parse(text);
+                return (int)float.Parse(text, CultureInfo.InvariantCulture);
             }
 
             return int.Parse(text);
@@ -113,7 +114,7 @@ namespace PelvaNix
 
         public static Color ParseTextColor(string text)
         {
-            Color result = new Color();
+            Color result = new Color(0f, 0f, 0f, 1f);
             string[] data = text.Split(' ');
             result.r = ParseTextFloat(data[0]);
             result.g = ParseTextFloat(data[1]);
