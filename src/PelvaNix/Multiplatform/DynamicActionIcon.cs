@@ -32,6 +32,7 @@ namespace PelvaNix.Multiplatform {
 
         void OnEnable() {
             // Subscribe to controller change events
+            ReInput.controllers.RemoveLastActiveControllerChangedDelegate(UpdateIconWithControllerChanges);
             ReInput.controllers.AddLastActiveControllerChangedDelegate(UpdateIconWithControllerChanges);
         }
 
