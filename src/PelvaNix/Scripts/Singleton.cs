@@ -132,7 +132,7 @@ namespace PelvaNix.Scripts
             T[] foundInstances = FindObjectsOfType<T>();
             int instanceCount = foundInstances.Length;
 
-            if (instanceCount > 1 && _instance != this)
+            if (instanceCount > 1 && _instance != null && _instance != this)
             {
                 Debug.LogWarning("[Singleton] Se destruye un duplicado de tipo " + typeof(T) + " al inicializarse en la escena");
                 _persistent = false;
