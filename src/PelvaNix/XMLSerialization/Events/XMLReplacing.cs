@@ -3,6 +3,7 @@ using UnityEngine;
 using Velberen.ZPIW.Entities;
 using Sirenix.OdinInspector;
 using System;
+using System.Text.RegularExpressions;
 
 namespace PelvaNix.XMLSerialization.Events
 {
@@ -39,8 +40,8 @@ namespace PelvaNix.XMLSerialization.Events
             // earlier entries is what later entries see.
             for (int i = 0; i < m_replacesData.Length; i++)
             {
-                outputData = outputData.Replace("<" + m_replacesData[i], "<ActionEvent type = \"" + m_replacesData[i] + "\"");
-                outputData = outputData.Replace("/" + m_replacesData[i], "/ActionEvent");
+                outputData = Regex.Replace(outputData, "<" + Regex.Escape(m_replacesData[i]) + "(?=[\\s/>])", m => "<ActionEvent type = \"" + m_replacesData[i] + "\"");
+                outputData = Regex.Replace(outputData, "</" + Regex.Escape(m_replacesData[i]) + "(?=\\s*>)", "</ActionEvent");
             }
 
             File.WriteAllText(m_outputPathWithName, outputData);
