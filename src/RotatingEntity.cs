@@ -28,12 +28,11 @@ public class RotatingEntity : MonoBehaviour
 
     void Update()
     {
-        // X and Z are measured from the world origin rather than from m_center; only Y follows the
-        // centre.
+        // X and Z are measured from m_center; Y follows the centre.
         transform.position = new Vector3(
-                                    m_radius * Mathf.Cos(m_currentAngle),
+                                    m_center.position.x + m_radius * Mathf.Cos(m_currentAngle),
                                     m_center.position.y,
-                                    m_radius * Mathf.Sin(m_currentAngle));
+                                    m_center.position.z + m_radius * Mathf.Sin(m_currentAngle));
 
         // With 2π rad/s at 60 fps the angle grows by about 0.105 radians per frame, and it is
         // never wrapped.
