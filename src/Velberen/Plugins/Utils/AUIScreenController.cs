@@ -82,6 +82,10 @@ namespace Velberen.Plugins.Utils
         /// </summary>
         public virtual void Show(IScreenProperties properties = null)
         {
+            if (properties != null)
+            {
+                m_properties = (T)properties;
+            }
             gameObject.SetActive(true);
             IsVisible = true;
             OnPropertiesSet();
@@ -104,8 +108,7 @@ namespace Velberen.Plugins.Utils
             }
             else
             {
-                IsVisible = false;
-                gameObject.SetActive(false);
+                OnAnimOutFinished();
             }
         }
     }
