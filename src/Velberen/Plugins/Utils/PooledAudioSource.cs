@@ -140,6 +140,8 @@ namespace Velberen.Plugins.Utils
         /// <param name="delay">Tiempo de retraso para la reproducción</param>
         public void PlayDelayed(float delay)
         {
+            m_source.DOKill();
+            m_source.volume = m_audioData.m_volume;
             //Aseguran que se reproducirá
             if (gameObject.activeInHierarchy == false)
             {
@@ -148,8 +150,7 @@ namespace Velberen.Plugins.Utils
 
             if(m_audioData.m_initialFadeTime > 0)
             {
-                // The fade always starts from 0 and goes up to the AudioData volume. A running
-                // fade-out tween is not killed and can compete with it.
+                // The fade always starts from 0 and goes up to the AudioData volume.
                 m_source.volume = 0f;
                 m_source.DOFade(m_audioData.m_volume, m_audioData.m_initialFadeTime);
             }
@@ -164,6 +165,8 @@ namespace Velberen.Plugins.Utils
         /// </summary>
         public void Play()
         {
+            m_source.DOKill();
+            m_source.volume = m_audioData.m_volume;
             //Aseguran que se reproducirá
             if (gameObject.activeInHierarchy == false)
             {
@@ -183,6 +186,8 @@ namespace Velberen.Plugins.Utils
         /// </summary>
         public void Unpause()
         {
+            m_source.DOKill();
+            m_source.volume = m_audioData.m_volume;
             //Aseguran que se reproducirá
             if (gameObject.activeInHierarchy == false)
             {
@@ -203,6 +208,8 @@ namespace Velberen.Plugins.Utils
         /// </summary>
         public void PlayOneShot()
         {
+            m_source.DOKill();
+            m_source.volume = m_audioData.m_volume;
             //Aseguran que se reproducirá
             if (gameObject.activeInHierarchy == false)
             {
