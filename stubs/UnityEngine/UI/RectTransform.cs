@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.RectTransform (engine, UI layout): a Transform with anchors, pivot and
-// size; rect and anchoredPosition are computed for real from the parent's rect.
+// size; rect and anchoredPosition are computed for real from the parent's rect. RectTransformUtility
+// tests a screen point against that rect.
 namespace UnityEngine
 {
     /// <summary>A Transform with a rectangle, placed by anchors and pivot inside its parent's rectangle.</summary>
@@ -62,6 +63,29 @@ namespace UnityEngine
             Rect pr = ParentRect();
             return new Vector2(pr.x + pr.width * Mathf.Lerp(m_anchorMin.x, m_anchorMax.x, m_pivot.x),
                                pr.y + pr.height * Mathf.Lerp(m_anchorMin.y, m_anchorMax.y, m_pivot.y));
+        }
+    }
+
+    /// <summary>Screen points tested against a RectTransform's rectangle.</summary>
+    public static class RectTransformUtility
+    {
+        /// <summary>With a camera the point's ray meets the rectangle's plane; without one the screen point is the world point.</summary>
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            Vector3 world = screenPoint;
+            if (cam != null)
+            {
+                Ray ray = cam.ScreenPointToRay(screenPoint);
+                Vector3 normal = rect.rotation * Vector3.forward;
+                float facing = Vector3.Dot(normal, ray.direction);
+                if (Mathf.Abs(facing) < 1e-6f)
+                {
+                    return false;
+                }
+                world = ray.origin + ray.direction * (Vector3.Dot(rect.position - ray.origin, normal) / facing);
+            }
+            Vector3 local = rect.InverseTransformPoint(world);
+            return rect.rect.Contains(new Vector2(local.x, local.y));
         }
     }
 }

@@ -97,7 +97,7 @@ namespace Velberen.Plugins.Utils
 
         private bool IntersectingWithSlider(Vector2 pointerPosition)
         {
-            return m_sliderBackground.rect.Contains(Camera.main.ScreenToWorldPoint(pointerPosition));
+            return RectTransformUtility.RectangleContainsScreenPoint(m_sliderBackground, pointerPosition, Camera.main);
         }
     }
 }
