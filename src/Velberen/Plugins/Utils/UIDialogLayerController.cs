@@ -59,7 +59,7 @@ namespace Velberen.Plugins.Utils
         {
             if (m_history.Count > 0)
             {
-                return (m_history.ToList()[m_history.Count - 1] as AUIScreenController<IScreenProperties>).name.Equals(dialogId);
+                return (m_history.Peek() as AUIScreenController<IScreenProperties>).name.Equals(dialogId);
             }
 
             return false;
