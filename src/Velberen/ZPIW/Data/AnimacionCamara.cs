@@ -3,6 +3,7 @@ using Velberen.ZPIW.Utils;
 using UnityEngine;
 using PelvaNix.XMLSerialization.Events;
 using PelvaNix;
+using System.Linq;
 
 namespace Velberen.ZPIW.Data
 {
@@ -69,8 +70,8 @@ namespace Velberen.ZPIW.Data
             if (!string.IsNullOrEmpty(m_nombreFicheroDeAnimacion)) 
             { 
                 // Takes the text before the first '.' and then the segment after the first '/', so
-                // "Carpeta/Clip.fbx" looks up "Clip". A name with no '/' throws on the index.
-                m_animacion = container.Find(m_nombreFicheroDeAnimacion.Split('.')[0].Split('/')[1]);
+                // "Carpeta/Clip.fbx" looks up "Clip". A name with no '/' uses the whole text before the '.'.
+                m_animacion = container.Find(m_nombreFicheroDeAnimacion.Split('.')[0].Split('/').Take(2).Last());
             }
             else
             {

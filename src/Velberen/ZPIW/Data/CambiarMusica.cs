@@ -4,6 +4,7 @@ using Velberen.ZPIW.Utils;
 using PelvaNix;
 using PelvaNix.XMLSerialization.Events;
 using UnityEngine;
+using System.Linq;
 
 namespace Velberen.ZPIW.Data
 {
@@ -72,7 +73,7 @@ namespace Velberen.ZPIW.Data
         public override void SetAudioClip(AudioClipsContainer container)
         {
             if (!string.IsNullOrEmpty(m_nombreFicheroAudio))
-                m_audio = container.Find(m_nombreFicheroAudio.Split('.')[0].Split('/')[1]);
+                m_audio = container.Find(m_nombreFicheroAudio.Split('.')[0].Split('/').Take(2).Last());
             else
                 Debug.Log("Evento CambiarMusica '" + base.name + "' no tiene nombre de fichero");
         }

@@ -5,6 +5,7 @@ using Velberen.ZPIW.Utils;
 using Sirenix.OdinInspector;
 
 using System;
+using System.Linq;
 
 using UnityEngine;
 
@@ -141,7 +142,7 @@ namespace Velberen.ZPIW.Data
         public override void SetAnimation(AnimationClipsContainer container)
         {
             if (!String.IsNullOrEmpty(this.m_nombreAnimacion))
-                m_animacion = container.Find(this.m_nombreAnimacion.Split('.')[0].Split('/')[1]);
+                m_animacion = container.Find(this.m_nombreAnimacion.Split('.')[0].Split('/').Take(2).Last());
             else
             {
                 m_animacion = null;

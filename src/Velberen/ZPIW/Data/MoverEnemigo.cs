@@ -4,6 +4,7 @@ using PelvaNix.XMLSerialization.Events;
 using PelvaNix;
 using Velberen.ZPIW.Utils;
 using Sirenix.OdinInspector;
+using System.Linq;
 
 namespace Velberen.ZPIW.Data
 {
@@ -143,12 +144,12 @@ namespace Velberen.ZPIW.Data
         public override void SetAnimation(AnimationClipsContainer container)
         {
             if (!string.IsNullOrEmpty(m_animacionDeMoverseNombre))
-                m_animacionDeMoverse = container.Find(m_animacionDeMoverseNombre.Split('.')[0].Split('/')[1]);
+                m_animacionDeMoverse = container.Find(m_animacionDeMoverseNombre.Split('.')[0].Split('/').Take(2).Last());
             else
                 Debug.LogWarning("Evento MoverEnemigo '" + name + "' no tiene nombre en AnimacionDeMoverse");
 
             if (!string.IsNullOrEmpty(m_animacionDeParadoNombre))
-                m_animacionDeParado = container.Find(m_animacionDeParadoNombre.Split('.')[0].Split('/')[1]);
+                m_animacionDeParado = container.Find(m_animacionDeParadoNombre.Split('.')[0].Split('/').Take(2).Last());
             else
                 Debug.LogWarning("Evento OrientarEnemigo '" + name + "' no tiene nombre en AnimacionDeParado");
         }

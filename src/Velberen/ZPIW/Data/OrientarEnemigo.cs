@@ -4,6 +4,7 @@ using PelvaNix.XMLSerialization.Events;
 using PelvaNix;
 using Velberen.ZPIW.Utils;
 using Sirenix.OdinInspector;
+using System.Linq;
 
 namespace Velberen.ZPIW.Data
 {
@@ -116,12 +117,12 @@ namespace Velberen.ZPIW.Data
         public override void SetAnimation(AnimationClipsContainer container)
         {
             if (!string.IsNullOrEmpty(m_nombreAnimacionDeGirar))
-                m_animacionDeGirar = container.Find(m_nombreAnimacionDeGirar.Split('.')[0].Split('/')[1]);
+                m_animacionDeGirar = container.Find(m_nombreAnimacionDeGirar.Split('.')[0].Split('/').Take(2).Last());
             else
                 Debug.LogWarning("Evento OrientarEnemigo '" + name + "' no tiene nombre en AnimacionDeGirar");
 
             if (!string.IsNullOrEmpty(m_nombreAnimacionDeParado))
-                m_animacionDeParado = container.Find(m_nombreAnimacionDeParado.Split('.')[0].Split('/')[1]);
+                m_animacionDeParado = container.Find(m_nombreAnimacionDeParado.Split('.')[0].Split('/').Take(2).Last());
             else
                 Debug.LogWarning("Evento OrientarEnemigo '" + name + "' no tiene nombre en AnimacionDeParado");
         }

@@ -5,6 +5,7 @@ using PelvaNix;
 using Velberen.ZPIW.Utils;
 using Velberen.Plugins.Utils;
 using Velberen.Plugins.Data;
+using System.Linq;
 
 namespace Velberen.ZPIW.Data
 {
@@ -121,7 +122,7 @@ namespace Velberen.ZPIW.Data
         public override void SetAudioClip(AudioClipsContainer container)
         {
             if (!string.IsNullOrEmpty(m_nombreSonido))
-                m_sonido = container.Find(m_nombreSonido.Split('.')[0].Split('/')[1]);
+                m_sonido = container.Find(m_nombreSonido.Split('.')[0].Split('/').Take(2).Last());
             else
                 Debug.LogWarning("Evento Sonido '" + name + "' no tiene nombre de fichero");
         }
