@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 using System;
+using System.Globalization;
 
 namespace Velberen.ZPIW.Data
 {
@@ -42,12 +43,14 @@ namespace Velberen.ZPIW.Data
             if (data.m_loop == "true" || data.m_loop == "1")
                 m_loop = true;
             m_offset = new Vector2();
-            // The offset is read as "x y" split on single spaces; a single value makes index 1
-            // throw.
+            // The offset is read as "x y" split on whitespace; a missing value stays 0.
             if (data.m_offset != null)
             {
-                Single.TryParse(data.m_offset.Split(' ')[0], out m_offset.x);
-                Single.TryParse(data.m_offset.Split(' ')[1], out m_offset.y);
+                string[] parts = data.m_offset.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length > 0)
+                    Single.TryParse(parts[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_offset.x);
+                if (parts.Length > 1)
+                    Single.TryParse(parts[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_offset.y);
             }
         }
         #endregion
