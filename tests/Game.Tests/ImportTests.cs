@@ -252,6 +252,26 @@ namespace Game.Tests
             Assert.Equal(("hueso", 2), (enemy.m_weapons.prop, enemy.m_weapons.energiaProyectil));
         }
 
+        /// <summary>The data's dot decimals read the same on a machine whose culture writes a comma.</summary>
+        [Fact]
+        public void DotDecimals_ReadTheSameUnderACommaCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+            try
+            {
+                XMLImporters importers = Importers();
+                CutScene cutScene = Import<CutScene>(importers.m_cutScenes, "CreateCutSceneFromXML", "CutScene.xml");
+                Assert.Equal(new Vector2(0.5f, -1f), cutScene.m_offset);
+                Assert.Equal(0.5f, cutScene.m_tracks.OfType<Fade>().Single().m_duracion);
+                Assert.Equal(1.5f, Import<EnemyData>(importers.m_enemies, "CreateEnemyDataFromXML", "Enemy.xml").m_scale);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void XmlRewrite_TurnsActionTagsIntoActionEvents()
         {

@@ -175,7 +175,7 @@ namespace Velberen.ZPIW.Data
                 return 0;
             }
 
-            return float.Parse(text);
+            return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
