@@ -29,21 +29,22 @@ namespace Velberen.ZPIW.Data
                     return;
                 }
 
-                // A Renderer on the object itself takes priority; sprites in children are used
+                // A non-sprite Renderer on the object itself takes priority; sprites are used
                 // only when it has none.
                 m_renderer = AffectedObject.GetComponent<Renderer>();
-                if(m_renderer != null)
+                if(m_renderer != null && !(m_renderer is SpriteRenderer))
                 {
-                    // Original colours are stored here, but shared material changes still affect
-                    // every object using those materials.
+                    // Original colours are stored here; only this renderer's own material
+                    // instances are changed.
                     m_defaultColors = new System.Collections.Generic.List<Color>();
-                    for(int i = 0; i < m_renderer.sharedMaterials.Length; i++)
+                    Material[] materials = m_renderer.materials;
+                    for(int i = 0; i < materials.Length; i++)
                     {
-                        m_defaultColors.Add(m_renderer.sharedMaterials[i].color);
+                        m_defaultColors.Add(materials[i].color);
                         // The colour is set to the start value before the tween, so the fade
                         // always begins at m_initial.
-                        m_renderer.sharedMaterials[i].color = m_initial;
-                        m_renderer.sharedMaterials[i].DOColor(m_final,(float)playable.GetDuration());
+                        materials[i].color = m_initial;
+                        materials[i].DOColor(m_final,(float)playable.GetDuration());
                     }
                 }
                 else
