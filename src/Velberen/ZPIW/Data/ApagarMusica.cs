@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -14,7 +15,7 @@ namespace Velberen.ZPIW.Data
         {
             base.SetData(data);
             // An empty or unparseable value leaves the fade time at 0.
-            float.TryParse(data.m_tiempoInterpolacion, out m_tiempoInterpolacion);
+            float.TryParse(data.m_tiempoInterpolacion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_tiempoInterpolacion);
         }
     }
 }

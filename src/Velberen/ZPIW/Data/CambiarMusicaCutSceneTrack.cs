@@ -1,3 +1,4 @@
+using System.Globalization;
 using Velberen.Plugins.Data;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW.Utils;
@@ -21,7 +22,7 @@ namespace Velberen.ZPIW.Data
             // Only "true" or "1" turn looping on; any other text keeps the existing value.
             if (data.m_loop == "true" || data.m_loop == "1")
                 m_loop = true;
-            float.TryParse(data.m_tiempoInterpolacion, out m_tiempoInterpolacion);
+            float.TryParse(data.m_tiempoInterpolacion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_tiempoInterpolacion);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -15,7 +16,7 @@ namespace Velberen.ZPIW.Data
         public virtual void SetData(CutSceneTrackRawData data)
         {
             // Unparseable or missing text leaves m_delta at 0.
-            float.TryParse(data.m_delta, out m_delta);
+            float.TryParse(data.m_delta, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_delta);
         }
         #endregion
     }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -31,7 +32,7 @@ namespace Velberen.ZPIW.Data
 
             }
             // Duration is 0 when the text does not parse.
-            float.TryParse(data.m_duracion, out m_duracion);
+            float.TryParse(data.m_duracion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_duracion);
         }
     }
 }

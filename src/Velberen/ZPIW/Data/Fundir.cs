@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -23,20 +24,20 @@ namespace Velberen.ZPIW.Data
             {
                 // Each colour needs four space-separated values "r g b a"; fewer make the indexing
                 // throw, and a value that fails to parse becomes 0.
-                float.TryParse(data.m_inicio.Split(' ')[0], out m_inicio.r);
-                float.TryParse(data.m_inicio.Split(' ')[1], out m_inicio.g);
-                float.TryParse(data.m_inicio.Split(' ')[2], out m_inicio.b);
-                float.TryParse(data.m_inicio.Split(' ')[3], out m_inicio.a);
+                float.TryParse(data.m_inicio.Split(' ')[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_inicio.r);
+                float.TryParse(data.m_inicio.Split(' ')[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_inicio.g);
+                float.TryParse(data.m_inicio.Split(' ')[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_inicio.b);
+                float.TryParse(data.m_inicio.Split(' ')[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_inicio.a);
             }
             m_final = Color.black;
             if (data.m_final != null)
             {
-                float.TryParse(data.m_final.Split(' ')[0], out m_final.r);
-                float.TryParse(data.m_final.Split(' ')[1], out m_final.g);
-                float.TryParse(data.m_final.Split(' ')[2], out m_final.b);
-                float.TryParse(data.m_final.Split(' ')[3], out m_final.a);
+                float.TryParse(data.m_final.Split(' ')[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_final.r);
+                float.TryParse(data.m_final.Split(' ')[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_final.g);
+                float.TryParse(data.m_final.Split(' ')[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_final.b);
+                float.TryParse(data.m_final.Split(' ')[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_final.a);
             }
-            float.TryParse(data.m_duracion, out m_duracion);
+            float.TryParse(data.m_duracion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_duracion);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -15,7 +16,7 @@ namespace Velberen.ZPIW.Data
         {
             base.SetData(data);
             m_nombre = data.m_nombre;
-            float.TryParse(data.m_profundidad, out m_profundidad);
+            float.TryParse(data.m_profundidad, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_profundidad);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -23,16 +24,16 @@ namespace Velberen.ZPIW.Data
             // Missing bounds keep their earlier values rather than resetting to zero.
             if (data.m_minimo != null)
             {
-                float.TryParse(data.m_minimo.Split(' ')[0], out m_minimo.x);
-                float.TryParse(data.m_minimo.Split(' ')[1], out m_minimo.y);
+                float.TryParse(data.m_minimo.Split(' ')[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_minimo.x);
+                float.TryParse(data.m_minimo.Split(' ')[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_minimo.y);
             }
             if (data.m_maximo != null)
             {
-                float.TryParse(data.m_maximo.Split(' ')[0], out m_maximo.x);
-                float.TryParse(data.m_maximo.Split(' ')[1], out m_maximo.y);
+                float.TryParse(data.m_maximo.Split(' ')[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_maximo.x);
+                float.TryParse(data.m_maximo.Split(' ')[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_maximo.y);
             }
-            float.TryParse(data.m_frecuencia, out m_frecuencia);
-            float.TryParse(data.m_duracion, out m_duracion);
+            float.TryParse(data.m_frecuencia, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_frecuencia);
+            float.TryParse(data.m_duracion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_duracion);
             // The same seed gives the same noise path; an unparseable seed becomes 0.
             int.TryParse(data.m_semilla, out m_semilla);
         }

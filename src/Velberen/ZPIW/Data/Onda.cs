@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -19,10 +20,10 @@ namespace Velberen.ZPIW.Data
         {
             base.SetData(data);
             m_nombre = data.m_nombre;
-            float.TryParse(data.m_frecuencia, out m_frecuencia);
-            float.TryParse(data.m_amplitud, out m_amplitud);
-            float.TryParse(data.m_offset, out m_offset);
-            float.TryParse(data.m_duracion, out m_duracion);
+            float.TryParse(data.m_frecuencia, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_frecuencia);
+            float.TryParse(data.m_amplitud, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_amplitud);
+            float.TryParse(data.m_offset, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_offset);
+            float.TryParse(data.m_duracion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_duracion);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -17,8 +18,8 @@ namespace Velberen.ZPIW.Data
         {
             base.SetData(data);
             m_nombre = data.m_nombre;
-            float.TryParse(data.m_frecuencia, out m_frecuencia);
-            float.TryParse(data.m_duracion, out m_duracion);
+            float.TryParse(data.m_frecuencia, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_frecuencia);
+            float.TryParse(data.m_duracion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_duracion);
             // Only "true" or "1" turn the flag on; otherwise it stays false.
             if (data.m_mostrarAlAcabar == "true" || data.m_mostrarAlAcabar == "1")
                 m_mostrarAlAcabar = true;
