@@ -94,9 +94,12 @@ namespace Velberen.ZPIW.Data
 
         public void PrepareLevelForReloading()
         {
-            // Steps back one so the next call reloads the same level. It does not wrap, so after
-            // index 0 it becomes -1.
+            // Steps back one so the next call reloads the same level. After index 0 it wraps to
+            // the last entry.
             m_nextLevelToLoad--;
+
+            if (m_nextLevelToLoad < 0)
+                m_nextLevelToLoad = m_levelsInfo.Count - 1;
         }
 
         public void PrepareForReturnToMainMenu()
