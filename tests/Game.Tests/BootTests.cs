@@ -111,7 +111,7 @@ namespace Game.Tests
             Assert.InRange(zombie.GetChild(0).GetComponent<SpriteRenderer>().color.a, 0.2f, 0.9f);
             Assert.Equal(-1f, zombie.localPosition.z);
             At(3.1);
-            Assert.True(zombie.localPosition.y < -0.1f);
+            Assert.InRange(zombie.localPosition.y, 0.1f, 0.5f);
             Assert.NotEqual(Vector3.zero, picture.transform.localPosition);
             At(4.9);
             Assert.True(zombie.localScale.x > 1.05f && zombie.localEulerAngles.z > 5f);

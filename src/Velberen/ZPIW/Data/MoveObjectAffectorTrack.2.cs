@@ -20,6 +20,7 @@ namespace Velberen.ZPIW.Data
 
         private Transform m_transform;
         private float m_currentTime;
+        private float m_lastY = 0f;
         private bool m_started = false;
 
         public override void OnBehaviourPlay(Playable playable, FrameData info)
@@ -74,7 +75,8 @@ namespace Velberen.ZPIW.Data
             float y = Mathf.Sin(m_offset + m_currentTime * m_frequency) * m_amplitude;
 
             // Aqui recoges el valor en cada frame                        
-            m_transform.position -= new Vector3(0f, y, 0f);            
+            m_transform.position -= new Vector3(0f, y - m_lastY, 0f);
+            m_lastY = y;
 
             m_currentTime += deltaTime;
         }
