@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -18,21 +19,21 @@ namespace Velberen.ZPIW.Data
         {
             base.SetData(data);
             m_nombre = data.m_nombre;
-            float.TryParse(data.m_velocidad, out m_velocidad);
+            float.TryParse(data.m_velocidad, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_velocidad);
 
             // Both vectors default to zero; each needs "x y" with a single space between values.
             m_relativo = new Vector2();
             if (data.m_relativo != null)
             {
-                float.TryParse(data.m_relativo.Split(' ')[0], out m_relativo.x);
-                float.TryParse(data.m_relativo.Split(' ')[1], out m_relativo.y);
+                float.TryParse(data.m_relativo.Split(' ')[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_relativo.x);
+                float.TryParse(data.m_relativo.Split(' ')[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_relativo.y);
             }
 
             m_final = new Vector2();
             if (data.m_final != null)
             {
-                float.TryParse(data.m_final.Split(' ')[0], out m_final.x);
-                float.TryParse(data.m_final.Split(' ')[1], out m_final.y);
+                float.TryParse(data.m_final.Split(' ')[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_final.x);
+                float.TryParse(data.m_final.Split(' ')[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_final.y);
             }
         }
     }
