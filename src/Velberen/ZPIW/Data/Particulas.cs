@@ -96,6 +96,8 @@ namespace Velberen.ZPIW.Data
                     particle.transform.position = position;
                 }
 
+                particle.transform.rotation = Quaternion.Euler(m_pitch, m_yaw, m_roll);
+
                 // Assumes every pooled particle prefab carries a ParticleSystemInstance component.
                 particle.GetComponent<ParticleSystemInstance>().m_looping = m_particulasCíclicas;
 
