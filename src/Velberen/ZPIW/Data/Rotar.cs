@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 
@@ -17,9 +18,9 @@ namespace Velberen.ZPIW.Data
         {
             base.SetData(data);
             m_nombre = data.m_nombre;
-            float.TryParse(data.m_aceleracion, out m_aceleracion);
-            float.TryParse(data.m_velocidadAngular, out m_velocidadAngular);
-            float.TryParse(data.m_duracion, out m_duracion);
+            float.TryParse(data.m_aceleracion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_aceleracion);
+            float.TryParse(data.m_velocidadAngular, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_velocidadAngular);
+            float.TryParse(data.m_duracion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_duracion);
         }
     }
 }
