@@ -65,7 +65,7 @@ namespace Velberen.ZPIW.Data
             m_angularVelocity += m_acceleration * deltaTime;
             // The speed change is written back into the serialized field of this instance, so a
             // replay continues from the final speed.
-            m_transform.Rotate(m_transform.forward, m_angularVelocity * deltaTime);
+            m_transform.Rotate(Vector3.forward, m_angularVelocity * deltaTime);
         }
 	}
 
