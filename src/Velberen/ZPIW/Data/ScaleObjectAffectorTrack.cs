@@ -64,9 +64,8 @@ namespace Velberen.ZPIW.Data
             }
 
             m_velocity += m_acceleration * deltaTime;
-            // The velocity is added per update and not scaled by deltaTime, so the growth depends
-            // on the frame rate.
-            m_transform.localScale += Vector3.one * m_velocity;
+            // The velocity is scaled by deltaTime, so the growth does not depend on the frame rate.
+            m_transform.localScale += Vector3.one * m_velocity * deltaTime;
         }
 
         private void OnComplete()
