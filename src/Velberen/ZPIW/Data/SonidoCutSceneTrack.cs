@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Velberen.ZPIW.Utils;
 using Velberen.Plugins.Data;
@@ -18,10 +19,10 @@ namespace Velberen.ZPIW.Data
         {
             base.SetData(data);
             m_fichero = data.m_fichero;
-            float.TryParse(data.m_prioridad, out m_prioridad);
+            float.TryParse(data.m_prioridad, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_prioridad);
             if (data.m_loop == "true" || data.m_loop == "1")
                 m_loop = true;
-            float.TryParse(data.m_duracion, out m_duracion);
+            float.TryParse(data.m_duracion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_duracion);
         }
     }
 }
