@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 using Velberen.ZPIW.Utils;
@@ -21,8 +22,8 @@ namespace Velberen.ZPIW.Data
             m_nombre = data.m_nombre;
             // TryParse writes 0 when the text is null or not a number, so bad data gives 0 rather
             // than an exception.
-            float.TryParse((data.m_frecuencia), out m_frecuencia);
-            float.TryParse((data.m_duracion), out m_duracion);
+            float.TryParse((data.m_frecuencia), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_frecuencia);
+            float.TryParse((data.m_duracion), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_duracion);
         }
     }
 }
