@@ -4,6 +4,7 @@ using UnityEngine;
 using PelvaNix;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Utils;
+using System.Globalization;
 
 namespace Velberen.ZPIW.Data{
 	/// <summary>
@@ -260,23 +261,23 @@ namespace Velberen.ZPIW.Data{
 			m_distanciaAgarrando = PelvaNix.MathUtils.ParseTextFloat(data.m_distanciaAgarrando);
 
 			// This call and the float.Parse calls below throw FormatException on malformed text.
-			// They also use the current culture's decimal separator, so "1.5" can fail or misread
-			// under a culture that uses a comma. Empty text keeps the defaults: 0 laps and 10 for
+			// They read a dot as the decimal separator whatever the current culture. Empty text
+			// keeps the defaults: 0 laps and 10 for
 			// each X limit.
 			if(!string.IsNullOrEmpty(data.m_numeroDeVueltas)){
-				m_lapsAmount=int.Parse(data.m_numeroDeVueltas);
+				m_lapsAmount=int.Parse(data.m_numeroDeVueltas, CultureInfo.InvariantCulture);
 			}
 
 			if(!string.IsNullOrEmpty(data.m_limiteIzquierdaEnX)){
-				m_xLeftMaxDistance=float.Parse(data.m_limiteIzquierdaEnX);
+				m_xLeftMaxDistance=float.Parse(data.m_limiteIzquierdaEnX, CultureInfo.InvariantCulture);
 			}
 
 			if(!string.IsNullOrEmpty(data.m_limiteDerechaEnX)){
-				m_xRightMaxDistance=float.Parse(data.m_limiteDerechaEnX);
+				m_xRightMaxDistance=float.Parse(data.m_limiteDerechaEnX, CultureInfo.InvariantCulture);
 			}
 
 			if(!string.IsNullOrEmpty(data.m_desplazamientoDeDestinoEnZ)){
-				m_desplazamientoDeDestinoEnZ=float.Parse(data.m_desplazamientoDeDestinoEnZ);
+				m_desplazamientoDeDestinoEnZ=float.Parse(data.m_desplazamientoDeDestinoEnZ, CultureInfo.InvariantCulture);
 			}
 
 			// Null or empty text leaves the flag false.
@@ -288,7 +289,7 @@ namespace Velberen.ZPIW.Data{
 			// (0.5, 2). Extra tokens are ignored, and a single token throws
 			// IndexOutOfRangeException. Empty text gives (1.5, 1.5).
 			if(!string.IsNullOrEmpty(data.m_rangoDeTiempoParaAtacar)){
-				m_rangoDeTiempoParaAtacar = new Vector2(float.Parse(data.m_rangoDeTiempoParaAtacar.Split(' ')[0]), float.Parse(data.m_rangoDeTiempoParaAtacar.Split(' ')[1]));
+				m_rangoDeTiempoParaAtacar = new Vector2(float.Parse(data.m_rangoDeTiempoParaAtacar.Split(' ')[0], CultureInfo.InvariantCulture), float.Parse(data.m_rangoDeTiempoParaAtacar.Split(' ')[1], CultureInfo.InvariantCulture));
 			}else{
 				m_rangoDeTiempoParaAtacar = Vector2.one*1.5f;
 			}
@@ -509,6 +510,8 @@ namespace Velberen.ZPIW.Data{
 			m_encararEnEsperaEntreAtaques=data.m_encararEnEsperaEntreAtaques;
 			m_correrAlVolver=data.m_correrAlVolver;
 			m_orientarEnAnimacionVolver=data.m_orientarEnAnimacionVolver;
+			m_animacionAtacar=data.m_animacionAtacar;
+			m_animacionVolver=data.m_animacionVolver;
 			m_duracionAnimacionAtacar=data.m_duracionAnimacionAtacar;
 			m_particlesMounting=data.m_particlesMounting;
 			m_particlesUnmounting=data.m_particlesUnmounting;
