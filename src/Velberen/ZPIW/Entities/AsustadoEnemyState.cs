@@ -78,16 +78,19 @@ namespace Velberen.ZPIW.Entities
 
         private void StoppedBehaviour(Enemy enemy)
         {
-            // With another enemy present the stopped enemy starts escaping. It retargets the
-            // player every frame, so the escape heads toward the player rather than home.
+            // With another enemy present the stopped enemy starts escaping toward its start
+            // position; otherwise it retargets the player every frame.
             if (enemy.m_enemySpawner.m_currentEnemies.Count > 1)
             {
                 enemy.m_animator.SetBool("IsParado", false);
                 enemy.m_currentBehaviour.m_isInMovement = true;
                 enemy.m_currentBehaviour.m_isEscaping = true;
+                SetEscapeTarget(enemy);
             }
-
-            SetWalkingTarget(enemy);
+            else
+            {
+                SetWalkingTarget(enemy);
+            }
         }
 
         private void WalkingBehaviour(Enemy enemy)
