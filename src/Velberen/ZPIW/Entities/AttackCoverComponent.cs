@@ -133,12 +133,11 @@ namespace Velberen.ZPIW.Entities
         	{
                 m_enemy.m_isCoveringAttacks = false;
                 
-                m_enemy.m_canAttack = m_attackPermissionBeforeCover;
-                
-                // AI is resumed only when a cover pose is still running, since outside it the AI
-                // was never paused by this component.
+                // Attack permission and AI are restored only when a cover pose is still running,
+                // since outside it neither was taken by this component.
                 if (m_remainingCoveringTime > 0)
                 {
+                    m_enemy.m_canAttack = m_attackPermissionBeforeCover;
                     m_enemy.m_isAiActive = true;
                     m_enemy.m_currentState.ResumeState(m_enemy);
                 }
