@@ -114,6 +114,18 @@ namespace DG.Tweening
 
         public static bool IsPlaying(this Tween t) => t != null && t.m_active && t.m_playing;
 
+        /// <summary>Time played, the delay left out; without loops, only the time into the current loop.</summary>
+        public static float Elapsed(this Tween t, bool includeLoops = true)
+        {
+            float pos = System.Math.Max(0f, t.m_time - t.m_delay);
+            int loopsDone = t.Length > 0f ? (int)(pos / t.Length) : 0;
+            if (!includeLoops && loopsDone > 0 && (t.m_loops < 0 || loopsDone < t.m_loops))
+            {
+                pos -= loopsDone * t.Length;
+            }
+            return pos;
+        }
+
         private static bool Free(Tween t) => t != null && t.m_active && t.m_parent == null;
     }
 }

@@ -346,7 +346,7 @@ namespace Velberen.ZPIW.Entities
 
         private void LookAtTarget()
         {
-            if (m_currentLerpTime < m_currentDuration)
+            if (m_currentLerpTime < m_currentDuration && m_reorientatingSequence.Elapsed(false) >= m_currentOrientationEvent.m_tiempoEspera.Value)
             {
                 transform.rotation = Quaternion.Lerp(m_originalRotation, m_currentRotationTarget, m_percentage);
                 m_currentLerpTime += Time.deltaTime;
