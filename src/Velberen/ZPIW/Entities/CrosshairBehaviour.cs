@@ -338,6 +338,7 @@ namespace Velberen.ZPIW.Entities
         {
             // Only the first playing tween in this order is paused and remembered. Any other tween
             // playing at the same moment keeps running.
+            m_tweenerWhenGamePaused = null;
             if (m_normalBehaviour.IsPlaying())
             {
                 m_normalBehaviour.Pause();
@@ -378,7 +379,7 @@ namespace Velberen.ZPIW.Entities
         {
             // The looping shooting pulse is not resumed. The reticle returns to idle instead,
             // since the shoot button may have been released during the pause. If nothing was
-            // playing at pause time, the remembered tweener is null or stale.
+            // playing at pause time, nothing is resumed.
             if (m_tweenerWhenGamePaused != m_shootingBehaviour)
             {
                 m_tweenerWhenGamePaused.Play();
