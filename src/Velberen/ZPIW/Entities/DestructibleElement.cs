@@ -49,6 +49,7 @@ namespace Velberen.ZPIW.Entities
         // Secuencias
         protected Sequence m_destructionSequence;
         protected Coroutine m_currentBurningCoroutine;
+        protected Coroutine m_autoDestructionCoroutine;
 
         // Propiedades
         protected List<Material> m_materials;
@@ -102,7 +103,7 @@ namespace Velberen.ZPIW.Entities
             // m_timerCanCount is true.
             if (m_parameters.m_tiempoAutoDestruccion > 0)
             {
-                StartCoroutine(AutoDestruction());
+                m_autoDestructionCoroutine = StartCoroutine(AutoDestruction());
             }
 
             if (m_parameters.m_ignoraColisiones)
@@ -316,6 +317,12 @@ namespace Velberen.ZPIW.Entities
 
             DisableColliders();
 
+            if (m_autoDestructionCoroutine != null)
+            {
+                StopCoroutine(m_autoDestructionCoroutine);
+                m_autoDestructionCoroutine = null;
+            }
+
             if (m_isBurning)
             {
                 m_isBurning = false;
@@ -528,7 +535,10 @@ namespace Velberen.ZPIW.Entities
             m_shakeTween.Kill(false);
             // Shake tweens move the local position, so the original one is put back before the
             // debris is shown.
-            transform.localPosition = m_originalPosition;
+            if (m_parameters.m_efectoDestruccion != DestructionEffect.Hundirse)
+            {
+                transform.localPosition = m_originalPosition;
+            }
 
             if (m_parameters.m_efectoDestruccion == DestructionEffect.Caerse)
             {
