@@ -13,8 +13,11 @@ namespace Velberen.ZPIW.Entities
         public float m_maxDuration;
         public float m_interval;
 
+        private Vector3 m_baseScale;
+
         private void OnEnable()
         {
+            m_baseScale = transform.localScale;
             // The duration is picked between 75% and 100% of the max; with m_maxDuration 2 that is
             // 1.5 to 2 s, and the two axes drift out of phase.
             var t = Random.Range(m_maxDuration * 0.75f, m_maxDuration);
@@ -24,6 +27,12 @@ namespace Velberen.ZPIW.Entities
             t = Random.Range(m_maxDuration * 0.75f, m_maxDuration);
             transform.DOScaleZ(transform.localScale.z * m_heightMax, t).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo).SetDelay(m_interval);
 
+        }
+
+        private void OnDisable()
+        {
+            transform.DOKill();
+            transform.localScale = m_baseScale;
         }
     }
 }
