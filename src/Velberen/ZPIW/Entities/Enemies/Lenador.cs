@@ -981,6 +981,7 @@ namespace Velberen.ZPIW.Entities.Enemies
 
             AudioManager.Instance.Play(this,m_sonidoMorir);
             m_animator.SetTrigger("Die");
+            m_currentStateLenador = LenadorState.UNDEFINED;
             // Coroutines are stopped after the triggers, so no state coroutine can override the
             // death animation, and DieSTate is the only one left.
             StopAllCoroutines();
