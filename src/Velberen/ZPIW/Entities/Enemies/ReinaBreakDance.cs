@@ -182,6 +182,7 @@ namespace Velberen.ZPIW.Entities.Enemies
 
         private IEnumerator UpdateWaitingForKingToAppearOnTarget() {
             bool isDone = false;
+            m_remainingTimeToAppearKingOnTarget = m_kingTimeToAppearOnTarget;
             
             while (!isDone) {
                
