@@ -282,6 +282,9 @@ namespace Velberen.ZPIW.Entities.Enemies
                 }
                 isInCurrentTower = false;
 
+                AudioManager.Instance.Stop(this, m_spinKingSoundFile);
+                StopIdleParticles();
+
             }
             // When the queen's tower was not hit, nextTower is still the current tower, so this
             // reads a transition into her own tower. Its destroyed-timing is still used for
