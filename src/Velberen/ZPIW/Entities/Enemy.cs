@@ -160,7 +160,7 @@ namespace Velberen.ZPIW.Entities
 
             // The starting yaw is set before any look-at-player, which then overrides it.
             transform.rotation = Quaternion.Euler(0, m_initialDegreesOffset, 0);
-            if (m_currentIaData.m_behaviours != null && m_currentIaData.m_behaviours.Length > 0)
+            if (m_data.m_ia.m_behaviours != null && m_data.m_ia.m_behaviours.Length > 0)
             {
                 m_canAttack = m_data.m_ia.m_behaviours[0].m_canAttack;
                 m_mirarAlJugador = m_data.m_ia.m_behaviours[0].m_mirarAlJugador;
@@ -541,6 +541,11 @@ namespace Velberen.ZPIW.Entities
 
         public void GoAway(bool isRunning)
         {
+            if (m_isDead)
+            {
+                return;
+            }
+
             if (isRunning)
             {
                 m_animator.SetBool("IsRunning", true);
