@@ -254,6 +254,8 @@ namespace Velberen.ZPIW.Entities
 		public void RestartCollisionVolume()
 		{
 			this.m_zone.m_energy = this.m_initialEnergy;
+			this.m_isDead = false;
+			this.GetComponent<Collider>().enabled = true;
 		}
 
 		/// <summary>
