@@ -42,6 +42,7 @@ namespace Velberen.ZPIW.Entities
         protected ProjectilesManager m_projectilesManager;
         protected bool m_isOnPermanentDamage;
         protected MeshRenderer m_meshRenderer;
+        private int m_initialEnergy;
 
         public bool m_debug;
 
@@ -83,6 +84,7 @@ namespace Velberen.ZPIW.Entities
         private void Awake()
         {
             m_meshRenderer = GetComponent<MeshRenderer>();
+            m_initialEnergy = m_energy;
             m_collider = GetComponent<SphereCollider>();
             if (m_collider != null)
             {
@@ -104,6 +106,7 @@ namespace Velberen.ZPIW.Entities
             m_initialPosition = base.transform.position;
             m_isLaunched = false;
             m_isOnPermanentDamage = false;
+            m_energy = m_initialEnergy;
             m_enemyProjectileScaler = GetComponent<EnemyProjectileScaler>();
             if (m_bornParticles != null)
             {
