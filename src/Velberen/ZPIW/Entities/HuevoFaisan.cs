@@ -129,8 +129,10 @@ namespace Velberen.ZPIW.Entities
       m_lifetime -= Time.deltaTime;
       if (m_lifetime < 0)
       {
-        // The shake tween is not auto-killed, so it must be killed before the object goes away.
+        // The shake and blink tweens are not auto-killed, so they must be killed before the object
+        // goes away.
         m_shakeTween.Kill();
+        m_blinkTween.Kill();
         Instantiate(m_enemyToSpawnGameObject, transform.position, Quaternion.identity);
         Instantiate(m_particulasAlAbrirse, transform.position, Quaternion.identity);
         AudioManager.Instance.Play(this, m_sonidoMuerte);
@@ -173,6 +175,17 @@ namespace Velberen.ZPIW.Entities
       {
         // Resets the flash values before the object is destroyed.
         m_blinkTween.Rewind();
+        m_blinkTween.Kill();
+        if (m_shakeTween != null)
+        {
+          m_shakeTween.Kill();
+        }
+        // A trail still parented during flight is detached so it returns to the pool intact.
+        if (m_isInMovement && m_currentTrajectoryParticles != null)
+        {
+          m_currentTrajectoryParticles.transform.SetParent(null);
+          m_currentTrajectoryParticles.GetComponent<ParticleSystemInstance>().DisableParticles();
+        }
         //particle
         Instantiate(m_particulasMorir, transform.position, Quaternion.identity);
         AudioManager.Instance.Play (this, m_sonidoMuerte);
