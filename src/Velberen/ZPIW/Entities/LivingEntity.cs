@@ -76,9 +76,8 @@ namespace Velberen.ZPIW.Entities {
 					return;
 				}
 
-				if (m_damageAudioClip != null) {
-					// A non-null but empty array makes Random.Range(0, 0) return 0, which is out
-					// of range.
+				// An empty array, as the engine serializes one with no clips, plays nothing.
+				if (m_damageAudioClip != null && m_damageAudioClip.Length > 0) {
 					AudioManager.Instance.Play(this, m_damageAudioClip[Random.Range(0, m_damageAudioClip.Length)]);
 				}
 
@@ -174,6 +173,7 @@ namespace Velberen.ZPIW.Entities {
 		protected void StopBlinking() {
 			if (m_isBlinking) {
 				m_isBlinking = false;
+				ResetMaterials();
 			}
 		}
 
