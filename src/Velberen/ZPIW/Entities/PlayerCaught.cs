@@ -84,10 +84,16 @@ namespace Velberen.ZPIW.Entities
                 }
         }
 
+        void OnEnable ()
+        {
+            m_playerInput.RemoveInputEventDelegate (PlayerGetFree);
+            m_playerInput.AddInputEventDelegate (PlayerGetFree, UpdateLoopType.Update, InputActionEventType.ButtonPressed, "Shoot");
+        }
+
         void OnDisable ()
         {
-            // The delegate is added in Awake but removed here, so after the component is disabled
-            // and enabled again, Shoot no longer reaches PlayerGetFree.
+            // The delegate is removed here and registered again in OnEnable, so Shoot reaches
+            // PlayerGetFree again after the component is enabled.
             m_playerInput.RemoveInputEventDelegate (PlayerGetFree);
         }
 
@@ -194,7 +200,7 @@ namespace Velberen.ZPIW.Entities
 
         public void MeleeAttack ()
         {
-            for (int i = 0; i < m_targetEnemy.Count; i++)
+            for (int i = m_targetEnemy.Count - 1; i >= 0; i--)
             {
                 if (m_targetEnemy[i] != null)
                 {
