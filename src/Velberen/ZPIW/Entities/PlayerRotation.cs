@@ -84,7 +84,7 @@ namespace Velberen.ZPIW.Entities
             Vector3 chestUp = GetLocalDirection(m_playerChest.up);
 
             // If the chest already faces forward and up, the offset stays identity.
-            if (chestForward.z < 1 && chestUp.y < 1)
+            if (chestForward.z < 1 || chestUp.y < 1)
             {
                 Quaternion chestRotation = Quaternion.FromToRotation(chestForward, transform.forward) * Quaternion.FromToRotation(chestUp, transform.up);
                 // Applied last in RotateChest so a look rotation aims the chest bone's real
