@@ -116,9 +116,12 @@ namespace Velberen.ZPIW.Entities
         public void StopShooting()
         {
             m_playerIsShooting.Value = false;
-            // Uses the root Animator, not the current character animator that OnShoot sets.
-            GetComponent<Animator>().SetBool("Disparando", false);
-            m_currentWeapon.m_weapon.StopShooting();
+            // Uses the current character animator, the same one that OnShoot sets.
+            m_currentAnimator.m_animator.SetBool("Disparando", false);
+            if (m_currentWeapon.m_weapon != null)
+            {
+                m_currentWeapon.m_weapon.StopShooting();
+            }
 
             m_playerStopedShooting.Raise();
 
