@@ -106,8 +106,8 @@ namespace Velberen.ZPIW.Entities
          */
         public void ChangePlayerWeapon(int direction)
         {
-            // The changing flag stays true if no weapon has ammo, because only a successful pick
-            // clears it.
+            // If no weapon has ammo, the starting weapon is reactivated and the changing flag is
+            // cleared after the search.
             m_playerIsChangingWeapon.Value = true;
             m_weapons[m_currentWeaponIndex].StopShooting();
             m_weapons[m_currentWeaponIndex].gameObject.SetActive(false);
@@ -155,6 +155,13 @@ namespace Velberen.ZPIW.Entities
                         VibrationManager.Instance.SetVibration(VibrationType.CambiarArma, PlayerVibration.Player2);
                     }
                 }
+            }
+
+            if (!changeWeapon)
+            {
+                m_currentWeaponIndex = auxWeaponIndex;
+                m_weapons[m_currentWeaponIndex].gameObject.SetActive(true);
+                m_playerIsChangingWeapon.Value = false;
             }
 
             // Equal indexes mean the search went all the way round, so feedback is given even if
