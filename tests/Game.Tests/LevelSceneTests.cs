@@ -51,6 +51,25 @@ namespace Game.Tests
             Assert.NotNull(Object.FindObjectOfType<AmmoItem>());
         }
 
+        /// <summary>A shot at an enemy standing before the barrel hits the enemy; the barrel behind it is spared.</summary>
+        [Fact]
+        public void AShotAtAnEnemyBeforeTheBarrelHitsTheEnemyAndSparesTheBarrel()
+        {
+            Program.Start("Level2");
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<Enemy>().Length == 2, 6f));
+            // The ray the crosshair shoots along: its position taken as a screen point.
+            Ray ray = Camera.main.ScreenPointToRay(GameObject.Find("CrosshairP1").transform.position);
+            EnemyCollisionVolume body = Object.FindObjectOfType<Enemy>().GetComponentInChildren<EnemyCollisionVolume>();
+            ExplosionBarrel barrel = Object.FindObjectOfType<ExplosionBarrel>();
+            body.m_enemy.transform.position = ray.origin + ray.direction * 8f - new Vector3(0f, 1.25f, 0f);
+            barrel.transform.position = ray.origin + ray.direction * 12f - new Vector3(0f, 0.6f, 0f);
+
+            LevelTests.Hold("Shoot", 0.05f);
+
+            Assert.Equal(5, barrel.m_energy);
+            Assert.True(body.m_zone.m_energy < 3);
+        }
+
         /// <summary>The HUD: player 1's health counter follows the hits and the panel fades while Shoot is
         /// held; in arcade by level player 2's join prompt shows until player 2 drops in, with the
         /// portrait of the character chosen; the players' shadows go with them.</summary>

@@ -159,7 +159,7 @@ namespace Velberen.ZPIW.Entities
                 if (destructibleHit.transform.GetComponent<DestructibleElement>() == null)
                 {
                     // Si el que esta creado por debajo del indestructible (por ejemplo un suelo de los que mutan la escena) que no tenga un DestructibleElement no puede reventarse
-                    if (destructibleHit.transform.GetComponent<IDamageable>() != null)
+                    if (destructibleHit.distance <= enemyHit.distance && destructibleHit.transform.GetComponent<IDamageable>() != null)
                     {
                         return destructibleHit.transform.GetComponent<IDamageable>();
                     }
