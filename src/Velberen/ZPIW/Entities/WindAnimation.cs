@@ -61,6 +61,13 @@ namespace Velberen.ZPIW.Entities
         {
             InitializeWindSequence();
         }
+
+        private void OnDisable()
+        {
+            m_xTween?.Kill();
+            m_yTween?.Kill();
+            m_zTween?.Kill();
+        }
         #endregion
 
         private void Update()
