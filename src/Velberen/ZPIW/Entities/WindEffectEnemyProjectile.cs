@@ -113,8 +113,10 @@ namespace Velberen.ZPIW.Entities
 
             transform.position = m_newPosition;
 
-            // Finishes once it falls below -2.5 and never on reaching the target itself.
-            if (transform.position.y < -2.5f)
+            // Finishes once it falls below -2.5, or, when it is not accelerating downwards, once it
+            // reaches the target's height.
+            if (transform.position.y < -2.5f ||
+                (m_aceleracion >= 0.0f && transform.position.y >= m_target.y))
             {
                 FinishProjectile();
             }
