@@ -512,13 +512,14 @@ namespace Velberen.ZPIW.Managers
         }
 
         /// <summary>
-        /// Unlike PlayAlternativeLevelMusic, this does not store newMusic as the current track, so
-        /// StopLevelMusic will later stop the old track and not this one.
+        /// Like PlayAlternativeLevelMusic, this stores newMusic as the current track, so
+        /// StopLevelMusic will later stop this one.
         /// </summary>
         public void ChangeLevelMusic(AudioData newMusic)
         {
             AudioManager.Instance.Stop(this, m_currentBackgroundMusic);
-            AudioManager.Instance.Play(this, newMusic);
+            m_currentBackgroundMusic = newMusic;
+            AudioManager.Instance.Play(this, m_currentBackgroundMusic);
         }
         #endregion METODOS
     }
