@@ -89,13 +89,13 @@ namespace Velberen.ZPIW.Managers
 			// Redondeamos el tiempo actual a entero, se aplica el ratio de puntuacion por segundo sobrante
 			// y se calcula el bono a partir del tiempo restante
 			m_timeBonus = Mathf.Round(m_currentTimer.Value) * ScoreForSecond;
-			// If the scene has zero destructibles, the float division gives infinity or NaN before
-			// the clamp, and the result follows Unity's clamp of that value.
+			// If the scene has zero destructibles, the divisor is taken as one before the clamp,
+			// and the result follows Unity's clamp of that value.
 			if (!m_player1IsDead.Value)
 			{
 				// Se calcula el porcentaje de destruccion
 				m_destructionPercentageP1 =
-					Mathf.Clamp((float) m_currentDestroyedDestructibleElementsP1.Value / m_maxDestructibleElementsInScene.Value * 100, 0, 100);
+					Mathf.Clamp((float) m_currentDestroyedDestructibleElementsP1.Value / Mathf.Max(1, m_maxDestructibleElementsInScene.Value) * 100, 0, 100);
 				// Se redondea el porcentaje
 				m_currentDestructionPercentageP1.Value = Mathf.RoundToInt(m_destructionPercentageP1);
 				// Se calcula el bono de destruccion
@@ -109,7 +109,7 @@ namespace Velberen.ZPIW.Managers
 			{
 				// Se calcula el porcentaje de destruccion P2
 				m_destructionPercentageP2 =
-					Mathf.Clamp((float) m_currentDestroyedDestructibleElementsP2.Value / m_maxDestructibleElementsInScene.Value * 100, 0, 100);
+					Mathf.Clamp((float) m_currentDestroyedDestructibleElementsP2.Value / Mathf.Max(1, m_maxDestructibleElementsInScene.Value) * 100, 0, 100);
 				// Se redondea el porcentaje P2
 				m_currentDestructionPercentageP2.Value = Mathf.RoundToInt(m_destructionPercentageP2);
 				// Se calcula el bono de destruccion P2
