@@ -34,6 +34,11 @@ namespace Velberen.ZPIW.UI
         /// </summary>
         private Text m_text;
 
+        /// <summary>
+        /// The countdown value to start from every time the object is enabled
+        /// </summary>
+        private float m_startTime;
+
         #endregion
 
         #region Public Values
@@ -52,10 +57,19 @@ namespace Velberen.ZPIW.UI
 
         #region MonoBehaviour Methods
         /// <summary>
-        /// The start method of the script
+        /// Stores the initial countdown value
         /// </summary>
-        private void Start()
+        private void Awake()
         {
+            m_startTime = currentTime;
+        }
+
+        /// <summary>
+        /// Builds the countdown every time the object is enabled
+        /// </summary>
+        private void OnEnable()
+        {
+            currentTime = m_startTime;
             // This component expects a Text on the same object and a ContinueGameOverDialog on its
             // parent.
             m_text = GetComponent<Text>();
