@@ -223,11 +223,11 @@ namespace Velberen.ZPIW.UI
         public void ApplySelectedResolution()
 		{
             m_currentResolutionIndex = m_selectedResolutionIndex;
-            // Saves the values Screen.currentResolution reports, not the array entry, so the
-            // stored values follow whatever the display accepted.
-            PersistentDataManager.Instance.m_persistentData.m_pcSettings.m_currentResolutionWidth = Screen.currentResolution.width;
-            PersistentDataManager.Instance.m_persistentData.m_pcSettings.m_currentResolutionHeight = Screen.currentResolution.height;
-            PersistentDataManager.Instance.m_persistentData.m_pcSettings.m_currentResolutionRefreshRate = Screen.currentResolution.refreshRate;
+            // Saves the chosen array entry, so the stored values match the selected resolution
+            // in every full-screen mode.
+            PersistentDataManager.Instance.m_persistentData.m_pcSettings.m_currentResolutionWidth = m_availableResolutions[m_currentResolutionIndex].width;
+            PersistentDataManager.Instance.m_persistentData.m_pcSettings.m_currentResolutionHeight = m_availableResolutions[m_currentResolutionIndex].height;
+            PersistentDataManager.Instance.m_persistentData.m_pcSettings.m_currentResolutionRefreshRate = m_availableResolutions[m_currentResolutionIndex].refreshRate;
             m_selectButtonLabel.SetActive(false);
         }
         public Resolution GetSelectedResolution()
