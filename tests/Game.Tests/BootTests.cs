@@ -1,4 +1,4 @@
-// J1 boot, J2 the loading scene, J3 story cut-scenes: through the example's scenes, as the program runs them.
+// Boot, the loading scene and story cut-scenes: through the example's scenes, as the program runs them.
 using System;
 using System.Collections.Generic;
 using System.IO;

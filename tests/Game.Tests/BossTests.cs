@@ -1,4 +1,4 @@
-// J17 bosses: each world's boss level, started as the program starts it, fought to its end through
+// Bosses: each world's boss level, started as the program starts it, fought to its end through
 // the bosses' hit volumes (IDamageable).
 using System;
 using System.Linq;

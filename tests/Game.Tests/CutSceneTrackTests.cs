@@ -1,4 +1,4 @@
-// J3: a cut-scene track of the game's own moves the object it names, on the timeline's clock.
+// A cut-scene track of the game's own moves the object it names, on the timeline's clock.
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.Timeline;

@@ -1,4 +1,4 @@
-// J24 time-up, game over and continue; J25 credits: through the example's scenes, as the program runs them.
+// Time-up, game over and continue; credits: through the example's scenes, as the program runs them.
 using System;
 using System.Collections.Generic;
 using System.IO;

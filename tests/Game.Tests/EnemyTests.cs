@@ -1,4 +1,4 @@
-// J16 enemy waves: the first level's spawner, the common enemy's grab state, its attack and death,
+// Enemy waves: the first level's spawner, the common enemy's grab state, its attack and death,
 // the damage path through its collision volume, and Level10's suicide runners exploding on the player.
 using System;
 using System.Linq;

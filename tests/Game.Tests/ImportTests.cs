@@ -1,6 +1,6 @@
-// The XML importers (J31) run on the files in Data/ as their inspector buttons on the importers
-// component run them, saving their assets; the level events they feed (J18), the object lookups by
-// file name, and the PC settings a save applies (J9/J26).
+// The XML importers run on the files in Data/ as their inspector buttons on the importers
+// component run them, saving their assets; the level events they feed, the object lookups by
+// file name, and the PC settings a save applies.
 using System;
 using System.IO;
 using System.Linq;

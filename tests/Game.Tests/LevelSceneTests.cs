@@ -1,4 +1,4 @@
-// J14, J19, J22: what the level scene holds besides the managers, played through the scene and the
+// What the level scene holds besides the managers, played through the scene and the
 // player's input: the cameras the results leave, the scenery and the HUD.
 using System.Collections.Generic;
 using Example;

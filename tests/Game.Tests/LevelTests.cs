@@ -1,4 +1,4 @@
-// J13-J15, J18-J24: the example's first level and an ordinary level, played through their scenes and the players' input.
+// The example's first level and an ordinary level, played through their scenes and the players' input.
 using System;
 using System.IO;
 using System.Linq;

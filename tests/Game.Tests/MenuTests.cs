@@ -1,4 +1,4 @@
-// J4-J12 and the menu framework (UIMainController, UIDialogLayerController, UINavigationScreen,
+// The menus and the menu framework (UIMainController, UIDialogLayerController, UINavigationScreen,
 // AUIOption): through the example's menu scenes and scripted input, as the program runs them.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J14 aim and shoot, J15 break free: the player's fire rate and grab, in the example's first level.
+// Aim and shoot, break free: the player's fire rate and grab, in the example's first level.
 using System.Collections.Generic;
 using System.Linq;
 using Example;

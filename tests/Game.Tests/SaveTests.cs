@@ -1,4 +1,4 @@
-// J26 save and load: PersistentDataManager writes GlobalPersistentData as JSON under persistentDataPath/SaveData.
+// Save and load: PersistentDataManager writes GlobalPersistentData as JSON under persistentDataPath/SaveData.
 using System;
 using System.IO;
 using Example;

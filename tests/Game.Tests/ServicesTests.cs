@@ -1,4 +1,4 @@
-// J27 localisation, J28 achievements and stats, J29 audio, J30 input, rumble and button icons.
+// Localisation, achievements and stats, audio, input, rumble and button icons.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// The small editor and debug helpers (J32), run as their inspector buttons or the frame loop run them.
+// The small editor and debug helpers, run as their inspector buttons or the frame loop run them.
 using System.Collections.Generic;
 using System.Linq;
 using _ZombiePanicInWonderland.Scripts.Utils.XMLSerialization.SceneLayer;
