@@ -2,6 +2,7 @@
 // component run them, saving their assets; the level events they feed, the object lookups by
 // file name, and the PC settings a save applies.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -256,8 +257,8 @@ namespace Game.Tests
         [Fact]
         public void DotDecimals_ReadTheSameUnderACommaCulture()
         {
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("es-ES");
             try
             {
                 XMLImporters importers = Importers();
@@ -268,7 +269,7 @@ namespace Game.Tests
             }
             finally
             {
-                System.Globalization.CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentCulture = culture;
             }
         }
 

@@ -65,6 +65,7 @@ namespace Game.Tests
         public void TheWavesStartingSecondHoldsBackTheFirstEnemy()
         {
             EnemyGenerator waves = GameAssets.Level1.Enemies;
+            float startingSecond = waves.m_segundoInicial;
             waves.m_segundoInicial = 3f;
             try
             {
@@ -74,7 +75,7 @@ namespace Game.Tests
             }
             finally
             {
-                waves.m_segundoInicial = 0f;
+                waves.m_segundoInicial = startingSecond;
             }
         }
 
