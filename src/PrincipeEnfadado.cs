@@ -632,7 +632,7 @@ public partial class PrincipeEnfadado : Enemy
                 }
                 else
                 {
-                    EventManager.Instance.SearchForEvent(m_rollingColumn.m_startRollingBackwardsEventName);
+                    EventManager.Instance.SearchForEvent(m_rollingColumn.m_startRollingForwardsEventName);
                 }
                 animationTime = 0;
             }

@@ -115,7 +115,11 @@ namespace PelvaNix
         public static Color ParseTextColor(string text)
         {
             Color result = new Color(0f, 0f, 0f, 1f);
-            string[] data = text.Split(' ');
+            string[] data = text?.Split(' ');
+            if (string.IsNullOrEmpty(text) || data.Length < 3)
+            {
+                return result;
+            }
             result.r = ParseTextFloat(data[0]);
             result.g = ParseTextFloat(data[1]);
             result.b = ParseTextFloat(data[2]);

@@ -207,6 +207,15 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => enfadado.m_rollingColumnEnemy.m_isRolling, 60f));
             EngineLoop.Run(0.2f);
             Assert.Equal(270f, enfadado.transform.rotation.eulerAngles.y, 2);
+            // Four seconds on, the column turns to roll forwards, and that event runs.
+            GameObject mark = new GameObject("RodarAdelante");
+            DestruirObjeto destroy = ScriptableObject.CreateInstance<DestruirObjeto>();
+            destroy.m_nombre = mark.name;
+            EventData forwards = new EventData(new PelvaNix.XMLSerialization.Events.EventDataRaw { m_nombre = "Enfadado_Rodar_Adelante", m_eventActions = new PelvaNix.XMLSerialization.Events.EventActionRaw[0] }, "");
+            forwards.m_eventActions = new EventAction[] { destroy };
+            EventManager.Instance.m_levelEventsContainer = ScriptableObject.CreateInstance<LevelEventsContainer>();
+            EventManager.Instance.m_levelEventsContainer.m_eventDatas = new[] { forwards };
+            Assert.True(EngineLoop.RunUntil(() => mark == null, 4.5f));
         }
     }
 }

@@ -6,6 +6,7 @@ using Example;
 using UnityEngine;
 using Velberen.Plugins.Utils;
 using Velberen.ZPIW;
+using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
 using Velberen.ZPIW.Managers;
 using PelvaNix.Managers;
@@ -64,6 +65,30 @@ namespace Game.Tests
             enemy.m_currentState.InitializeState(enemy);
 
             Assert.True(EngineLoop.RunUntil(() => enemy.m_currentRunningParticles != null, 0.5f));
+        }
+
+        [Fact]
+        public void ALoopingSpawnersDeathLeavesTheLevelGoingWhenNoCleanUpIsCounted()
+        {
+            SpawnerInstance first = GameAssets.Level1.Enemies.m_groups[0].m_spawners[0];
+            LevelData data = GameAssets.Level1.Data;
+            (float restart, float target) = (first.m_tiempoParaVolverAEmpezar, data.m_objetivoDePuntuacionDeDestruccion);
+            (first.m_tiempoParaVolverAEmpezar, data.m_objetivoDePuntuacionDeDestruccion) = (0.5f, 0f);
+            try
+            {
+                // In arcade, where the first enemy does not hold spawning back as the story's tutorial does.
+                LevelTests.StartLevel(GlobalGameStats.GameMode.ArcadeByLevel);
+                Assert.True(EngineLoop.RunUntil(() => Enemies().Length == 1, 1.5f));
+                Enemy enemy = Enemies()[0];
+                enemy.BeginDie("Die");
+                Assert.True(EngineLoop.RunUntil(() => enemy == null, 3f));
+                Assert.False(GameAssets.Level.LevelEnded.Value);
+                Assert.True(EngineLoop.RunUntil(() => Enemies().Length == 1, 1.5f));
+            }
+            finally
+            {
+                (first.m_tiempoParaVolverAEmpezar, data.m_objetivoDePuntuacionDeDestruccion) = (restart, target);
+            }
         }
 
         [Fact]

@@ -108,6 +108,9 @@ namespace Game.Tests
             Assert.IsType<ActivarJefe>(actions[4]);
             // An action type no class bears leaves its slot empty.
             Assert.Null(Assert.Single(events[1].m_eventActions));
+            // A dialogue box whose text colour is left out keeps the default, opaque black.
+            CuadroDialogo box = Assert.IsType<CuadroDialogo>(Assert.Single(events[2].m_eventActions));
+            Assert.Equal((Color.black, Color.white), (box.m_textoColor, box.m_fondoColor));
         }
 
         [Fact]
@@ -140,6 +143,13 @@ namespace Game.Tests
             camera.m_utilizarEnReproducirDuracionAcciones = true;
             camera.m_tiempoTransicionEntrada = 0.5f;
             Assert.Equal(3.7f, camera.DoAction(), 3);
+
+            // A change of playback speed reaches its scale in its transition time, even a standstill.
+            VelocidadReproduccion stop = ScriptableObject.CreateInstance<VelocidadReproduccion>();
+            stop.m_tiempoTransicion = 0.5f;
+            stop.DoAction();
+            EngineLoop.Run(0.6f);
+            Assert.Equal((0f, 0f), (Time.timeScale, Velberen.Plugins.Utils.UpdateManager.Instance.GetLayerTimeScale("Enem")));
         }
 
         [Fact]

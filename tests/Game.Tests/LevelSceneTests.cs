@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using Velberen.ZPIW;
 using Velberen.ZPIW.Data;
 using Velberen.ZPIW.Entities;
+using Velberen.ZPIW.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -95,6 +96,20 @@ namespace Game.Tests
             Assert.False(press.activeSelf);
             GameObject player2 = Velberen.ZPIW.Managers.LevelManager.Instance.m_player2;
             Assert.Equal(new Vector3(player2.transform.position.x, 0.02f, 2f), player2.GetComponentInChildren<PlayerShadow>().transform.position);
+        }
+
+        [Fact]
+        public void ATailedDialogueBoxPutsItsTailByItsBackgroundsLeftEdge()
+        {
+            LevelTests.StartLevel();
+            GameObject prefab = Object.FindObjectOfType<DialogueBoxManager>().m_dialogueBox.gameObject;
+            DialogueBox box = PelvaNix.ObjectPoolingManager.Instance.GetObject(prefab, true).GetComponent<DialogueBox>();
+            box.gameObject.SetActive(true);
+            box.ShowDialogue(null, "NIVEL_INICIO", 0.1f, 2f, 300f, Color.white, Color.black, Vector3.zero, new Vector2(640f, 360f), 1f, false, true);
+            EngineLoop.Run(0.3f);
+            // 15 px of a 720-line screen right of the background's left edge: 22.5 px on this 1080-line one.
+            float left = box.transform.position.x - box.m_boxBackground.rectTransform.sizeDelta.x / 2f;
+            Assert.Equal(left + 22.5f, box.m_dialogueTail.rectTransform.position.x, 2);
         }
     }
 }

@@ -165,7 +165,19 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => !item.gameObject.activeSelf, 1f));
             ReInput.StandInRelease(0, "MovementRight");
             Assert.Equal(ammo + 20, p.FlamethrowerAmmo.CurrentAmmo);
-            Assert.True(p.Score.Value > score);
+            Assert.Equal(score + item.m_score.Value, p.Score.Value);
+        }
+
+        [Fact]
+        public void AnItemThatWouldJumpPastTheScenesEdgeLandsInsideIt()
+        {
+            StartLevel();
+            // The item jumps 1.5 m right of the player, who stands a metre from the edge.
+            LevelManager.Instance.m_currentsceneXMax = Player1.transform.position.x + 1f;
+            Item item = PelvaNix.ObjectPoolingManager.Instance.GetObject(GameAssets.AmmoItem).GetComponent<Item>();
+            item.InstantiateItem(0);
+            EngineLoop.Run(1f);
+            Assert.InRange(item.transform.position.x, LevelManager.Instance.m_currentsceneXMin, LevelManager.Instance.m_currentsceneXMax);
         }
 
         [Fact]
@@ -245,6 +257,11 @@ namespace Game.Tests
             PlayerHealthManager health = Player1.GetComponent<PlayerHealthManager>();
             int lives = health.m_playerCurrentHealth.Value;
             Assert.True(EngineLoop.RunUntil(() => health.m_playerCurrentHealth.Value < lives, 8f));
+            // After its blow, its return and its wait, the melee enemy comes on facing the player, as at first.
+            Enemy melee = UnityEngine.Object.FindObjectsOfType<Enemy>().Single(e => e.m_currentState is CuerpoACuerpoEnemyState);
+            Assert.True(EngineLoop.RunUntil(() => melee.m_isWaiting, 5f));
+            Assert.True(EngineLoop.RunUntil(() => melee.m_isApproachingTarget, 5f));
+            Assert.True(melee.m_mirarAlJugador);
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "GameOver", 20f));
         }
 

@@ -530,9 +530,9 @@ namespace PelvaNix.Managers
 
             if (m_canRespawnLoopingEnemies && m_canSpawnEnemies.Value)
             {
-                // A negative target means looping spawners respawn with no end. Once a positive
+                // A target under 1 means looping spawners respawn with no end. Once a positive
                 // target is reached, the next respawn request ends the level instead.
-                if (m_currentCleanUpScore.Value < m_cleanUpTarget || m_cleanUpTarget < 0)
+                if (m_currentCleanUpScore.Value < m_cleanUpTarget || m_cleanUpTarget < 1)
                 {
                     foreach (SpawnerInstance s in m_listOfLoopingSpawners)
                     {

@@ -48,9 +48,8 @@ namespace Velberen.Plugins.Utils
             // 0.04, so callbacks run about every other fixed step. At 0 the division gives
             // infinity and the callbacks stop.
             m_fixedTime = Time.fixedDeltaTime / m_timeScale;
-            // Uses a strict greater-than where Update uses greater-or-equal. With a scale of 1 the
-            // interval equals one step, so FixedUpdating runs on every other step.
-            if (m_fixedTimeCount + Time.fixedDeltaTime > m_fixedTime)
+            // With a scale of 1 the interval equals one step, so FixedUpdating runs on every step.
+            if (m_fixedTimeCount + Time.fixedDeltaTime >= m_fixedTime)
             {
                 for (int i = 0; i < m_customs.Count; i++)
                 {
@@ -86,7 +85,7 @@ namespace Velberen.Plugins.Utils
         public void LateUpdate()
         {
             m_lateTime = Time.deltaTime / m_timeScale;
-            if (m_lateTimeCount + Time.deltaTime > m_lateTime)
+            if (m_lateTimeCount + Time.deltaTime >= m_lateTime)
             {
                 for (int i = 0; i < m_customs.Count; i++)
                 {
@@ -233,7 +232,7 @@ namespace Velberen.Plugins.Utils
                     int index = i;
                     // index is copied per iteration so each closure writes its own layer.
                     // Capturing i would leave every callback pointing at the final value.
-                    layerTimescaleTweens[i] = DOTween.To(() => m_callbackLayers[index].m_timeScale, x => layerValues[index] = x, timeScale, timeTransition);
+                    layerTimescaleTweens[i] = DOTween.To(() => m_callbackLayers[index].m_timeScale, x => layerValues[index] = x, timeScale, timeTransition).SetUpdate(UpdateType.Normal, includeGeneralTimescale);
                     layerTimescaleTweens[i].OnUpdate(() =>
                     {
                         m_callbackLayers[index].m_timeScale = layerValues[index];
@@ -243,9 +242,9 @@ namespace Velberen.Plugins.Utils
                 if (includeGeneralTimescale)
                 {
                     float generalTimescaleValue = Time.timeScale;
-                    // This tween runs on scaled time, so its own progress slows down as it lowers
-                    // Time.timeScale, and at a target of 0 it finishes slower and slower.
-                    Tween generalTimescaleTween = DOTween.To(() => generalTimescaleValue, x => generalTimescaleValue = x, timeScale, timeTransition);
+                    // This tween, like the layers' ones here, runs on unscaled time, so lowering
+                    // Time.timeScale does not slow the transition itself.
+                    Tween generalTimescaleTween = DOTween.To(() => generalTimescaleValue, x => generalTimescaleValue = x, timeScale, timeTransition).SetUpdate(UpdateType.Normal, true);
                     generalTimescaleTween.OnUpdate(() =>
                     {
                         Time.timeScale = generalTimescaleValue;

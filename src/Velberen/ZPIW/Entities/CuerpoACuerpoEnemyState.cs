@@ -248,7 +248,7 @@ namespace Velberen.ZPIW.Entities
             if (enemy.m_currentBehaviour.m_remainingWaitingTime <= 0f)
             {
                 enemy.m_isWaiting = false;
-                enemy.m_mirarAlJugador = false;
+                enemy.m_mirarAlJugador = enemy.m_currentBehaviour.m_mirarAlJugador;
                 enemy.m_mirarEnDireccion = enemy.m_currentBehaviour.m_mirarEnDireccion;
                 enemy.m_isApproachingTarget = true;
                 enemy.InitializeTimerAttack();

@@ -126,17 +126,17 @@ namespace Velberen.ZPIW.Entities {
 				m_directionFactor = m_player2DirectionFactor.Value;
 			}
 
-			// A positive factor puts the target behind the player; if it lands past xMax it is
-			// pulled back inside by MaxMargin, e.g. xMax 10, target 11 gives 9.5.
+			// A positive factor puts the target behind the player; if it lands past xMin it is
+			// pulled back inside by MaxMargin, e.g. xMin -10, target -11 gives -9.5.
 			if (m_directionFactor > 0) {
 				targetPosition[0] = currentPlayerXPosition - m_distanceToPlayer.Value;
-				if (targetPosition.x > xMax) {
-					targetPosition[0] -= targetPosition.x - xMax + MaxMargin;
+				if (targetPosition.x < xMin) {
+					targetPosition[0] += xMin - targetPosition.x + MaxMargin;
 				}
 			} else {
 				targetPosition[0] = currentPlayerXPosition + m_distanceToPlayer.Value;
-				if (targetPosition.x < xMin) {
-					targetPosition[0] += xMin - targetPosition.x + MaxMargin;
+				if (targetPosition.x > xMax) {
+					targetPosition[0] -= targetPosition.x - xMax + MaxMargin;
 				}
 			}
 
@@ -239,8 +239,6 @@ namespace Velberen.ZPIW.Entities {
 			if (other.CompareTag("Player")) {
 				// Dead players cannot collect items.
 				if (!other.GetComponent<PlayerHealthManager>().m_playerIsDead.Value) {
-					ScoreManager.Instance.AddScoreWithoutMultiplier(m_score.Value, other.GetComponent<PlayerStateManager>().m_playerNumber.Value);
-
 					GetItem(other.gameObject, other.GetComponent<PlayerStateManager>().m_playerNumber.Value);
 				}
 			}

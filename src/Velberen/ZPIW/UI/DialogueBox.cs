@@ -257,9 +257,9 @@ namespace Velberen.ZPIW.UI
             //Le pedimos al dialgoue tail que se ponga en su sitio y gire en el caso del que el dialogue box sea normal y la propiedad de la tail box este activa
             if (tailActive && !exclamationType)
             {
-                // This puts the tail near the left edge of the background. For example, a 300 wide
-                // background gives -150 + 15 = -135.
-                horizontalTailPosition = m_boxBackground.rectTransform.sizeDelta.x * -0.5f + TailHorizontalPositionDifference;
+                // This puts the tail near the left edge of the background, in 720p units as the
+                // position below scales it. For example, a 300 wide background gives -150 + 15 = -135.
+                horizontalTailPosition = m_boxBackground.rectTransform.sizeDelta.x / screenRelation * -0.5f + TailHorizontalPositionDifference;
                 m_dialogueTail.rectTransform.position = new Vector2(m_rectTransform.position.x + (horizontalTailPosition * screenRelation), m_rectTransform.position.y + (TailHeightDifference * screenRelation));
                 // This scaling adds up on every tailed showing, so the size is reset at the end of
                 // the coroutine.
